@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using AutoMapper;
+using VALMEMEX.BELNETRA.DALROREL.DTO;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels;
+
+namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
+{
+	public class LocationDataProfile : Profile
+	{
+		protected override void Configure()
+		{
+			// Each pair maps both ways, so a member added to one side needs a match on the other
+			// for both directions.
+			Mapper.CreateMap<LocationDataDTO, LocationData>().ReverseMap();
+			Mapper.CreateMap<LocationDataTypeResponseDTO, LocationDataTypeResponse>().ReverseMap();
+			Mapper.CreateMap<LocationDataTypeResponse, LocationDataTypeResponseViewModel>().ReverseMap();
+			// Maps whole response lists to view models and back in one call.
+			Mapper.CreateMap<IList<LocationDataTypeResponse>, IList<LocationDataTypeResponseViewModel>>().ReverseMap();
+		}
+	}
+}

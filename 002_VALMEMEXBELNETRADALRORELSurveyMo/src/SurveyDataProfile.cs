@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using AutoMapper;
+using VALMEMEX.BELNETRA.DALROREL.DTO;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels;
+
+namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
+{
+	public class SurveyDataProfile : Profile
+	{
+		protected override void Configure()
+		{
+			// ReverseMap gives both directions, so a member rename on either side changes both the
+			// download and the upload mapping.
+			Mapper.CreateMap<SurveyDataDTO, SurveyData>().ReverseMap();
+			Mapper.CreateMap<SurveyDataTypeResponseDTO, SurveyDataTypeResponse>().ReverseMap();
+			Mapper.CreateMap<SurveyDataTypeResponse, SurveyDataTypeResponseViewModel>().ReverseMap();
+			// The list map lets a whole response list be mapped to view models in one call.
+			Mapper.CreateMap<IList<SurveyDataTypeResponse>, IList<SurveyDataTypeResponseViewModel>>().ReverseMap();
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using Cirrious.MvvmCross.Binding.BindingContext;
+using Cirrious.MvvmCross.Binding.Droid.BindingContext;
+using Cirrious.MvvmCross.Droid.FullFragging.Fragments;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels;
+
+namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views.Fragments
+{
+    /// <summary>
+    /// The fallback view for location data items of any other type. It is bound to the supplied
+    /// view model.
+    /// </summary>
+    public class LocationDataUnknownFragment : MvxFragment
+    {
+        public LocationDataUnknownFragment(LocationDataUnknownViewModel vm)
+        {
+            // Setting ViewModel gives the inflated layout its binding context.
+            ViewModel = vm;
+            LocationDataUnknownViewModel = vm;
+        }
+
+        protected LocationDataUnknownViewModel LocationDataUnknownViewModel { get; set; }
+
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            base.OnCreateView(inflater, container, savedInstanceState);
+            return this.BindingInflate(Resource.Layout.view_locationdataunknown, null);
+        }
+    }
+}
