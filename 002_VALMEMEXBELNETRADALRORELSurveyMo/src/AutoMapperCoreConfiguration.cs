@@ -19,6 +19,10 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
         {
             Mapper.Initialize(config =>
                 {
+                    // AutoMapper 8 also takes Enumerable's private helpers (MaxInteger and the like)
+                    // as source extension methods; on .NET 10 their type constraints make it throw
+                    // when it looks at a collection type, so only the public ones are kept.
+                    ((System.Collections.Generic.List<System.Reflection.MethodInfo>)((AutoMapper.Configuration.IProfileConfiguration)config).SourceExtensionMethods).RemoveAll(m => !m.IsPublic);
                     config.AddProfile(new AssessmentProfile());
                     config.AddProfile(new AssessmentDocumentAssignProfile());
                     config.AddProfile(new AssessmentTableColumnProfile());
@@ -46,37 +50,37 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
 
     public class AssessmentProfile : Profile
     {
-        protected override void Configure()
+        public AssessmentProfile()
         {
-            Mapper.CreateMap<AssessmentDTO, Assessment>();
-            Mapper.CreateMap<Assessment, AssessmentDTO>();
+            CreateMap<AssessmentDTO, Assessment>();
+            CreateMap<Assessment, AssessmentDTO>();
         }
     }
 
     public class AssessmentDocumentAssignProfile : Profile
     {
-        protected override void Configure()
+        public AssessmentDocumentAssignProfile()
         {
-            Mapper.CreateMap<AssessmentDocumentAssignDTO, AssessmentDocumentAssign>();
-            Mapper.CreateMap<AssessmentDocumentAssign, AssessmentDocumentAssignDTO>();
+            CreateMap<AssessmentDocumentAssignDTO, AssessmentDocumentAssign>();
+            CreateMap<AssessmentDocumentAssign, AssessmentDocumentAssignDTO>();
         }
     }
 
     public class AssessmentTableColumnProfile : Profile
     {
-        protected override void Configure()
+        public AssessmentTableColumnProfile()
         {
-            Mapper.CreateMap<AssessmentTableColumnDTO, AssessmentTableColumn>();
-            Mapper.CreateMap<AssessmentTableColumn, AssessmentTableColumnDTO>();
+            CreateMap<AssessmentTableColumnDTO, AssessmentTableColumn>();
+            CreateMap<AssessmentTableColumn, AssessmentTableColumnDTO>();
         }
     }
 
     public class AssessmentTableDataProfile : Profile
     {
-        protected override void Configure()
+        public AssessmentTableDataProfile()
         {
-            Mapper.CreateMap<AssessmentTableDataDTO, AssessmentTableData>();
-            Mapper.CreateMap<AssessmentTableData, AssessmentTableDataDTO>();
+            CreateMap<AssessmentTableDataDTO, AssessmentTableData>();
+            CreateMap<AssessmentTableData, AssessmentTableDataDTO>();
         }
     }
 
@@ -86,90 +90,90 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
     /// </summary>
     public class AssessmentTypeProfile : Profile
     {
-        protected override void Configure()
+        public AssessmentTypeProfile()
         {
-            Mapper.CreateMap<AssessmentTypeDTO, AssessmentType>();
+            CreateMap<AssessmentTypeDTO, AssessmentType>();
         }
     }
 
     public class AssessmentTypeAssetTypeAssignProfile : Profile
     {
-        protected override void Configure()
+        public AssessmentTypeAssetTypeAssignProfile()
         {
-            Mapper.CreateMap<AssessmentTypeAssetTypeAssignsDTO, AssessmentTypeAssetTypeAssign>();
-            Mapper.CreateMap<AssessmentTypeAssetTypeAssign, AssessmentTypeAssetTypeAssignsDTO>();
+            CreateMap<AssessmentTypeAssetTypeAssignsDTO, AssessmentTypeAssetTypeAssign>();
+            CreateMap<AssessmentTypeAssetTypeAssign, AssessmentTypeAssetTypeAssignsDTO>();
         }
     }
 
     public class AssetProfile : Profile
     {
-        protected override void Configure()
+        public AssetProfile()
         {
-            Mapper.CreateMap<AssetDTO, Asset>();
-            Mapper.CreateMap<Asset, AssetDTO>();
+            CreateMap<AssetDTO, Asset>();
+            CreateMap<Asset, AssetDTO>();
         }
     }
 
     public class AssetAssessmentAssignProfile : Profile
     {
-        protected override void Configure()
+        public AssetAssessmentAssignProfile()
         {
-            Mapper.CreateMap<AssetAssessmentAssignDTO, AssetAssessmentAssign>();
-            Mapper.CreateMap<AssetAssessmentAssign, AssetAssessmentAssignDTO>();
+            CreateMap<AssetAssessmentAssignDTO, AssetAssessmentAssign>();
+            CreateMap<AssetAssessmentAssign, AssetAssessmentAssignDTO>();
         }
     }
 
     public class AssetTypeProfile : Profile
     {
-        protected override void Configure()
+        public AssetTypeProfile()
         {
-            Mapper.CreateMap<AssetTypeDTO, AssetType>();
-            Mapper.CreateMap<AssetType, AssetTypeDTO>();
+            CreateMap<AssetTypeDTO, AssetType>();
+            CreateMap<AssetType, AssetTypeDTO>();
         }
     }
 
     public class AutoTextProfile : Profile
     {
-        protected override void Configure()
+        public AutoTextProfile()
         {
-            Mapper.CreateMap<AutoTextDTO, AutoText>();
-            Mapper.CreateMap<AutoText, AutoTextDTO>();
+            CreateMap<AutoTextDTO, AutoText>();
+            CreateMap<AutoText, AutoTextDTO>();
         }
     }
 
     public class CorrectiveProfile : Profile
     {
-        protected override void Configure()
+        public CorrectiveProfile()
         {
-            Mapper.CreateMap<CorrectiveTaskDTO, CorrectiveTask>();
-            Mapper.CreateMap<CorrectiveTask, CorrectiveTaskDTO>();
+            CreateMap<CorrectiveTaskDTO, CorrectiveTask>();
+            CreateMap<CorrectiveTask, CorrectiveTaskDTO>();
         }
     }
 
     public class DeviceProfile : Profile
     {
-        protected override void Configure()
+        public DeviceProfile()
         {
-            Mapper.CreateMap<Device, DeviceDTO>();
-            Mapper.CreateMap<DeviceDTO, Device>();
+            CreateMap<Device, DeviceDTO>();
+            CreateMap<DeviceDTO, Device>();
         }
     }
 
     public class DocumentProfile : Profile
     {
-        protected override void Configure()
+        public DocumentProfile()
         {
-            Mapper.CreateMap<DocumentDTO, Document>();
-            Mapper.CreateMap<Document, DocumentDTO>();
+            CreateMap<DocumentDTO, Document>();
+            CreateMap<Document, DocumentDTO>();
         }
     }
 
     public class FailureProfile : Profile
     {
-        protected override void Configure()
+        public FailureProfile()
         {
-            Mapper.CreateMap<FailureDTO, Failure>();
-            Mapper.CreateMap<Failure, FailureDTO>();
+            CreateMap<FailureDTO, Failure>();
+            CreateMap<Failure, FailureDTO>();
         }
     }
 
@@ -179,16 +183,16 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
     /// </summary>
     public class FailureTypeProfile : Profile
     {
-        protected override void Configure()
+        public FailureTypeProfile()
         {
-            Mapper.CreateMap<SkillTypeDTO, SkillType>();
-            Mapper.CreateMap<PriorityOffsetDTO, PriorityOffset>();
+            CreateMap<SkillTypeDTO, SkillType>();
+            CreateMap<PriorityOffsetDTO, PriorityOffset>();
             // The local Id comes from FailureTypeId on the DTO, because the names differ and
             // AutoMapper matches members by name.
-            Mapper.CreateMap<FailureTypeDTO, FailureType>()
+            CreateMap<FailureTypeDTO, FailureType>()
                 .ForMember(vm => vm.Id, m => m.MapFrom(dto => dto.FailureTypeId));
             // Same pattern as above: the local Id is taken from ActionTypeId.
-            Mapper.CreateMap<ActionTypeDTO, ActionType>()
+            CreateMap<ActionTypeDTO, ActionType>()
                 .ForMember(vm => vm.Id, m => m.MapFrom(dto => dto.ActionTypeId));
         }
     }
@@ -199,11 +203,11 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
     /// </summary>
     public class LocationProfile : Profile
     {
-        protected override void Configure()
+        public LocationProfile()
         {
-            Mapper.CreateMap<LocationDTO, Core.Models.Location>()
+            CreateMap<LocationDTO, Core.Models.Location>()
                 .ForMember(vm => vm.LastUpdatedById, m => m.MapFrom(dto => dto.LastUpdatedUserId));
-            Mapper.CreateMap<Core.Models.Location,LocationDTO>()
+            CreateMap<Core.Models.Location,LocationDTO>()
                 .ForMember(vm => vm.LastUpdatedUserId, m => m.MapFrom(dto => dto.LastUpdatedById));
         }
     }
@@ -214,11 +218,11 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
     /// </summary>
     public class UserProfile : Profile
     {
-        protected override void Configure()
+        public UserProfile()
         {
-            Mapper.CreateMap<UserDTO, Core.Models.User>();
-            Mapper.CreateMap<Core.Models.User, UserDTO>();
-            Mapper.CreateMap<Core.Models.User, UserListItemViewModel>();
+            CreateMap<UserDTO, Core.Models.User>();
+            CreateMap<Core.Models.User, UserDTO>();
+            CreateMap<Core.Models.User, UserListItemViewModel>();
         }
     }
 }

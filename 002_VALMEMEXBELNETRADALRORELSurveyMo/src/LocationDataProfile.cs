@@ -8,15 +8,15 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
 {
 	public class LocationDataProfile : Profile
 	{
-		protected override void Configure()
+		public LocationDataProfile()
 		{
 			// Each pair maps both ways, so a member added to one side needs a match on the other
 			// for both directions.
-			Mapper.CreateMap<LocationDataDTO, LocationData>().ReverseMap();
-			Mapper.CreateMap<LocationDataTypeResponseDTO, LocationDataTypeResponse>().ReverseMap();
-			Mapper.CreateMap<LocationDataTypeResponse, LocationDataTypeResponseViewModel>().ReverseMap();
+			CreateMap<LocationDataDTO, LocationData>().ReverseMap();
+			CreateMap<LocationDataTypeResponseDTO, LocationDataTypeResponse>().ReverseMap();
+			CreateMap<LocationDataTypeResponse, LocationDataTypeResponseViewModel>().ReverseMap();
 			// Maps whole response lists to view models and back in one call.
-			Mapper.CreateMap<IList<LocationDataTypeResponse>, IList<LocationDataTypeResponseViewModel>>().ReverseMap();
+			CreateMap<IList<LocationDataTypeResponse>, IList<LocationDataTypeResponseViewModel>>().ReverseMap();
 		}
 	}
 }

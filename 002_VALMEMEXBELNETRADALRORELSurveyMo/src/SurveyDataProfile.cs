@@ -8,15 +8,15 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
 {
 	public class SurveyDataProfile : Profile
 	{
-		protected override void Configure()
+		public SurveyDataProfile()
 		{
 			// ReverseMap gives both directions, so a member rename on either side changes both the
 			// download and the upload mapping.
-			Mapper.CreateMap<SurveyDataDTO, SurveyData>().ReverseMap();
-			Mapper.CreateMap<SurveyDataTypeResponseDTO, SurveyDataTypeResponse>().ReverseMap();
-			Mapper.CreateMap<SurveyDataTypeResponse, SurveyDataTypeResponseViewModel>().ReverseMap();
+			CreateMap<SurveyDataDTO, SurveyData>().ReverseMap();
+			CreateMap<SurveyDataTypeResponseDTO, SurveyDataTypeResponse>().ReverseMap();
+			CreateMap<SurveyDataTypeResponse, SurveyDataTypeResponseViewModel>().ReverseMap();
 			// The list map lets a whole response list be mapped to view models in one call.
-			Mapper.CreateMap<IList<SurveyDataTypeResponse>, IList<SurveyDataTypeResponseViewModel>>().ReverseMap();
+			CreateMap<IList<SurveyDataTypeResponse>, IList<SurveyDataTypeResponseViewModel>>().ReverseMap();
 		}
 	}
 }

@@ -10,10 +10,10 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
 	/// </summary>
 	public class SurveyGalleryDocumentAssignProfile : Profile
 	{
-		protected override void Configure()
+		public SurveyGalleryDocumentAssignProfile()
 		{
-		    Mapper.CreateMap<SurveyGalleryDocumentAssignDTO, SurveyGalleryDocumentAssign>();
-		    Mapper.CreateMap<SurveyGalleryDocumentAssign, SurveyGalleryDocumentAssignDTO>();
+		    CreateMap<SurveyGalleryDocumentAssignDTO, SurveyGalleryDocumentAssign>();
+		    CreateMap<SurveyGalleryDocumentAssign, SurveyGalleryDocumentAssignDTO>();
 		}
 	}
 }

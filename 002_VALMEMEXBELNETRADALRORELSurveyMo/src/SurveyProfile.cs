@@ -10,15 +10,15 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
 	/// </summary>
 	public class SurveyProfile : Profile
 	{
-		protected override void Configure()
+		public SurveyProfile()
 		{
 
-			Mapper.CreateMap<SurveyDTO, Survey>();
-			Mapper.CreateMap<Survey, SurveyDTO>();
+			CreateMap<SurveyDTO, Survey>();
+			CreateMap<Survey, SurveyDTO>();
 
 			// The site fields are read through Survey.Site, so a survey mapped to this view model
 			// needs its Site loaded.
-			Mapper.CreateMap<Survey, SurveyAndSiteViewModel>()
+			CreateMap<Survey, SurveyAndSiteViewModel>()
 				.ForMember(vm => vm.SiteName, s => s.MapFrom(survey => survey.Site.Name))
 				.ForMember(vm => vm.SiteLocked, s => s.MapFrom(survey => survey.Site.Locked))
 				.ForMember(vm => vm.SiteId, s => s.MapFrom(survey => survey.Site.LocationId));

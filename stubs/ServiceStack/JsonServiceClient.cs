@@ -12,7 +12,7 @@ using ServiceStack.ServiceHost;
 
 namespace ServiceStack.ServiceClient.Web
 {
-    public class JsonServiceClient
+    public class JsonServiceClient : ServiceClientBase
     {
         internal static readonly JsonSerializerOptions Options = new JsonSerializerOptions
         {
@@ -34,7 +34,7 @@ namespace ServiceStack.ServiceClient.Web
 
         public string BaseUri { get; private set; }
 
-        public TResponse Post<TResponse>(IReturn<TResponse> request)
+        public override TResponse Post<TResponse>(IReturn<TResponse> request)
         {
             return Send<TResponse>(request);
         }
@@ -43,7 +43,7 @@ namespace ServiceStack.ServiceClient.Web
         /// Sends on a worker thread; the reply goes to onSuccess, a failure to onError with the
         /// reply read from the error body when there is one.
         /// </summary>
-        public void PostAsync<TResponse>(IReturn<TResponse> request, Action<TResponse> onSuccess, Action<TResponse, Exception> onError)
+        public override void PostAsync<TResponse>(IReturn<TResponse> request, Action<TResponse> onSuccess, Action<TResponse, Exception> onError)
         {
             Task.Run(() =>
             {

@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace Android {
+namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core {
 	
 	
 	/// <summary>

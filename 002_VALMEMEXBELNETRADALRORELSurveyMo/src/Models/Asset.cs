@@ -90,10 +90,10 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models
         public List<Assessment> LoadAssessments()
         {
             var service = Mvx.Resolve<IAssessmentService>();
-            Assessments = service.GetAllAssessmentsForAssetAndRecordStates(this.Guid,
+            Assessments = service.GetAllAssessmentsForAssetAndRecordStates(this.Guid, new[] {
                                                                             RecordState.Clean,
                                                                             RecordState.Dirty,
-                                                                            RecordState.New);
+                                                                            RecordState.New });
 
             return Assessments;
         }

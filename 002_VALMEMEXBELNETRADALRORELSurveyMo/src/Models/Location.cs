@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Resx;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services;
 using Cirrious.MvvmCross.ViewModels;
-using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models.Raw;
 
 namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models
 {

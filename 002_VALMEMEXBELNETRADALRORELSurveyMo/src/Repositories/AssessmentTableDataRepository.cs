@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
-using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.DataProvider;
 
 namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
-using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.DataProvider;
 using SQLite;
 
 namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories

@@ -1,5 +1,4 @@
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
-using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.DTO.Models;
 using System.Collections.Generic;
 using System.Linq;
 

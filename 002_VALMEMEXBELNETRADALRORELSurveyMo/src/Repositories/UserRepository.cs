@@ -50,6 +50,12 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
             return _waterconnection.Connection.Table<User>().OrderBy(u => u.Name).ToList();
         }
 
+        public IList<User> GetAllByIDs(IEnumerable<int> ids)
+        {
+            string sqlStatement = string.Format("SELECT * FROM User WHERE Id IN ({0}) ORDER BY Name", string.Join(",", ids));
+            return _waterconnection.Connection.Query<User>(sqlStatement);
+        }
+
         public User GetOneByUserName(string username)
         {
             // The match is exact and returns the first row if several share a user name.

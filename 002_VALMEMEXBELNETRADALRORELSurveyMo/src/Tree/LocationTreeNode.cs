@@ -188,7 +188,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Tree
         /// </summary>
         /// <param name="visit"></param>
         /// <param name="visitMe"></param>
-        public Boolean Traverse(Visit visit, Boolean visitMe)
+        public Boolean Traverse(Visit visit, Boolean visitMe = true)
         {
             if (visitMe)
             {

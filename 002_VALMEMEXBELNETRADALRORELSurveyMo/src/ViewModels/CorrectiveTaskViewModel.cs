@@ -8,7 +8,6 @@ using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Helpers;
 using AutoMapper;
-using MobileEngine.Common;
 
 namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 {

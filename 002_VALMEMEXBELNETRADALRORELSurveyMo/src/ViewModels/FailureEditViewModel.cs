@@ -5,13 +5,11 @@ using System.Windows.Input;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using Cirrious.MvvmCross.ViewModels;
-using VALMEMEX.BELNETRA.DALROREL.DTO.SurveyMobile.Model;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Helpers;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Messages;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Resx;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services;
-using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Views;
 
 namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 {

@@ -8,7 +8,6 @@ using Cirrious.MvvmCross.Plugins.Messenger;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Messages;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services;
 using AutoMapper;
-using MobileEngine.Common;
 
 namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 {

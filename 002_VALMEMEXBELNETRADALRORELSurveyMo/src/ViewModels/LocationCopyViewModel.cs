@@ -4,13 +4,11 @@ using System.Windows.Input;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using Cirrious.MvvmCross.ViewModels;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Helpers;
-using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Logging;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Messages;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Resx;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Tree;
-using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Utilities;
 
 namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 {

@@ -1,4 +1,3 @@
-using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Enumeration;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services;
 using Cirrious.MvvmCross.ViewModels;

@@ -88,7 +88,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             _assessmentService.SaveMany(savedAssessments);
 
             // The gallery is keyed by the local guid with an empty survey result assessment guid.
-            ShowViewModel<AssessmentGalleryViewModel>(new { userId = App.CurrentUser.Id, assessmentGuid = _assessment._localGuid, surveyResultAssessmentGuid = Guid.Empty});
+            ShowViewModel<AssessmentGalleryViewModel>(new { userId = App.CurrentUser.Id, assessmentGuid = _assessment.Guid, surveyResultAssessmentGuid = Guid.Empty});
         }
 
     }

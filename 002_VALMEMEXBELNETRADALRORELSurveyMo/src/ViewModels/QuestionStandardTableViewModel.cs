@@ -80,7 +80,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 
         private void goToDetail(QuestionStandardTableViewModel vm)
         {
-            ShowViewModel<AssetTableViewModel>(new { userId = App.CurrentUser.Id, surveyId = _assessment.SurveyId, surveyVersionMappingId = _assessment.SurveyVersionMapping.Id, surveyResultId = _assessment.SurveyResult.Id, surveyResultAssessmentGuid = _assessment.SurveyResultAssessmentGuid, assessmentGuid = _assessment.Guid});
+            ShowViewModel<AssetTableViewModel>(new { userId = App.CurrentUser.Id, surveyId = _assessment.SurveyId, assessmentGuid = _assessment.Guid});
         }
     }
 }

@@ -88,7 +88,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         {
             // Navigation parameters are plain values; SurveyVersionMapping and SurveyResult must
             // be non-null here or this throws.
-            ShowViewModel<NonAssetTableViewModel>(new { userId = App.CurrentUser.Id, surveyId = _assessment.SurveyId, surveyVersionMappingId = _assessment.SurveyVersionMapping.Id, surveyResultId = _assessment.SurveyResult.Id, surveyResultAssessmentGuid = _assessment.SurveyResultAssessmentGuid, assessmentGuid = _assessment.Guid});
+            ShowViewModel<NonAssetTableViewModel>(new { userId = App.CurrentUser.Id, surveyId = _assessment.SurveyId, assessmentGuid = _assessment.Guid});
         }
     }
 }

@@ -89,7 +89,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         {
             // Opens the asset table for this question's own assessment even though the count spans
             // the whole survey.
-            ShowViewModel<AssetTableViewModel>(new { userId = App.CurrentUser.Id, surveyId = _assessment.SurveyId, surveyVersionMappingId = _assessment.SurveyVersionMapping.Id, surveyResultId = _assessment.SurveyResult.Id, surveyResultAssessmentGuid = _assessment.SurveyResultAssessmentGuid, assessmentGuid = _assessment.Guid });
+            ShowViewModel<AssetTableViewModel>(new { userId = App.CurrentUser.Id, surveyId = _assessment.SurveyId, assessmentGuid = _assessment.Guid });
         }
 
     }

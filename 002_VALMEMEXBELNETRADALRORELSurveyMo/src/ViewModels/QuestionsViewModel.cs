@@ -318,7 +318,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 
                 all = all.Where(x => x.LocationGuid == _headingLocationGuid).OrderBy(x => x.LocationName).ToList();
 
-                var heading = all.Where(x => x.Guid == _headingAssessmentGUID).FirstNonDefault();
+                var heading = all.Where(x => x.Guid == _headingAssessmentGUID).FirstOrDefault();
 
                 if (heading != null)
                 {

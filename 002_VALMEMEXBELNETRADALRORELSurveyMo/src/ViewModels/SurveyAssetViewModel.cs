@@ -1,5 +1,4 @@
 using CoreData = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
-using DTO = VALMEMEX.BELNETRA.DALROREL.DTO.Dtos;
 
 
 namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels

@@ -1,5 +1,4 @@
 using System;
-using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Enumeration;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services;
 using System.Collections.Generic;
@@ -46,6 +45,29 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 					this.ResponseSelected = response;
 					break;
 				}
+			}
+		}
+
+		/// <summary>
+		/// The yes/no answers; the same list as ResponseOptions.
+		/// </summary>
+		public List<QuestionResponseViewModel> Responses
+		{
+			get { return ResponseOptions; }
+			set { ResponseOptions = value; }
+		}
+
+		/// <summary>
+		/// The answer shown as picked. Setting it only selects; storing an answer goes through
+		/// Response, which writes Text and ValueId.
+		/// </summary>
+		public QuestionResponseViewModel ResponseSelected
+		{
+			get { return _response; }
+			set
+			{
+				_response = value;
+				RaisePropertyChanged(() => ResponseSelected);
 			}
 		}
 	}

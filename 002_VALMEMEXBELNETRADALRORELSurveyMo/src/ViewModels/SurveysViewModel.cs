@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services;
 using Cirrious.MvvmCross.ViewModels;
@@ -183,18 +182,18 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                 AsyncOperation async =
                 AsyncOperationManager.CreateOperation(null);
 
-                workerMethod.BeginInvoke(surveyID, completeCallback, async);
+                System.Threading.Tasks.Task.Factory.StartNew(state => workerMethod(surveyID), async).ContinueWith(task => completeCallback(task));
                 _deleteInProgress = true;
             }
         }
 
         private void DeleteSurveyCallBack(IAsyncResult ar)
         {
-            DeleteSurveyDelegate worker = (DeleteSurveyDelegate)((AsyncResult)ar).AsyncDelegate;
+            var worker = (System.Threading.Tasks.Task<int>)ar;
             AsyncOperation async = (AsyncOperation)ar.AsyncState;
             // EndInvoke rethrows any exception from the worker; the in-progress flag is then not
             // cleared and the completion event is not raised, so later deletes keep throwing.
-            worker.EndInvoke(ar);
+            worker.GetAwaiter().GetResult();
             lock (_sync)
             {
                 _deleteInProgress = false;
