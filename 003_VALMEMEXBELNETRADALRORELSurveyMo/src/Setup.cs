@@ -7,19 +7,18 @@ using Cirrious.CrossCore.Core;
 using Cirrious.CrossCore.IoC;
 using Cirrious.CrossCore.Platform;
 using Cirrious.MvvmCross.Binding.Bindings.Target.Construction;
-using Cirrious.MvvmCross.Binding.Droid.Binders;
 using Cirrious.MvvmCross.Droid.Platform;
 using Cirrious.MvvmCross.ViewModels;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories;
-using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ServiceHelpers;
 using ServiceStack.ServiceClient.Web;
 using Android.Graphics;
 using Cirrious.MvvmCross.Binding.Droid.Target;
 using Cirrious.MvvmCross.Binding;
 using System.IO;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
 
 namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid
 {

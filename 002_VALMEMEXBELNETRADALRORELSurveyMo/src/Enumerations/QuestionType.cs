@@ -25,6 +25,14 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
         RiskAssessment5x5 = 13,
         VerticalTableNonAsset = 14,
         YesNoSeeComments = 15,
-        YesNoNA2 = 16
+        YesNoNA2 = 16,
+
+        // The names the question screen uses for the same kinds.
+        YesNoNA = YesNANo,
+        GeneralInformation = GeneralAssessmentInformation,
+        StandardAssetTable = StandardTable,
+        StandardNonAssetTable = StandardTableNonAsset,
+        VerticalAssetTable = VerticalTable,
+        VerticalNonAssetTable = VerticalTableNonAsset
     }
 }

@@ -8,6 +8,10 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
         NoSync = 0,
         ManualSync = 1,
         AutomaticSync = 2,
-        ManualCheckIn = 3
+        ManualCheckIn = 3,
+
+        // The names the settings screen uses for the same values.
+        None = NoSync,
+        On_Demand = ManualSync
     }
 }

@@ -6,6 +6,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
     public enum ViewModelMode
     {
         Add,
-        Edit
+        Edit,
+
+        // The name the asset screen uses for Add.
+        @new = Add
     }
 }

@@ -13,6 +13,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
     using Cirrious.MvvmCross.Plugins.Messenger;
 
     using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
+    using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
     using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Messages;
     using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels;
 

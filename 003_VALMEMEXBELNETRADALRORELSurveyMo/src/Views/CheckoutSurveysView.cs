@@ -21,6 +21,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
 
     using VALMEMEX.BELNETRA.DALROREL.DTO;
     using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
+    using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
     using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Messages;
     using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels;
     using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Helpers;

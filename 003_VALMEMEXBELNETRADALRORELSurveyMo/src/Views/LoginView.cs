@@ -12,7 +12,6 @@ using Android.Content;
 using Cirrious.MvvmCross.Droid.Views;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Helpers;
-using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Extensions;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Messages;
 using Android.Content.PM;

@@ -12,7 +12,6 @@ using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views.Fragments;
 using Android.Preferences;
 using Android.Content;
-using ServiceStack.Logging;
 using Android.Views.InputMethods;
 using Android.Widget;
 using Android.Views;

@@ -9,12 +9,12 @@ namespace Cirrious.MvvmCross.ViewModels
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
-        protected void RaisePropertyChanged<T>(Expression<Func<T>> property)
+        public void RaisePropertyChanged<T>(Expression<Func<T>> property)
         {
             RaisePropertyChanged(PropertyName(property));
         }
 
-        protected void RaisePropertyChanged(string whichProperty)
+        public void RaisePropertyChanged(string whichProperty)
         {
             RaisePropertyChanged(new PropertyChangedEventArgs(whichProperty));
         }
