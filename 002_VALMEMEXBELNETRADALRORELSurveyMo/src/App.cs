@@ -130,6 +130,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
                 var userRepo = Mvx.Resolve<IUserRepository>();
                 var surveyDataRepo = Mvx.Resolve<ISurveyDataRepository>();
                 var surveyDataTypeRepo = Mvx.Resolve<ISurveyDataTypeResponseRepository>();
+                var locationDataTypeRepo = Mvx.Resolve<ILocationDataTypeResponseRepository>();
+                var autoTextRepo = Mvx.Resolve<IAutoTextRepository>();
 
 
                 actionTypeRepo.DeleteAll();
@@ -158,6 +160,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
                 userRepo.DeleteAll();
                 surveyDataRepo.DeleteAll();
                 surveyDataTypeRepo.DeleteAll();
+                locationDataTypeRepo.DeleteAll();
+                autoTextRepo.DeleteAll();
 
                 userRepo.AddUser(CurrentUser);
 

@@ -15,8 +15,6 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
 			CreateMap<LocationDataDTO, LocationData>().ReverseMap();
 			CreateMap<LocationDataTypeResponseDTO, LocationDataTypeResponse>().ReverseMap();
 			CreateMap<LocationDataTypeResponse, LocationDataTypeResponseViewModel>().ReverseMap();
-			// Maps whole response lists to view models and back in one call.
-			CreateMap<IList<LocationDataTypeResponse>, IList<LocationDataTypeResponseViewModel>>().ReverseMap();
 		}
 	}
 }

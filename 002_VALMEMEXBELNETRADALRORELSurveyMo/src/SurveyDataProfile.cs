@@ -15,8 +15,6 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
 			CreateMap<SurveyDataDTO, SurveyData>().ReverseMap();
 			CreateMap<SurveyDataTypeResponseDTO, SurveyDataTypeResponse>().ReverseMap();
 			CreateMap<SurveyDataTypeResponse, SurveyDataTypeResponseViewModel>().ReverseMap();
-			// The list map lets a whole response list be mapped to view models in one call.
-			CreateMap<IList<SurveyDataTypeResponse>, IList<SurveyDataTypeResponseViewModel>>().ReverseMap();
 		}
 	}
 }

@@ -104,7 +104,7 @@ namespace MobileNLWebService
                     var row = seed.SurveyData.FirstOrDefault(d => d.SurveyId == survey.Id && d.SurveyDataTypeId == type.Id);
                     if (row == null)
                     {
-                        row = new SurveyDataDTO { Guid = Guid.NewGuid(), SurveyId = survey.Id, SurveyDataTypeId = type.Id, LastUpdated = seed.SeedDate };
+                        row = new SurveyDataDTO { Guid = Guid.NewGuid(), SurveyId = survey.Id, SurveyDataTypeId = type.Id, Text = string.Empty, LastUpdated = seed.SeedDate };
                         seed.SurveyData.Add(row);
                     }
                     if (row.SurveyDataId == 0) row.SurveyDataId = seed.SurveyData.Max(d => d.SurveyDataId) + 1;

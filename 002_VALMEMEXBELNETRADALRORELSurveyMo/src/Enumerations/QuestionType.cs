@@ -4,8 +4,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
     /// Kind of question of an assessment type, stored as QuestionTypeId and sent by the service.
     /// Numbers from the repositories' SQL: 0 selects headings, 2 (sub-headings) needs no answer,
     /// 5 (general information) is left out of counts, 10 (observations) is answered by its
-    /// comments, 12 and 13 (risk assessments) keep bit flags in ResultCode, 8 and 14 (the
-    /// non-asset tables) have table columns, and 9 (vertical tables) show their parent's name.
+    /// comments, 12 and 13 (risk assessments) keep bit flags in ResultCode, 7, 8 and 14 (the
+    /// tables) have table columns, and 9 (vertical tables) show their parent's name.
     /// </summary>
     public enum QuestionType
     {

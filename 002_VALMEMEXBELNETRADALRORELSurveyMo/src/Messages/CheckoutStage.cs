@@ -3,8 +3,10 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Messages
     /// <summary>
     /// Stage reported by a SurveyCheckoutMessage. The survey service runs them in this order:
     /// assessment types, table types, asset types, failure types, download, save, lock, then
-    /// Completed (which the check-out screens call Complete). The numbered stages and the
-    /// building check-out stages are the ones the check-out screens show progress for.
+    /// Completed (which the check-out screens call Complete). The check-out screens show progress
+    /// under other names for the same stages: CheckoutSurveysView's numbered stages are the
+    /// fourteen stages before Completed in order; SelectBuildingView's names are the twelve the
+    /// building check-out runs (it skips the failure types).
     /// </summary>
     public enum CheckoutStage
     {
@@ -25,32 +27,32 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Messages
         Completed,
         Complete = Completed,
 
-        Stage_0,
-        Stage_10,
-        Stage_11,
-        Stage_12,
-        Stage_13,
-        Stage_14,
-        Stage_15,
-        Stage_20,
-        Stage_21,
-        Stage_25,
-        Stage_26,
-        Stage_27,
-        Stage_28,
-        Stage_29,
+        Stage_0 = UpdatingAssessmentTypesStarted,
+        Stage_10 = UpdatingAssessmentTypesCompleted,
+        Stage_11 = UpdatingTableTypesStarted,
+        Stage_12 = UpdatingTableTypesCompleted,
+        Stage_13 = UpdatingAssetTypesStarted,
+        Stage_14 = UpdatingAssetTypesCompleted,
+        Stage_15 = UpdatingFailureTypesStarted,
+        Stage_20 = UpdatingFailureTypesCompleted,
+        Stage_21 = DownLoadSurveyDataStarted,
+        Stage_25 = DownLoadSurveyDataCompleted,
+        Stage_26 = SavingSurveyDataStarted,
+        Stage_27 = SavingSurveyDataCompleted,
+        Stage_28 = LockingSurveyStarted,
+        Stage_29 = LockingSurveyCompleted,
 
-        Start,
-        SentinelReady,
-        SentinelComplete,
-        SyncStart,
-        SyncTablesComplete,
-        StartZip,
-        FinishZip,
-        FinishUpload,
-        FinishSentinelProcessing,
-        FinishZipPhotos,
-        FinishUploadPhotos,
-        SentinelReady2
+        Start = UpdatingAssessmentTypesStarted,
+        SentinelReady = UpdatingAssessmentTypesCompleted,
+        SentinelComplete = UpdatingTableTypesStarted,
+        SyncStart = UpdatingTableTypesCompleted,
+        SyncTablesComplete = UpdatingAssetTypesStarted,
+        StartZip = UpdatingAssetTypesCompleted,
+        FinishZip = DownLoadSurveyDataStarted,
+        FinishUpload = DownLoadSurveyDataCompleted,
+        FinishSentinelProcessing = SavingSurveyDataStarted,
+        FinishZipPhotos = SavingSurveyDataCompleted,
+        FinishUploadPhotos = LockingSurveyStarted,
+        SentinelReady2 = LockingSurveyCompleted
     }
 }

@@ -244,14 +244,15 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models
 
         /// <summary>
         /// Stamps the time and the current user, then inserts when the record state is Undefined
-        /// and updates otherwise. App.CurrentUser must be set before this is called.
+        /// or Draft (a location never stored) and updates otherwise. App.CurrentUser must be set
+        /// before this is called.
         /// </summary>
         public Location Save()
         {
             var svc = Mvx.Resolve<ILocationService>();
             LastUpdated = DateTime.Now;
             LastUpdatedById = App.CurrentUser.Id;
-            if (RecordState == RecordState.Undefined)
+            if (RecordState == RecordState.Undefined || RecordState == RecordState.Draft)
             {
                 //insert: generate a new guid
                 if (Guid == Guid.Empty)

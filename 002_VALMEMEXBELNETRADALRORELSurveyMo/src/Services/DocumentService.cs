@@ -140,7 +140,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
             // Every save stamps the time and the current user, for new and existing records alike.
             document.LastUpdated = DateTime.Now;
             document.LastUpdatedByUserId = App.CurrentUser.Id;
-            if (document.RecordState == RecordState.New)
+            if (document.RecordState == RecordState.None)
             {
                 // A new record keeps any Guid it already has and gets a fresh one only when empty,
                 // so a Guid set earlier stays stable.

@@ -59,14 +59,15 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
         }
 
         /// <summary>
-        /// Stamps time and user on every save, then inserts New records and updates all others.
+        /// Stamps time and user on every save, then inserts records never stored (Undefined) as New
+        /// and updates all others.
         /// </summary>
         public int SaveNewOrExisting(SurveyGalleryDocumentAssign assign)
         {
             assign.LastUpdated = DateTime.Now;
             assign.LastUpdatedByUserId = App.CurrentUser.Id;
 
-            if (assign.RecordState == RecordState.New)
+            if (assign.RecordState == RecordState.Undefined)
             {
                 // A Guid already set by the caller is kept, so links made before saving keep their
                 // identity.

@@ -737,8 +737,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
 
         public void RefreshAssessmentTables(IEnumerable<int> moduleIds)
         {
-            // Only assessment types with question type ids 8 or 14 have table columns requested.
-            var questionTypeIds = new[] { 8, 14 };
+            // Only assessment types with question type ids 7, 8 or 14 (the tables) have table columns requested.
+            var questionTypeIds = new[] { 7, 8, 14 };
 
             try
             {

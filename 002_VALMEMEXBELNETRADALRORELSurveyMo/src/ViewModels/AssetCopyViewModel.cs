@@ -11,8 +11,8 @@ using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services;
 namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 {
     /// <summary>
-    /// Lets the surveyor copy an asset into the current location under a new name, and reports the
-    /// request by a CopyAssetRequestMessage before closing.
+    /// Lets the surveyor copy an asset into its own room under a new name, and reports the request
+    /// by a CopyAssetRequestMessage before closing.
     /// </summary>
     public class AssetCopyViewModel : MvxViewModel
     {
@@ -88,7 +88,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         }
 
         /// <summary>
-        /// Loads the asset to copy; the copy goes into thisLocationGuid.
+        /// Loads the asset to copy; the copy goes into the asset's own room. thisLocationGuid is the
+        /// location the assets tab shows, which may be a floor, building or site above that room.
         /// </summary>
         public void Init(int userId, int surveyId, Guid thisLocationGuid, Guid assetGuid)
         {
@@ -97,8 +98,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             _userId = App.CurrentUser.Id;
 
             _surveyId = surveyId;
-            _locationGuid = thisLocationGuid;
             _asset = _assetService.GetOneByGuid(assetGuid);
+            _locationGuid = _asset.LocationGuid;
         }
 
         public IMvxMessenger Messenger

@@ -317,7 +317,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 			// SelectedAssetRow must be set by the view before the command runs, or this throws.
 			ShowViewModel<AssetAssessmentsViewModel>(new {
 				userId = _userId,
-				selectedAsset = SelectedAssetRow.AssetGuid,
+				assetGuid = SelectedAssetRow.AssetGuid,
 				surveyId = _surveyId,
 				assessmentGuid = SelectedAssetRow.AssessmentGuid //type assessment might be needed if we can enter into the screen without typeId
 			});

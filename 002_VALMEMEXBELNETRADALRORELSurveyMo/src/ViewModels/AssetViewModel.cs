@@ -422,7 +422,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                 { 
                     userId = _userId,
                     surveyId = _survey.Id,
-                    parent = parent, 
+                    parentLocationGuid = parent, 
                     locationType = locationType
                 });
         }

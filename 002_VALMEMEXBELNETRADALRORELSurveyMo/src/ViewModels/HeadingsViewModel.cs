@@ -215,7 +215,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             // handler unsubscribes before acting, so the screen's reply is handled once.
             _removeHeadingToken = _messenger.Subscribe<RemoveHeadingRequestMessage>(OnRemoveHeadingRequest);
 
-             ShowViewModel<RemoveHeadingViewModel>(new { userId = _userId, id = _survey.Id });
+             ShowViewModel<RemoveHeadingViewModel>(new { userId = _userId, surveyId = _survey.Id });
         }
 
         void OnRemoveHeadingRequest(RemoveHeadingRequestMessage message)
@@ -245,7 +245,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         {
             _addHeadingToken = _messenger.Subscribe<AddHeadingRequestMessage>(OnAddHeadingRequest);
 
-            ShowViewModel<AddHeadingViewModel>(new { userId = _userId, id = _survey.Id });
+            ShowViewModel<AddHeadingViewModel>(new { userId = _userId, surveyId = _survey.Id });
         }
 
         void OnAddHeadingRequest(AddHeadingRequestMessage message)
@@ -269,7 +269,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             {
                 // The command is built once and cached. AssessmentGuid.Value throws if the clicked
                 // heading has no assessment guid.
-                _headingClickedCommand = _headingClickedCommand ?? new MvxCommand<HeadingViewModel>(vm => this.ShowViewModel<QuestionsViewModel>( new { userId = _userId, id = Survey.Id, headerId = vm.AssessmentGuid.Value, headerLocationId = vm.HeadingLocationGuid}));
+                _headingClickedCommand = _headingClickedCommand ?? new MvxCommand<HeadingViewModel>(vm => this.ShowViewModel<QuestionsViewModel>( new { userId = _userId, surveyId = Survey.Id, headingAssessmentGuid = vm.AssessmentGuid.Value, headingLocationGuid = vm.HeadingLocationGuid}));
                 return _headingClickedCommand; 
             }
         }

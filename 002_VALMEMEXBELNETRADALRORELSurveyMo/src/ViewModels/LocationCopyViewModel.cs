@@ -307,7 +307,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         private void SelectLocation(Guid parent, LocationType locationType)
         {
             _locationSelectedToken = _messenger.SubscribeOnMainThread<LocationSelectedMessage>(OnLocationSelected);
-            ShowViewModel<LocationListViewModel>(new{ userId = _userId, surveyId = _survey.Id, parentGuid = parent, locationType = locationType }); 
+            ShowViewModel<LocationListViewModel>(new{ userId = _userId, surveyId = _survey.Id, parentLocationGuid = parent, locationType = locationType }); 
         }
         private void OnLocationSelected(LocationSelectedMessage message)
         {

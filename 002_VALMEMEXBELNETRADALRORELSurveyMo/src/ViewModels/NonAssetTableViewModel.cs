@@ -240,7 +240,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             // Rows without a known location are ignored on click.
             if (SelectedRow.CanEdit)
             {
-                ShowViewModel<NonAssetEditViewModel>(new { userId = _userId, surveyId = _surveyId, assessmentGuid = SelectedRow.AssessmentGuid, selectedRow = SelectedRow.Row });
+                ShowViewModel<NonAssetEditViewModel>(new { userId = _userId, surveyId = _surveyId, assessmentGuid = SelectedRow.AssessmentGuid, rowNo = SelectedRow.Row });
 
                 // Subscriptions are made after navigating so the list refreshes when the edit
                 // screen saves or changes counts. Each click replaces the stored token, and only
@@ -257,7 +257,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                 // The new row is created in storage before the edit screen opens, so the editor
                 // receives a real row number.
                 int newRow = _assessmentService.AddNonAssetTableRow(_surveyId, _question.AssessmentType);
-                ShowViewModel<NonAssetEditViewModel>(new { userId = _userId, surveyId = _surveyId, assessmentGuid = _assessmentGuid, selectedRow = newRow });
+                ShowViewModel<NonAssetEditViewModel>(new { userId = _userId, surveyId = _surveyId, assessmentGuid = _assessmentGuid, rowNo = newRow });
 
                 // Refresh runs before publishing so this list already contains the new row when
                 // others react to the count change.
@@ -271,7 +271,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             {
                 // Vertical-table rows are added by another screen; this list refreshes when that
                 // screen reports a count change.
-                ShowViewModel<AddPlantFixtureViewModel>(new { userId = _userId, surveyId = _surveyId, parentQuestionGuid = _assessmentGuid });
+                ShowViewModel<AddPlantFixtureViewModel>(new { userId = _userId, surveyId = _surveyId, assessmentGuid = _assessmentGuid });
 
                 _assessmentCountChangedToken = _messenger.Subscribe<AssessmentCountChangedMessage>(this.OnAssessmentCountChanged);
             }
@@ -329,7 +329,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         public List<String> Data { get; set; }
         /// <summary>
         /// Row number for standard tables, or instance number for vertical tables; passed to the
-        /// edit screen as selectedRow.
+        /// edit screen as rowNo.
         /// </summary>
         public int Row { get; set; }
         /// <summary>

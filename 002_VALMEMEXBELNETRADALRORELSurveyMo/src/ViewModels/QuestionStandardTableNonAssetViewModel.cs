@@ -86,7 +86,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             {
                 userId = App.CurrentUser.Id,
                 surveyId = this.Assessment.SurveyId,
-                sectionGuid = this.AssessmentGuid.Value
+                assessmentGuid = this.AssessmentGuid.Value
             });
         }
     }

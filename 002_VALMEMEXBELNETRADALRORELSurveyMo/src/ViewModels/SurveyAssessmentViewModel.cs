@@ -653,7 +653,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 
             m_savedAssetToken = _messenger.SubscribeOnMainThread<SaveAssetRequestMessage>(OnAssetSaveRequest);
 
-            ShowViewModel<AssetViewModel>(new { userId = m_userId, surveyId = Survey.Id, thisLocationGuid = CurrentLocationGuid, assetGuid = Guid.Empty });
+            ShowViewModel<AssetViewModel>(new { userId = m_userId, surveyId = Survey.Id, currentLocationGuid = CurrentLocationGuid, assetGuid = Guid.Empty });
         }
 
         public void GoToEditAssetScreen(Guid assetGuid)
@@ -700,14 +700,14 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         {
             m_savedLocationToken = _messenger.SubscribeOnMainThread<SaveLocationRequestMessage>(OnLocationSaveRequest);
 
-            ShowViewModel<LocationViewModel>(new { userId = m_userId, parentLocationGuid = CurrentLocation.Guid, thisLocationGuid = Guid.Empty });
+            ShowViewModel<LocationViewModel>(new { userId = m_userId, parentGuid = CurrentLocation.Guid, locationGuid = Guid.Empty });
         }
 
         public void GoToEditLocationScreen(Location location)
         {
             m_savedLocationToken = _messenger.SubscribeOnMainThread<SaveLocationRequestMessage>(OnLocationSaveRequest);
 
-            ShowViewModel<LocationViewModel>(new { userId = m_userId, parentLocationGuid = location.ParentGuid, thisLocationGuid = location.Guid });
+            ShowViewModel<LocationViewModel>(new { userId = m_userId, parentGuid = location.ParentGuid, locationGuid = location.Guid });
         }
 
         /// <summary>

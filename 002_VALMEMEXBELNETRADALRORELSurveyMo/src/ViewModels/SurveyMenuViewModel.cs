@@ -214,7 +214,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 
 		public void GoToEditSurvey()
 		{
-			ShowViewModel<SurveyEditViewModel>(new { userId = _userId, surveyId = this.SurveyId });
+			ShowViewModel<SurveyEditViewModel>(new { userId = _userId, editSurveyID = this.SurveyId });
 		}
 
 		public void GoToEditLocationData()

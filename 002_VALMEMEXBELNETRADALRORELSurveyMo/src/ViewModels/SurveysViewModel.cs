@@ -58,7 +58,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                 }
                 // Navigation runs on every set, even when the same survey is chosen again, so
                 // re-selecting reopens its menu.
-                ShowViewModel<SurveyMenuViewModel>(new { userId = _userId, id = _selectedSurvey.Id });
+                ShowViewModel<SurveyMenuViewModel>(new { userId = _userId, surveyId = _selectedSurvey.Id });
             }
         }
         public bool NoSurveys

@@ -94,11 +94,11 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
         {
             LoginViewModel.OnDeviceCheck -= DeviceCheckedHandler;
            
-            // Leaving the screen aborts a login still running on its thread. Its result message
-            // may then never arrive.
+            // Leaving the screen interrupts a login still waiting on its thread (.NET has no
+            // Thread.Abort). Its result message may then never arrive.
             if (_loginThread != null && _loginThread.IsAlive)
             {
-                _loginThread.Abort();
+                _loginThread.Interrupt();
             }
             // The dialog is dismissed so the window does not leak while paused. OnLogin and
             // OnDeviceRegistered call Hide on this field and assume it is not null.

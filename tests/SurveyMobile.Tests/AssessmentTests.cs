@@ -1,0 +1,393 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Android.App;
+using Android.Preferences;
+using Cirrious.CrossCore;
+using Cirrious.MvvmCross.Plugins.Messenger;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Resx;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views;
+using Xunit;
+using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
+
+namespace SurveyMobile.Tests
+{
+    /// <summary>Job 12: locations and assets of a survey, the questions of a heading, asset assessments, tables.</summary>
+    public class AssessmentTests
+    {
+        [Fact]
+        public void QuestionsOfAHeadingAreAnsweredSavedResetAndFollowed()
+        {
+            using (var app = AppSession.Start(true, "--seed", Seed()))
+            {
+                app.LogIn();
+                app.CheckOut(1);
+                var view = SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: false);
+                var questions = (QuestionsViewModel)view.ViewModel;
+                Assert.Equal("NW001-01 - Riverside Campus - Fire Safety", view.Title);
+                Assert.Equal(new[] { "SubHeading", "YesNo", "TextBox", "Observations", "RiskAssessment3x3", "StandardTable", "StandardTableNonAsset", "VerticalTableNonAsset", "RiskAssessment5x5", "YesNoNA2" },
+                    questions.Questions.Select(q => q.GetType().Name.Replace("Question", "").Replace("ViewModel", "")));
+
+                // One answer of each kind, as their bound controls would set them.
+                var doors = questions.Questions.OfType<QuestionYesNoViewModel>().Single();
+                doors.Response = doors.ResponseOptions.Single(r => r.Name == AppResources.Answer_Yes);
+                questions.Questions.OfType<QuestionTextBoxViewModel>().Single().ResultText = "4";
+                questions.Questions.OfType<QuestionObservationsViewModel>().Single().Comments = "Exit sign missing";
+                var risk = questions.Questions.OfType<QuestionRiskAssessment3x3ViewModel>().Single();
+                risk.SeverityResponse = risk.SeverityResponseOptions.Single(r => r.Name == AppResources.Medium);
+                risk.LikelihoodResponse = risk.LikelihoodResponseOptions.Single(r => r.Name == AppResources.High);
+                var risk5 = questions.Questions.OfType<QuestionRiskAssessment5x5ViewModel>().Single();
+                risk5.SeverityResponse = risk5.SeverityResponseOptions.Single(r => r.Name == AppResources.Serious);
+                risk5.LikelihoodResponse = risk5.LikelihoodResponseOptions.Single(r => r.Name == AppResources.Medium);
+                var signs = questions.Questions.OfType<QuestionYesNoNA2ViewModel>().Single();
+                Assert.Equal("2. Signs in place?", signs.QuestionLabelWithNumber);
+                signs.Response = signs.ResponseOptions.Single(r => r.Name == AppResources.Answer_NA);
+                Assert.Equal(("High", "High"), (risk.RiskRating, risk5.RiskRating));
+
+                questions.SaveCommand.Execute(null);
+                Assert.True(app.Host.WaitFor(() => ActivityHost.LastToast == "Saved."));
+                var stored = Mvx.Resolve<IAssessmentRepository>();
+                Assert.Equal(new[]
+                    {
+                        "Means of escape Clean -2  ", "Are fire doors in good order? Dirty 0 No Plant room door damaged.", "Number of exits Dirty 0 4 ",
+                        "Observations Dirty -2  Exit sign missing", "Risk rating Dirty 36 High ", "Extinguishers Clean -2  ", "Alarm panels Clean -2  ",
+                        "Emergency lighting Clean -2  ", "Fire risk Dirty 96 High ", "Signs in place? Dirty -1  "
+                    },
+                    questions.Questions.Select(q => (q.QuestionLabel, a: stored.GetByGuid(q.Assessment.Guid))).Select(x => $"{x.QuestionLabel} {x.a.RecordState} {x.a.ResultCode} {x.a.ResultText} {x.a.Comments}"));
+
+                // Reset asks first, then puts back what was saved.
+                var exits = questions.Questions.OfType<QuestionTextBoxViewModel>().Single();
+                exits.ResultText = "9";
+                questions.ResetCommand.Execute(null);
+                app.Alert().PressPositive();
+                Assert.Equal(("4", false), (exits.ResultText, questions.Questions.Any(q => q.Modified)));
+
+                // Save and next opens the next heading of the location.
+                questions.SaveNextCommand.Execute(null);
+                app.Host.WaitFor(() => app.Current is QuestionsView next && next != view);
+                var security = (QuestionsViewModel)app.Screen<QuestionsView>().ViewModel;
+                Assert.Equal("NW001-01 - Riverside Campus - Security", security.Title);
+                Assert.False(security.SaveNextEnabled);
+                Assert.IsType<QuestionYesNoNAViewModel>(security.Questions.Single());
+            }
+        }
+
+        [Fact]
+        public void AutoSaveStoresEachAnswerAndResetWritesNothing()
+        {
+            using (var app = AppSession.Start())
+            {
+                app.LogIn();
+                app.CheckOut(1);
+                var questions = (QuestionsViewModel)SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: true).ViewModel;
+                Assert.False(questions.ShowButtons);
+                var exits = questions.Questions.OfType<QuestionTextBoxViewModel>().Single();
+                exits.ResultText = "5";
+                var stored = Mvx.Resolve<IAssessmentRepository>();
+                Assert.Equal(("5", RecordState.Dirty), (stored.GetByGuid(exits.Assessment.Guid).ResultText, stored.GetByGuid(exits.Assessment.Guid).RecordState));
+
+                questions.AutoSave = false;
+                questions.SaveCommand.Execute(null);
+                Assert.True(app.Host.WaitFor(() => ActivityHost.LastToast == "No changes made."));
+                var doors = questions.Questions.OfType<QuestionYesNoViewModel>().Single();
+                doors.Response = doors.ResponseOptions.Single(r => r.Name == AppResources.Answer_Yes);
+                questions.ResetCommand.Execute(null);
+                app.Alert().PressPositive();
+                Assert.Equal(1, doors.Response.Score);
+                Assert.Equal((1, RecordState.Clean), (stored.GetByGuid(doors.Assessment.Guid).ResultCode, stored.GetByGuid(doors.Assessment.Guid).RecordState));
+
+                // Leaving with an unsaved answer warns first.
+                doors.Response = doors.ResponseOptions.Single(r => r.Name == AppResources.Answer_Yes);
+                ActivityHost.PressBack();
+                app.Alert().PressPositive();
+                app.Screen<SurveyMenuView>();
+                Assert.Equal(1, stored.GetByGuid(doors.Assessment.Guid).ResultCode);
+            }
+        }
+
+        [Fact]
+        public void RiskRatingsFollowSeverityAndLikelihood()
+        {
+            var messenger = new MvxMessengerHub();
+            var type = new AssessmentType { Name = "Risk" };
+            var levels3 = new[] { 1, 4, 16 };
+            var likely3 = new[] { 2, 8, 32 };
+            var names3 = new[] { "Negligible", "Low", "Medium", "High", AppResources.VeryHigh };
+            for (var s = 0; s < 3; s++)
+            {
+                for (var l = 0; l < 3; l++)
+                {
+                    var risk = new QuestionRiskAssessment3x3ViewModel(new Assessment { ResultCode = -2, AssessmentType = type }, messenger);
+                    Assert.Equal("Unanswered", risk.RiskRating);
+                    risk.SeverityResponse = risk.SeverityResponseOptions.Single(r => r.Score == levels3[s]);
+                    Assert.Equal("Unanswered", risk.RiskRating);
+                    risk.LikelihoodResponse = risk.LikelihoodResponseOptions.Single(r => r.Score == likely3[l]);
+                    Assert.Equal((levels3[s] + likely3[l], names3[s + l], true), (risk.ResultCode, risk.RiskRating, risk.Modified));
+                    Assert.Equal((255, 2, 8, 255), (risk.RiskRatingColor.R, risk.RiskRatingColor.G, risk.RiskRatingColor.B, risk.RiskRatingColor.A));
+                    Assert.DoesNotContain(risk.SeverityResponseOptions, r => r.Score == 0);
+
+                    // Stored, the code gives back the same choices and rating.
+                    var again = new QuestionRiskAssessment3x3ViewModel(new Assessment { ResultCode = risk.ResultCode, AssessmentType = type }, messenger);
+                    Assert.Equal((levels3[s], likely3[l], names3[s + l]), (again.SeverityResponse.Score, again.LikelihoodResponse.Score, again.RiskRating));
+                }
+            }
+
+            // 5x5: the band of severity times likelihood (1 to 25).
+            var levels5 = new[] { 1, 4, 16, 64, 256 };
+            var likely5 = new[] { 2, 8, 32, 128, 512 };
+            for (var s = 1; s <= 5; s++)
+            {
+                for (var l = 1; l <= 5; l++)
+                {
+                    var product = s * l;
+                    var band = product < 4 ? "Low" : product < 10 ? "Medium" : product < 16 ? "High" : AppResources.VeryHigh;
+                    var risk = new QuestionRiskAssessment5x5ViewModel(new Assessment { ResultCode = levels5[s - 1] + likely5[l - 1], AssessmentType = type }, messenger);
+                    Assert.Equal((levels5[s - 1], likely5[l - 1], band, false), (risk.SeverityResponse.Score, risk.LikelihoodResponse.Score, risk.RiskRating, risk.Modified));
+                }
+            }
+        }
+
+        [Fact]
+        public void LocationsAndAssetsAreWalkedByListBreadcrumbAndBack()
+        {
+            using (var app = AppSession.Start())
+            {
+                app.LogIn();
+                app.CheckOut(1);
+                var view = SurveyScreens.OpenLocations(app);
+                var survey = (SurveyAssessmentViewModel)view.ViewModel;
+                Assert.Equal("NW001-01: Riverside Campus", view.Title);
+                Assert.Equal(new[] { "Main Building", "Annexe" }, survey.Locations.Select(l => l.Name));
+                SurveyScreens.Walk(survey, "Main Building", "Ground Floor");
+                Assert.Equal(("Riverside Campus", "Main Building", "Ground Floor", ""), (survey.Breadcrumb1, survey.Breadcrumb2, survey.Breadcrumb3, survey.Breadcrumb4));
+                Assert.Equal(new[] { "Reception", "Plant Room" }, survey.Locations.Select(l => l.Name));
+                // A floor lists the assets of its rooms, named by their path below it.
+                Assert.Equal(new[] { "Plant Room/EXT-001" }, survey.Assets.Select(a => a.AssetLocationAndIdentifier));
+                Assert.Equal("Add Room", ActivityHost.GetOptionsMenu().FindItem(Resource.Id.menu_assessment_add_asset).Title);
+
+                survey.BreadCrumbClicked2.Execute(null);
+                Assert.Equal(("Main Building", ""), (survey.CurrentLocation.Name, survey.Breadcrumb3));
+                Assert.Equal(new[] { "Ground Floor/Plant Room/EXT-001" }, survey.Assets.Select(a => a.AssetLocationAndIdentifier));
+                survey.BreadCrumbClicked4.Execute(null);
+                Assert.Equal("Main Building", survey.CurrentLocation.Name);
+
+                // Back from the assets tab shows the locations again and goes one level up; at the
+                // site it leaves the screen.
+                view.ActionBar.GetTabAt(1).Select();
+                ActivityHost.PressBack();
+                Assert.Equal((0, "Riverside Campus"), (view.ActionBar.SelectedTab.Position, survey.CurrentLocation.Name));
+                SurveyScreens.Walk(survey, "Annexe", "Ground Floor", "Store");
+                Assert.Empty(survey.Assets);
+                survey.BreadCrumbClicked1.Execute(null);
+                ActivityHost.PressBack();
+                app.Screen<SurveyMenuView>();
+            }
+        }
+
+        [Fact]
+        public void AssetAssessmentsArePagedSavedResetAndDeleted()
+        {
+            using (var app = AppSession.Start(true, "--seed", Seed()))
+            {
+                app.LogIn();
+                app.CheckOut(1);
+                var locations = SurveyScreens.OpenLocations(app, "Main Building", "Ground Floor", "Plant Room");
+                var survey = (SurveyAssessmentViewModel)locations.ViewModel;
+                locations.ActionBar.GetTabAt(1).Select();
+                survey.AssetClicked.Execute(survey.Assets.Single());
+                var view = app.Screen<AssetAssessmentsView>();
+                var asset = (AssetAssessmentsViewModel)view.ViewModel;
+                var pager = SurveyScreens.BindPager(view, asset);
+                Assert.Equal(("Plant Room: EXT-001", "Extinguishers"), (view.Title, view.ActionBar.GetTabAt(0).Text));
+                Assert.Equal(new[] { "Last serviced=2024-01-10" }, asset.CurrentAssessment.Questions.Select(q => q.QuestionText + "=" + q.Value));
+
+                // Another assessment type of the asset gets its own page, shown at once.
+                ActivityHost.SelectMenuItem(Resource.Id.Assesments);
+                var types = app.Alert();
+                Assert.Equal(new[] { "Extinguisher checks" }, types.Items);
+                types.ChooseItem("Extinguisher checks");
+                Assert.Equal((2, 1, 1), (view.ActionBar.TabCount, view.ActionBar.SelectedTab.Position, pager.CurrentItem));
+                var checks = asset.CurrentAssessment;
+                Assert.Equal(new[] { "Pressure" }, checks.Questions.Select(q => q.QuestionText));
+                checks.Questions[0].Value = "OK";
+                checks.SaveCommand.Execute(null);
+                Assert.True(app.Host.WaitFor(() => ActivityHost.LastToast == "Assessment saved."));
+                var stored = Mvx.Resolve<IAssessmentRepository>();
+                var pressure = stored.GetByGuid(checks.VerticalTableAnswers.Single(a => a.AssessmentTypeId == 114).Guid);
+                Assert.Equal(("OK", RecordState.New), (pressure.ResultText, pressure.RecordState));
+
+                // Paging back to the table row and saving a cell makes it dirty.
+                view.ActionBar.GetTabAt(0).Select();
+                var row = asset.CurrentAssessment;
+                Assert.Equal("EXT-001: Extinguishers", row.Name);
+                row.Questions[0].Value = "2025-02-01";
+                row.SaveCommand.Execute(null);
+                var cell = Mvx.Resolve<IAssessmentTableDataRepository>().GetAllForAsset(asset.Asset.Guid).Single(d => d.ColumnHeaderId == 8);
+                Assert.Equal(("2025-02-01", RecordState.Dirty), (cell.Data, cell.RecordState));
+
+                // Reset clears the page after asking; leaving with it unsaved asks to abandon.
+                row.ResetCommand.Execute(null);
+                app.Alert().PressPositive();
+                Assert.Equal(("", true), (row.Questions[0].Value, row.HasBeenModified));
+
+                // Only an assessment added on the tablet can be deleted: the one on the page shown.
+                ActivityHost.SelectMenuItem(Resource.Id.DeleteAssessment);
+                app.Alert().PressPositive();
+                Assert.Equal(view.GetString(Resource.String.cant_delete_assessment), app.Alert().Message);
+                app.Alert().PressPositive();
+                view.ActionBar.GetTabAt(1).Select();
+                ActivityHost.SelectMenuItem(Resource.Id.DeleteAssessment);
+                app.Alert().PressPositive();
+                Assert.Equal(new[] { "Extinguishers" }, Enumerable.Range(0, view.ActionBar.TabCount).Select(i => view.ActionBar.GetTabAt(i).Text));
+                // The only checks table of the survey keeps its rows, emptied; the asset's link goes.
+                pressure = stored.GetByGuid(pressure.Guid);
+                Assert.Equal(("", -2), (pressure.ResultText, pressure.ResultCode));
+                Assert.Empty(Mvx.Resolve<IAssetAssessmentAssignRepository>().GetAll().Where(l => l.AssessmentGuid == checks.Assessment.Guid));
+
+                ActivityHost.PressBack();
+                app.Alert().PressButton(view.GetString(Resource.String.abandon_and_leave));
+                app.Screen<SurveyAssessmentView>();
+            }
+        }
+
+        [Fact]
+        public void TablesListTheirRowsAndRowsAreEditedAndAdded()
+        {
+            using (var app = AppSession.Start())
+            {
+                app.LogIn();
+                app.CheckOut(1);
+                var questions = (QuestionsViewModel)SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: false).ViewModel;
+
+                // The asset table lists each asset's row; a row opens the asset's assessments.
+                var extinguishers = questions.Questions.OfType<QuestionStandardTableViewModel>().Single();
+                Assert.Equal(AppResources.OneAssetAdded, extinguishers.RowMessage);
+                extinguishers.GoToDetail.Execute(extinguishers);
+                var assets = (AssetTableViewModel)app.Screen<AssetTableView>().ViewModel;
+                Assert.Equal(new[] { "Main Building, Ground Floor, Plant Room, EXT-001: Last serviced: 2024-01-10" }, assets.AssetRows.Select(r => r.DisplayName + ": " + r.DataString));
+                assets.SelectedAssetRow = assets.AssetRows[0];
+                assets.AssetClickedCommand.Execute(null);
+                Assert.Equal("EXT-001: Extinguishers", ((AssetAssessmentsViewModel)app.Screen<AssetAssessmentsView>().ViewModel).CurrentAssessment.Name);
+                ActivityHost.PressBack();
+                ActivityHost.PressBack();
+
+                // The alarm panel table: a row edited, a row added.
+                app.Screen<QuestionsView>();
+                var panels = questions.Questions.OfType<QuestionStandardTableNonAssetViewModel>().Single();
+                panels.GoToDetail.Execute(panels);
+                var table = (NonAssetTableViewModel)app.Screen<NonAssetTableView>().ViewModel;
+                Assert.Equal(new[] { "Panel: Panel A, Zones: 8" }, table.Rows.Select(r => r.DataString));
+                table.SelectedRow = table.Rows[0];
+                table.RowClickedCommand.Execute(null);
+                var edit = (NonAssetEditViewModel)app.Screen<NonAssetEditView>().ViewModel;
+                Assert.Equal(new[] { "Panel=Panel A", "Zones=8" }, edit.Questions.Select(q => q.QuestionText + "=" + q.Value));
+                edit.Questions[1].Value = "12";
+                edit.SaveCommand.Execute(null);
+                Assert.True(app.Host.WaitFor(() => ActivityHost.LastToast == "Record saved."));
+                ActivityHost.PressBack();
+                app.Screen<NonAssetTableView>();
+                ActivityHost.SelectMenuItem(Resource.Id.AddRow);
+                edit = (NonAssetEditViewModel)app.Screen<NonAssetEditView>().ViewModel;
+                Assert.All(edit.Questions, q => Assert.Equal("", q.Value));
+                edit.Questions[0].Value = "Panel B";
+                edit.SaveCommand.Execute(null);
+                ActivityHost.PressBack();
+                app.Screen<NonAssetTableView>();
+                Assert.Equal(new[] { "Panel: Panel A, Zones: 12", "Panel: Panel B, Zones: ?" }, table.Rows.Select(r => r.DataString));
+                var cells = Mvx.Resolve<IAssessmentTableDataRepository>().GetAllForAssessment(panels.Assessment.Guid);
+                Assert.Equal(new[] { "1 Panel A Dirty", "1 12 Dirty", "2 Panel B New", "2  New" }, cells.OrderBy(c => c.RowNo).ThenBy(c => c.ColumnNo).Select(c => $"{c.RowNo} {c.Data} {c.RecordState}"));
+                ActivityHost.PressBack();
+                app.Screen<QuestionsView>();
+                Assert.Equal(string.Format(AppResources.MultipleRowsAdded, 2), panels.RowMessage);
+            }
+        }
+
+        /// <summary>
+        /// The service's seed plus, under Fire Safety, a 5x5 risk and a yes/yes with
+        /// recommendations/no/NA question, a second heading (Security) at the site, and a vertical
+        /// table of extinguisher checks offered for fire extinguishers.
+        /// </summary>
+        internal static string Seed()
+        {
+            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+            void Add(string list, string json) => seed[list].AsArray().Add(JsonNode.Parse(json.Replace('\'', '"')));
+            Add("AssessmentTypes", "{'Id':111,'ModuleId':1,'ParentId':100,'Name':'Fire risk','Order':9,'QuestionTypeId':13,'IsActive':true}");
+            Add("AssessmentTypes", "{'Id':112,'ModuleId':1,'ParentId':100,'Name':'Signs in place?','Order':10,'QuestionTypeId':16,'IsActive':true}");
+            Add("AssessmentTypes", "{'Id':150,'ModuleId':1,'Name':'Security','Order':2,'IsActive':true}");
+            Add("AssessmentTypes", "{'Id':151,'ModuleId':1,'ParentId':150,'Name':'Doors locked?','Order':1,'QuestionTypeId':4,'IsActive':true}");
+            Add("AssessmentTypes", "{'Id':160,'ModuleId':1,'Name':'Extinguisher checks','Order':3,'IsActive':true}");
+            Add("AssessmentTypes", "{'Id':113,'ModuleId':1,'ParentId':160,'Name':'Checks','Order':1,'QuestionTypeId':9,'IsActive':true}");
+            Add("AssessmentTypes", "{'Id':114,'ModuleId':1,'ParentId':113,'Name':'Pressure','Order':1,'QuestionTypeId':6,'IsActive':true}");
+            Add("AssetTypeAssigns", "{'Id':3,'AssessmentTypeId':113,'AssetTypeId':1}");
+            foreach (var type in new[] { 111, 112, 150, 151 })
+            {
+                Add("Assessments", $"{{'Guid':'20000000-0000-4000-8000-000000000{type}','AssessmentId':{type},'AssessmentTypeId':{type},'LocationGuid':'10000000-0000-4000-8000-000000000001','SurveyId':1,'ResultCode':-2,'Instance':1}}");
+            }
+            var path = Path.Combine(Path.GetTempPath(), "surveymobile-seed-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(path, seed.ToJsonString());
+            return path;
+        }
+    }
+
+    /// <summary>The way to the survey screens of checked-out survey 1, as a user goes.</summary>
+    internal static class SurveyScreens
+    {
+        public static SurveyMenuView OpenSurvey(AppSession app, int surveyId = 1)
+        {
+            var surveys = (SurveysViewModel)app.Screen<SurveysView>().ViewModel;
+            surveys.SelectedSurvey = surveys.Surveys.Single(s => s.Id == surveyId);
+            return app.Screen<SurveyMenuView>();
+        }
+
+        /// <summary>Survey menu, locations (the site), then down the named locations.</summary>
+        public static SurveyAssessmentView OpenLocations(AppSession app, params string[] path)
+        {
+            ((SurveyMenuViewModel)OpenSurvey(app).ViewModel).EditLocationsCommand.Execute(null);
+            var view = app.Screen<SurveyAssessmentView>();
+            Walk((SurveyAssessmentViewModel)view.ViewModel, path);
+            return view;
+        }
+
+        /// <summary>Picks each named child location in turn, as a tap on its row does.</summary>
+        public static void Walk(SurveyAssessmentViewModel survey, params string[] path)
+        {
+            foreach (var name in path)
+            {
+                survey.SelectedLocation = survey.Locations.Single(l => l.Name == name);
+                survey.LocationSelectedCommand.Execute(null);
+            }
+        }
+
+        /// <summary>Survey menu, headings, the named heading; auto save as set in the settings.</summary>
+        public static QuestionsView OpenHeading(AppSession app, string heading, bool autoSave)
+        {
+            var menu = OpenSurvey(app);
+            PreferenceManager.GetDefaultSharedPreferences(menu).Edit().PutBoolean("autosave", autoSave).Commit();
+            ((SurveyMenuViewModel)menu.ViewModel).EditHeadingsCommand.Execute(null);
+            var headings = (HeadingsViewModel)app.Screen<HeadingsView>().ViewModel;
+            headings.HeadingClicked.Execute(headings.Headings.Single(h => h.ToString().StartsWith(heading + " ")));
+            return app.Screen<QuestionsView>();
+        }
+
+        /// <summary>Does what the layout's pager binding does: pages of the assessments, the page shown reported back.</summary>
+        public static BindableViewPager BindPager(AssetAssessmentsView view, AssetAssessmentsViewModel viewModel)
+        {
+            var pager = view.FindViewById<BindableViewPager>(Resource.Id.pager);
+            pager.ItemsSource = viewModel.Assessments;
+            pager.ItemPageChanged = viewModel.ItemPageChangedCommand;
+            viewModel.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(viewModel.Assessments))
+                {
+                    pager.ItemsSource = viewModel.Assessments;
+                }
+            };
+            return pager;
+        }
+    }
+}

@@ -1,0 +1,198 @@
+using System;
+using System.Linq;
+using Android.App;
+using Cirrious.CrossCore;
+using Cirrious.MvvmCross.Binding.Droid.Views;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Resx;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views;
+using Xunit;
+using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
+
+namespace SurveyMobile.Tests
+{
+    /// <summary>Job 11: the assets of a location, asset add, edit and copy, plant and fixtures.</summary>
+    public class AssetTests
+    {
+        private static readonly Guid PlantRoom = new Guid("10000000-0000-4000-8000-000000000005");
+
+        [Fact]
+        public void AssetsOfARoomAreAddedEditedAndCopied()
+        {
+            using (var app = AppSession.Start())
+            {
+                app.LogIn();
+                app.CheckOut(1);
+                var view = SurveyScreens.OpenLocations(app, "Main Building", "Ground Floor", "Plant Room");
+                var survey = (SurveyAssessmentViewModel)view.ViewModel;
+                view.ActionBar.GetTabAt(1).Select();
+                Assert.Equal(new[] { "EXT-001 Fire extinguisher" }, survey.Assets.Select(a => a.AssetLocationAndIdentifier + " " + a.AssetType));
+
+                // Add: the room shown is preselected; the type comes from the asset type screen.
+                ActivityHost.SelectMenuItem(Resource.Id.menu_assessment_add_new_toilet);
+                var asset = (AssetViewModel)app.Screen<AssetView>().ViewModel;
+                Assert.Equal("Main Building/Ground Floor/Plant Room", $"{asset.BuildingLocation}/{asset.FloorLocation}/{asset.RoomLocation}");
+                PickType(app, asset, "Fire blanket");
+                asset.AssetName = "BLK-001 ";
+                asset.SaveCommand.Execute(null);
+                app.Screen<SurveyAssessmentView>();
+                var assets = Mvx.Resolve<IAssetRepository>();
+                var added = assets.GetAll().Single(a => a.AssetIdentifier == "BLK-001");
+                Assert.Equal((RecordState.New, PlantRoom, 2), (added.RecordState, added.LocationGuid, added.AssetTypeId));
+
+                // Edit through the list's context menu.
+                var list = view.FindViewById<MvxListView>(Resource.Id.SurveyAssets);
+                var first = survey.Assets.FindIndex(a => a.Asset.AssetIdentifier == "EXT-001");
+                ActivityHost.OpenContextMenu(list, first);
+                ActivityHost.SelectContextMenuItem(Resource.Id.survey_assessment_asset_context_menu_edit);
+                asset = (AssetViewModel)app.Screen<AssetView>().ViewModel;
+                Assert.Equal((ViewModelMode.Edit, "EXT-001", "Fire extinguisher"), (asset.ViewMode, asset.AssetName, asset.AssetTypeName));
+                asset.AssetName = "EXT-001A";
+                asset.SaveCommand.Execute(null);
+                app.Screen<SurveyAssessmentView>();
+                Assert.Equal(RecordState.Dirty, assets.GetAll().Single(a => a.AssetIdentifier == "EXT-001A").RecordState);
+
+                // Copy from the site's list: the copy goes beside the original, with its table row.
+                survey.BreadCrumbClicked1.Execute(null);
+                Assert.Equal("Main Building/Ground Floor/Plant Room/EXT-001A", survey.Assets.Select(a => a.AssetLocationAndIdentifier).First(n => n.EndsWith("EXT-001A")));
+                ActivityHost.OpenContextMenu(list, survey.Assets.FindIndex(a => a.Asset.AssetIdentifier == "EXT-001A"));
+                ActivityHost.SelectContextMenuItem(Resource.Id.survey_assessment_asset_context_menu_copy);
+                var copy = (AssetCopyViewModel)app.Screen<AssetCopyView>().ViewModel;
+                copy.NewAssetName = "EXT-002";
+                copy.SaveCommand.Execute(null);
+                app.Screen<SurveyAssessmentView>();
+                var copied = assets.GetAll().Single(a => a.AssetIdentifier == "EXT-002");
+                Assert.Equal((RecordState.New, PlantRoom, 1), (copied.RecordState, copied.LocationGuid, copied.AssetTypeId));
+                Assert.Contains(survey.Assets, a => a.AssetLocationAndIdentifier == "Main Building/Ground Floor/Plant Room/EXT-002" && a.AssessmentCount == survey.Assets.First(o => o.Asset.AssetIdentifier == "EXT-001A").AssessmentCount);
+                Assert.Equal(RecordState.New, Mvx.Resolve<IAssetAssessmentAssignRepository>().GetAll().Single(l => l.AssetGuid == copied.Guid).RecordState);
+            }
+        }
+
+        [Fact]
+        public void AnAssetNeedsARoomATypeAndAFreeName()
+        {
+            using (var app = AppSession.Start())
+            {
+                app.LogIn();
+                app.CheckOut(1);
+                var view = SurveyScreens.OpenLocations(app);
+                ActivityHost.SelectMenuItem(Resource.Id.menu_assessment_add_new_toilet);
+                var asset = (AssetViewModel)app.Screen<AssetView>().ViewModel;
+                Assert.Equal(new[] { AppResources.EnterName, AppResources.PleaseSelectAssetType, AppResources.PleaseSelectRoom }.OrderBy(e => e), asset.Errors.Values.OrderBy(e => e));
+                Assert.False(asset.AssetTypeEnabled);
+                asset.SaveCommand.Execute(null);
+                Assert.IsType<AssetView>(app.Current);
+
+                // Building, floor and room are picked in turn from the location lists.
+                PickLocation(app, asset.SelectBuildingCommand, "Annexe");
+                PickLocation(app, asset.SelectFloorCommand, "Ground Floor");
+                PickLocation(app, asset.SelectRoomCommand, "Store");
+                Assert.True(asset.AssetTypeEnabled);
+                PickType(app, asset, "Fire extinguisher");
+                Assert.Equal(new[] { AppResources.EnterName }, asset.Errors.Values);
+                PickLocation(app, asset.SelectBuildingCommand, "Main Building");
+                Assert.Equal((AppResources.Select, AppResources.Select, false), (asset.FloorLocation, asset.RoomLocation, asset.RoomSelected));
+                PickLocation(app, asset.SelectFloorCommand, "Ground Floor");
+                PickLocation(app, asset.SelectRoomCommand, "Plant Room");
+
+                // A name already used in the room (case and spaces aside) is refused.
+                asset.AssetName = " ext-001";
+                Assert.Equal(new[] { AppResources.AssetNameAlreadyExists }, asset.Errors.Values);
+                asset.SaveCommand.Execute(null);
+                Assert.IsType<AssetView>(app.Current);
+                asset.AssetName = "EXT-009";
+                Assert.True(asset.DataValid);
+                asset.SaveCommand.Execute(null);
+                app.Screen<SurveyAssessmentView>();
+                Assert.Equal(PlantRoom, Mvx.Resolve<IAssetRepository>().GetAll().Single(a => a.AssetIdentifier == "EXT-009").LocationGuid);
+
+                // The copy screen refuses an empty name and one in use in the room.
+                var survey = (SurveyAssessmentViewModel)view.ViewModel;
+                view.ActionBar.GetTabAt(1).Select();
+                ActivityHost.OpenContextMenu(view.FindViewById<MvxListView>(Resource.Id.SurveyAssets), 0);
+                ActivityHost.SelectContextMenuItem(Resource.Id.survey_assessment_asset_context_menu_copy);
+                var copy = (AssetCopyViewModel)app.Screen<AssetCopyView>().ViewModel;
+                copy.NewAssetName = " ";
+                Assert.Equal(new[] { AppResources.EnterName }, copy.Errors.Values);
+                copy.NewAssetName = "Ext-009 ";
+                copy.SaveCommand.Execute(null);
+                Assert.Equal(new[] { AppResources.AssetNameAlreadyExists }, copy.Errors.Values);
+                Assert.IsType<AssetCopyView>(app.Current);
+                copy.CancelCommand.Execute(null);
+                app.Screen<SurveyAssessmentView>();
+                Assert.Equal(2, survey.Assets.Count);
+            }
+        }
+
+        [Fact]
+        public void PlantAndFixturesAreAddedToAnEmergencyLightingTable()
+        {
+            using (var app = AppSession.Start())
+            {
+                app.LogIn();
+                app.CheckOut(1);
+                var questions = (QuestionsViewModel)SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: false).ViewModel;
+                var lighting = questions.Questions.OfType<QuestionVerticalTableNonAssetViewModel>().Single();
+                lighting.GoToDetail.Execute(lighting);
+                var table = (NonAssetTableViewModel)app.Screen<NonAssetTableView>().ViewModel;
+                Assert.Empty(table.Rows);
+
+                ActivityHost.SelectMenuItem(Resource.Id.AddRow);
+                var plant = (AddPlantFixtureViewModel)app.Screen<AddPlantFixtureView>().ViewModel;
+                Assert.True(plant.AddIsChecked);
+                plant.SaveCommand.Execute(null);
+                Assert.Equal(new[] { AppResources.EnterNamePlantFixture }, plant.Errors.Values);
+                plant.NewPlant = "Exit sign 1";
+                plant.SaveCommand.Execute(null);
+                app.Screen<NonAssetTableView>();
+                Assert.Equal(new[] { "Exit sign 1" }, table.Rows.Select(r => r.LocationName));
+
+                // The plant goes under the site's "Emergency lights" location, both new; the
+                // table's first instance is taken for it.
+                var locations = Mvx.Resolve<ILocationRepository>().GetAll().ToList();
+                var item = locations.Single(l => l.Name == "Exit sign 1");
+                var group = locations.Single(l => l.Guid == item.ParentGuid);
+                Assert.Equal(("Emergency lights", LocationType.PlantOrEquipmentOrFixtures, RecordState.New, RecordState.New), (group.Name, item.LocationType, group.RecordState, item.RecordState));
+                var instance = Mvx.Resolve<IAssessmentRepository>().GetByGuid(lighting.Assessment.Guid);
+                Assert.Equal((item.Guid, "Exit sign 1", RecordState.Dirty), (instance.LocationGuid, instance.ResultText, instance.RecordState));
+
+                // Next time the existing items are offered; a new one must have another name.
+                ActivityHost.SelectMenuItem(Resource.Id.AddRow);
+                plant = (AddPlantFixtureViewModel)app.Screen<AddPlantFixtureView>().ViewModel;
+                Assert.Equal((false, "Exit sign 1"), (plant.AddIsChecked, plant.PlantLocations.Single().Name));
+                plant.SaveCommand.Execute(null);
+                Assert.Contains(string.Format(AppResources.PleaseSelectFromList, "Emergency lights"), plant.Errors.Values);
+                plant.AddCommand.Execute(null);
+                plant.NewPlant = "EXIT SIGN 1";
+                plant.SaveCommand.Execute(null);
+                Assert.Equal(new[] { AppResources.NameAlreadyExists }, plant.Errors.Values);
+                plant.NewPlant = "Exit sign 2";
+                plant.SaveCommand.Execute(null);
+                app.Screen<NonAssetTableView>();
+                Assert.Equal(new[] { "Exit sign 1", "Exit sign 2" }, table.Rows.Select(r => r.LocationName));
+                Assert.Equal(RecordState.New, Mvx.Resolve<IAssessmentRepository>().GetByGuid(table.Rows[1].AssessmentGuid).RecordState);
+            }
+        }
+
+        private static void PickType(AppSession app, AssetViewModel asset, string name)
+        {
+            asset.SelectAssetTypeCommand.Execute(null);
+            var types = (AssetTypeViewModel)app.Screen<AssetTypeView>().ViewModel;
+            types.SelectedAssetType = types.AssetTypes.Single(t => t.Name == name);
+            types.AssetTypeSelectedCommand.Execute(null);
+            app.Screen<AssetView>();
+            Assert.Equal(name, asset.AssetTypeName);
+        }
+
+        private static void PickLocation(AppSession app, System.Windows.Input.ICommand select, string name)
+        {
+            select.Execute(null);
+            var locations = (LocationListViewModel)app.Screen<LocationListView>().ViewModel;
+            locations.SelectedLocation = locations.Locations.Single(l => l.Name == name);
+            locations.LocationSelectedCommand.Execute(null);
+            app.Screen<AssetView>();
+        }
+    }
+}

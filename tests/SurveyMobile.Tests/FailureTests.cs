@@ -1,0 +1,180 @@
+using System;
+using System.Linq;
+using Android.App;
+using Cirrious.CrossCore;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views;
+using Xunit;
+using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
+
+namespace SurveyMobile.Tests
+{
+    /// <summary>
+    /// Jobs 13 and 14: failures (non-compliances) raised from a question, their preset type, edit,
+    /// save and delete; corrective tasks added to a failure.
+    /// </summary>
+    public class FailureTests
+    {
+        /// <summary>Seed survey 1: the Fire Safety heading and its yes/no question answered "No", with one failure.</summary>
+        internal static readonly Guid Heading = new Guid("20000000-0000-4000-8000-000000000100");
+        internal static readonly Guid FireDoors = new Guid("20000000-0000-4000-8000-000000000102");
+        internal static readonly Guid SeedFailure = new Guid("60000000-0000-4000-8000-000000000001");
+
+        /// <summary>Logs in, checks out survey 1, opens it, its headings and the Fire Safety questions; gives the fire-door question.</summary>
+        internal static QuestionYesNoViewModel OpenFireDoorQuestion(AppSession app)
+        {
+            app.LogIn();
+            app.CheckOut(1);
+            var surveys = (SurveysViewModel)app.Screen<SurveysView>().ViewModel;
+            surveys.SelectedSurvey = surveys.Surveys.First(s => s.Id == 1);
+            ((SurveyMenuViewModel)app.Screen<SurveyMenuView>().ViewModel).EditHeadingsCommand.Execute(null);
+            var headings = (HeadingsViewModel)app.Screen<HeadingsView>().ViewModel;
+            headings.HeadingClicked.Execute(headings.Headings.First(h => h.AssessmentGuid == Heading));
+            var questions = (QuestionsViewModel)app.Screen<QuestionsView>().ViewModel;
+            return questions.Questions.OfType<QuestionYesNoViewModel>().Single(q => q.AssessmentGuid == FireDoors);
+        }
+
+        /// <summary>From the question: its failure list (the row click binding is done by hand).</summary>
+        internal static FailureListViewModel OpenFailures(AppSession app, QuestionYesNoViewModel question)
+        {
+            question.GoToFailures.Execute(question);
+            return (FailureListViewModel)app.Screen<FailureListView>().ViewModel;
+        }
+
+        internal static FailureEditViewModel OpenFailure(AppSession app, FailureListViewModel list, Guid failure)
+        {
+            list.SelectedRow = list.Rows.First(r => r.FailureGuid == failure);
+            list.RowClickedCommand.Execute(null);
+            return (FailureEditViewModel)app.Screen<FailureEditView>().ViewModel;
+        }
+
+        [Fact]
+        public void FailureRaisedFromAQuestionTakesAPresetAndIsSavedAndCounted()
+        {
+            using (var app = AppSession.Start())
+            {
+                var question = OpenFireDoorQuestion(app);
+                Assert.Equal("1", question.FailureCount);
+                var list = OpenFailures(app, question);
+                Assert.Single(list.Rows);
+
+                ActivityHost.SelectMenuItem(Resource.Id.menu_add);
+                var edit = (FailureEditViewModel)app.Screen<FailureEditView>().ViewModel;
+                // The default preset of the "No" answer fills the new failure.
+                Assert.True(edit.PresetsAvailable);
+                Assert.Equal("Fire door is damaged", edit.Failure.Description);
+                Assert.Equal("Repair door", edit.TaskTitle);
+
+                edit.SelectFailureCommand.Execute(null);
+                var select = (SelectFailureTypeViewModel)app.Screen<SelectFailureTypeView>().ViewModel;
+                Assert.Equal(new[] { "Door damaged", "Door wedged open" }, select.FailureTypes.Select(t => t.Name));
+                select.SelectedFailureType = select.FailureTypes[1];
+                select.FailureTypeSelectedCommand.Execute(null);
+                app.Screen<FailureEditView>();
+                Assert.Equal("Remove the wedge; fit a hold-open device", edit.Failure.Recommendation);
+                Assert.Equal("FD-2", edit.Failure.Reference);
+                Assert.Equal("Fit hold-open device", edit.TaskTitle);
+
+                edit.Failure.Description = "Kitchen door wedged open";
+                edit.SelectedPriority = edit.Priorities.First(p => p.Severity == 2);
+                edit.SaveCommand.Execute(null);
+
+                app.Screen<FailureListView>();
+                Assert.Equal("Non-compliance saved.", ActivityHost.LastToast);
+                Assert.Contains("Kitchen door wedged open", list.Rows.Select(r => r.DisplayName));
+                Assert.Equal("2", question.FailureCount);
+                var saved = Mvx.Resolve<IFailureService>().GetAllByAssessmentGuid(FireDoors).Single(f => f.Guid != SeedFailure);
+                Assert.Equal(RecordState.New, saved.RecordState);
+                Assert.Equal(2, saved.Priority);
+                Assert.Equal(30, saved.OffsetDays);
+                // The preset's action type becomes the failure's first corrective task.
+                var task = Mvx.Resolve<IFailureService>().GetCorrectivesForFailure(saved.Guid).Single();
+                Assert.True(task.First);
+                Assert.Equal(2, task.SkillTypeId);
+            }
+        }
+
+        [Fact]
+        public void AnIncompleteFailureIsNotSaved()
+        {
+            using (var app = AppSession.Start())
+            {
+                var list = OpenFailures(app, OpenFireDoorQuestion(app));
+                ActivityHost.SelectMenuItem(Resource.Id.menu_add);
+                var edit = (FailureEditViewModel)app.Screen<FailureEditView>().ViewModel;
+                edit.Failure.Description = string.Empty;
+                edit.TaskTitle = string.Empty;
+                edit.SaveCommand.Execute(null);
+
+                Assert.Equal(new[] { "Hazard", "TaskTitle" }, edit.Errors.Keys.OrderBy(k => k));
+                app.Screen<FailureEditView>();
+                Assert.Single(Mvx.Resolve<IFailureService>().GetAllByAssessmentGuid(FireDoors));
+            }
+        }
+
+        [Fact]
+        public void EditedAndDeletedFailuresKeepWhatTheCheckInNeeds()
+        {
+            using (var app = AppSession.Start())
+            {
+                var question = OpenFireDoorQuestion(app);
+                var list = OpenFailures(app, question);
+                var edit = OpenFailure(app, list, SeedFailure);
+                edit.Failure.Recommendation = "Replace the door leaf";
+                edit.TaskTitle = "Replace door";
+                edit.SaveCommand.Execute(null);
+                app.Screen<FailureListView>();
+
+                // A checked-out failure becomes Dirty and its task takes the new title.
+                var failures = Mvx.Resolve<IFailureService>();
+                Assert.Equal(RecordState.Dirty, failures.GetByGuid(SeedFailure).RecordState);
+                var task = failures.GetCorrectivesForFailure(SeedFailure).Single();
+                Assert.Equal("Replace door", task.Name);
+                Assert.Equal(RecordState.Dirty, task.RecordState);
+
+                // Deleting it keeps the row, marked Deleted, so the check-in can remove it at the service.
+                OpenFailure(app, list, SeedFailure);
+                ActivityHost.SelectMenuItem(Resource.Id.menu_delete);
+                app.Alert().PressPositive();
+                app.Screen<FailureListView>();
+                Assert.Empty(list.Rows);
+                Assert.Equal("0", question.FailureCount);
+                Assert.Equal(RecordState.Deleted, failures.GetByGuid(SeedFailure).RecordState);
+            }
+        }
+
+        [Fact]
+        public void CorrectiveTaskAddedToAFailureIsSavedAndListed()
+        {
+            using (var app = AppSession.Start())
+            {
+                var list = OpenFailures(app, OpenFireDoorQuestion(app));
+                var failure = OpenFailure(app, list, SeedFailure);
+                Assert.Single(failure.CorrectiveTasks);
+
+                ActivityHost.SelectMenuItem(Resource.Id.menu_addtask);
+                var taskView = app.Screen<CorrectiveTaskView>();
+                var task = (CorrectiveTaskViewModel)taskView.ViewModel;
+                task.Task.Name = "Fit door closer";
+                task.Task.Description = "Overhead self-closing device";
+                task.SelectedSkill = task.SkillTypes.First(s => s.Name == "Carpenter");
+                task.Task.OffsetDays = 30;
+                task.SaveCommand.Execute(null);
+                Assert.Equal("Record saved.", ActivityHost.LastToast);
+                Assert.True(task.DeleteAvailable);
+
+                ActivityHost.PressBack();
+                var failureView = app.Screen<FailureEditView>();
+                Assert.Equal(new[] { "Fit door closer", "Repair door" }, failure.CorrectiveTasks.Select(t => t.Name).OrderBy(n => n));
+                Assert.Equal(2, failureView.FragmentManager.Fragments.Count);
+                var stored = Mvx.Resolve<ICorrectiveTaskService>().GetAllBySurveyId(1).Single(t => t.Name == "Fit door closer");
+                Assert.Equal(RecordState.New, stored.RecordState);
+                Assert.Equal(1, stored.SkillTypeId);
+                Assert.Equal(30, stored.OffsetDays);
+                Assert.Equal(SeedFailure, stored.FailureGuid);
+            }
+        }
+    }
+}
