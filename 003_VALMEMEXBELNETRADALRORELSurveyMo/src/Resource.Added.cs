@@ -133,6 +133,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid
         {
             public const int AddArea_MoveSpaceFragment = 2131296348; // 0x7f09005c
             public const int AddHeadingView = 2131296349; // 0x7f09005d
+            public const int EditPhotoView = 2131296404; // 0x7f090094
             public const int AddLocationsModal = 2131296350; // 0x7f09005e
             public const int AddPlantFixtureView = 2131296351; // 0x7f09005f
             public const int AssessmentGalleryView = 2131296352; // 0x7f090060

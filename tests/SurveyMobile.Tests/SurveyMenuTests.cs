@@ -68,6 +68,9 @@ namespace SurveyMobile.Tests
                 Assert.Equal(1, checkIn.SurveyId);
                 Back();
 
+                Assert.IsType<EditPhotoViewModel>(Open<EditPhotoView>(menu.EditPhotoCommand).ViewModel);
+                Back();
+
                 // Back on the menu goes to the surveys list.
                 ActivityHost.PressBack();
                 app.Screen<SurveysView>();
