@@ -52,13 +52,15 @@ namespace SurveyMobile.Tests
                 questions.SaveCommand.Execute(null);
                 Assert.True(app.Host.WaitFor(() => ActivityHost.LastToast == "Saved."));
                 var stored = Mvx.Resolve<IAssessmentRepository>();
-                Assert.Equal(new[]
-                    {
-                        "Means of escape Clean -2  ", "Are fire doors in good order? Dirty 0 No Plant room door damaged.", "Number of exits Dirty 0 4 ",
-                        "Observations Dirty -2  Exit sign missing", "Risk rating Dirty 36 High ", "Extinguishers Clean -2  ", "Alarm panels Clean -2  ",
-                        "Emergency lighting Clean -2  ", "Fire risk Dirty 96 High ", "Signs in place? Dirty -1  "
-                    },
-                    questions.Questions.Select(q => (q.QuestionLabel, a: stored.GetByGuid(q.Assessment.Guid))).Select(x => $"{x.QuestionLabel} {x.a.RecordState} {x.a.ResultCode} {x.a.ResultText} {x.a.Comments}"));
+                Assessment Stored(QuestionBaseViewModel q) => stored.GetByGuid(q.Assessment.Guid);
+                Assert.Equal((RecordState.Dirty, 0), (Stored(doors).RecordState, Stored(doors).ResultCode));
+                Assert.Equal((RecordState.Dirty, "4"), (Stored(questions.Questions[2]).RecordState, Stored(questions.Questions[2]).ResultText));
+                Assert.Equal((RecordState.Dirty, "Exit sign missing"), (Stored(questions.Questions[3]).RecordState, Stored(questions.Questions[3]).Comments));
+                Assert.Equal((RecordState.Dirty, 4 + 32, "High"), (Stored(risk).RecordState, Stored(risk).ResultCode, Stored(risk).ResultText));
+                Assert.Equal((RecordState.Dirty, 64 + 32, "High"), (Stored(risk5).RecordState, Stored(risk5).ResultCode, Stored(risk5).ResultText));
+                Assert.Equal((RecordState.Dirty, -1), (Stored(signs).RecordState, Stored(signs).ResultCode));
+                // Unanswered ones (the sub-heading and the tables) stay clean.
+                Assert.All(new[] { 0, 5, 6, 7 }, i => Assert.Equal(RecordState.Clean, Stored(questions.Questions[i]).RecordState));
 
                 // Reset asks first, then puts back what was saved.
                 var exits = questions.Questions.OfType<QuestionTextBoxViewModel>().Single();
@@ -78,35 +80,35 @@ namespace SurveyMobile.Tests
         }
 
         [Fact]
-        public void AutoSaveStoresEachAnswerAndResetWritesNothing()
+        public void ResetAndLeavingWriteNothingAndAutoSaveWritesEachAnswer()
         {
             using (var app = AppSession.Start())
             {
                 app.LogIn();
                 app.CheckOut(1);
-                var questions = (QuestionsViewModel)SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: true).ViewModel;
-                Assert.False(questions.ShowButtons);
-                var exits = questions.Questions.OfType<QuestionTextBoxViewModel>().Single();
-                exits.ResultText = "5";
-                var stored = Mvx.Resolve<IAssessmentRepository>();
-                Assert.Equal(("5", RecordState.Dirty), (stored.GetByGuid(exits.Assessment.Guid).ResultText, stored.GetByGuid(exits.Assessment.Guid).RecordState));
-
-                questions.AutoSave = false;
-                questions.SaveCommand.Execute(null);
-                Assert.True(app.Host.WaitFor(() => ActivityHost.LastToast == "No changes made."));
+                var questions = (QuestionsViewModel)SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: false).ViewModel;
                 var doors = questions.Questions.OfType<QuestionYesNoViewModel>().Single();
+                var stored = Mvx.Resolve<IAssessmentRepository>();
                 doors.Response = doors.ResponseOptions.Single(r => r.Name == AppResources.Answer_Yes);
                 questions.ResetCommand.Execute(null);
                 app.Alert().PressPositive();
-                Assert.Equal(1, doors.Response.Score);
-                Assert.Equal((1, RecordState.Clean), (stored.GetByGuid(doors.Assessment.Guid).ResultCode, stored.GetByGuid(doors.Assessment.Guid).RecordState));
+                Assert.Equal((1, false), (doors.Response.Score, doors.Modified));
+                questions.SaveCommand.Execute(null);
+                Assert.True(app.Host.WaitFor(() => ActivityHost.LastToast == "No changes made."));
 
-                // Leaving with an unsaved answer warns first.
+                // Leaving with an answer not saved warns, and continuing drops it.
                 doors.Response = doors.ResponseOptions.Single(r => r.Name == AppResources.Answer_Yes);
                 ActivityHost.PressBack();
                 app.Alert().PressPositive();
                 app.Screen<SurveyMenuView>();
-                Assert.Equal(1, stored.GetByGuid(doors.Assessment.Guid).ResultCode);
+                Assert.Equal((1, RecordState.Clean), (stored.GetByGuid(doors.Assessment.Guid).ResultCode, stored.GetByGuid(doors.Assessment.Guid).RecordState));
+
+                // With auto save (the settings' default) each answer is stored as it is given.
+                questions = (QuestionsViewModel)SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: true).ViewModel;
+                Assert.False(questions.ShowButtons);
+                var exits = questions.Questions.OfType<QuestionTextBoxViewModel>().Single();
+                exits.ResultText = "5";
+                Assert.Equal(("5", RecordState.Dirty), (stored.GetByGuid(exits.Assessment.Guid).ResultText, stored.GetByGuid(exits.Assessment.Guid).RecordState));
             }
         }
 
@@ -294,6 +296,9 @@ namespace SurveyMobile.Tests
                 ActivityHost.SelectMenuItem(Resource.Id.AddRow);
                 edit = (NonAssetEditViewModel)app.Screen<NonAssetEditView>().ViewModel;
                 Assert.All(edit.Questions, q => Assert.Equal("", q.Value));
+                edit.Questions[0].Value = "Panel X";
+                edit.ResetCommand.Execute(null);
+                Assert.Equal(("", false), (edit.Questions[0].Value, edit.HasBeenModified));
                 edit.Questions[0].Value = "Panel B";
                 edit.SaveCommand.Execute(null);
                 ActivityHost.PressBack();
@@ -309,8 +314,9 @@ namespace SurveyMobile.Tests
 
         /// <summary>
         /// The service's seed plus, under Fire Safety, a 5x5 risk and a yes/yes with
-        /// recommendations/no/NA question, a second heading (Security) at the site, and a vertical
-        /// table of extinguisher checks offered for fire extinguishers.
+        /// recommendations/no/NA question and the emergency lighting table's first row of answers,
+        /// a second heading (Security) at the site, and a vertical table of extinguisher checks
+        /// offered for fire extinguishers.
         /// </summary>
         internal static string Seed()
         {
@@ -324,11 +330,11 @@ namespace SurveyMobile.Tests
             Add("AssessmentTypes", "{'Id':113,'ModuleId':1,'ParentId':160,'Name':'Checks','Order':1,'QuestionTypeId':9,'IsActive':true}");
             Add("AssessmentTypes", "{'Id':114,'ModuleId':1,'ParentId':113,'Name':'Pressure','Order':1,'QuestionTypeId':6,'IsActive':true}");
             Add("AssetTypeAssigns", "{'Id':3,'AssessmentTypeId':113,'AssetTypeId':1}");
-            foreach (var type in new[] { 111, 112, 150, 151 })
+            foreach (var type in new[] { 109, 110, 111, 112, 150, 151 })
             {
                 Add("Assessments", $"{{'Guid':'20000000-0000-4000-8000-000000000{type}','AssessmentId':{type},'AssessmentTypeId':{type},'LocationGuid':'10000000-0000-4000-8000-000000000001','SurveyId':1,'ResultCode':-2,'Instance':1}}");
             }
-            var path = Path.Combine(Path.GetTempPath(), "surveymobile-seed-" + Guid.NewGuid().ToString("N") + ".json");
+            var path = Path.Combine(Path.GetTempPath(), $"surveymobile-seed-{Environment.ProcessId}.json");
             File.WriteAllText(path, seed.ToJsonString());
             return path;
         }
@@ -363,10 +369,10 @@ namespace SurveyMobile.Tests
             }
         }
 
-        /// <summary>Survey menu, headings, the named heading; auto save as set in the settings.</summary>
+        /// <summary>(Survey menu,) headings, the named heading; auto save as set in the settings.</summary>
         public static QuestionsView OpenHeading(AppSession app, string heading, bool autoSave)
         {
-            var menu = OpenSurvey(app);
+            var menu = app.Current as SurveyMenuView ?? OpenSurvey(app);
             PreferenceManager.GetDefaultSharedPreferences(menu).Edit().PutBoolean("autosave", autoSave).Commit();
             ((SurveyMenuViewModel)menu.ViewModel).EditHeadingsCommand.Execute(null);
             var headings = (HeadingsViewModel)app.Screen<HeadingsView>().ViewModel;

@@ -129,7 +129,7 @@ namespace SurveyMobile.Tests
         [Fact]
         public void PlantAndFixturesAreAddedToAnEmergencyLightingTable()
         {
-            using (var app = AppSession.Start())
+            using (var app = AppSession.Start(true, "--seed", AssessmentTests.Seed()))
             {
                 app.LogIn();
                 app.CheckOut(1);
@@ -173,6 +173,19 @@ namespace SurveyMobile.Tests
                 app.Screen<NonAssetTableView>();
                 Assert.Equal(new[] { "Exit sign 1", "Exit sign 2" }, table.Rows.Select(r => r.LocationName));
                 Assert.Equal(RecordState.New, Mvx.Resolve<IAssessmentRepository>().GetByGuid(table.Rows[1].AssessmentGuid).RecordState);
+
+                // A row opens the questions of its instance.
+                table.SelectedRow = table.Rows[0];
+                table.RowClickedCommand.Execute(null);
+                var edit = (NonAssetEditViewModel)app.Screen<NonAssetEditView>().ViewModel;
+                Assert.Equal((string.Format(AppResources.EditVerticalTable, "Exit sign 1"), "Lamp type, Last test"), (edit.Title, string.Join(", ", edit.Questions.Select(q => q.QuestionText))));
+                edit.Questions[0].Value = "LED";
+                edit.SaveCommand.Execute(null);
+                var lamp = Mvx.Resolve<IAssessmentRepository>().GetByGuid(edit.Questions[0].AssessmentGuid);
+                Assert.Equal(("LED", 0, 1, RecordState.Dirty), (lamp.ResultText, lamp.ResultCode, lamp.Instance, lamp.RecordState));
+                ActivityHost.PressBack();
+                app.Screen<NonAssetTableView>();
+                Assert.Equal("Q1: LED, Q2: ?", table.Rows[0].DataString);
             }
         }
 

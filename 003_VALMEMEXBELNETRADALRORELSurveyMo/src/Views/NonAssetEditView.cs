@@ -143,6 +143,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
         /// <param name="message"></param>
         private void ResetClicked(AssessmentResetRequestMessage message)
         { 
+            NonAssetEditViewModel.Reset();
         }
 
         /// <summary>
