@@ -23,9 +23,12 @@ namespace SurveyMobile.AndroidHost
         /// <summary>Starts the app as a fresh process and waits until its first screen is shown.</summary>
         public static Host Start(string appFolder = null)
         {
-            // A new process: no setup has run and AutoMapper holds no configuration yet.
+            // A new process: no setup has run, AutoMapper holds no configuration yet, and the app
+            // has no signed-in user or verified build.
             AutoMapper.Mapper.Reset();
             MvxAndroidSetupSingleton.Reset();
+            VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.App.CurrentUser = null;
+            VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.App.BuildNumberVerfified = false;
             Application.Create(typeof(Setup).Assembly, appFolder);
             ActivityHost.LaunchLauncher();
             var host = new Host();

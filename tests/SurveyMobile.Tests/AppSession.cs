@@ -40,7 +40,7 @@ namespace SurveyMobile.Tests
             {
                 session.StopService();
             }
-            session.Host = StartProcess();
+            session.Host = Host.Start();
             return session;
         }
 
@@ -63,15 +63,7 @@ namespace SurveyMobile.Tests
         /// <summary>Starts the app again on the same tablet (same device folder), as after closing it.</summary>
         public void Restart()
         {
-            Host = StartProcess();
-        }
-
-        /// <summary>Host.Start as a new process: the Core's static App state (user, build check) starts empty too.</summary>
-        private static Host StartProcess()
-        {
-            VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.App.CurrentUser = null;
-            VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.App.BuildNumberVerfified = false;
-            return Host.Start();
+            Host = Host.Start();
         }
 
         public Activity Current => Host.Current;

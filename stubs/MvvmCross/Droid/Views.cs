@@ -13,11 +13,11 @@ using Cirrious.MvvmCross.Views;
 
 namespace Cirrious.MvvmCross.Droid.Views
 {
-    /// <summary>An activity over a view model; the presenter hands the view model in through the intent.</summary>
+    /// <summary>An activity over a view model; the presenter hands the request in through the intent, and the view model is loaded as the activity is created.</summary>
     public class MvxActivity : Activity, IMvxAndroidBindingContextOwner
     {
         internal const string ViewModelKey = "MvxViewModelKey";
-        private static readonly Dictionary<string, IMvxViewModel> Pending = new Dictionary<string, IMvxViewModel>();
+        private static readonly Dictionary<string, MvxViewModelRequest> Pending = new Dictionary<string, MvxViewModelRequest>();
         private IMvxViewModel _viewModel;
 
         public IMvxViewModel ViewModel
@@ -38,12 +38,12 @@ namespace Cirrious.MvvmCross.Droid.Views
             get { return ViewModel; }
         }
 
-        internal static string Park(IMvxViewModel viewModel)
+        internal static string Park(MvxViewModelRequest request)
         {
             var key = Guid.NewGuid().ToString();
             lock (Pending)
             {
-                Pending[key] = viewModel;
+                Pending[key] = request;
             }
             return key;
         }
@@ -54,13 +54,17 @@ namespace Cirrious.MvvmCross.Droid.Views
             var key = Intent?.GetStringExtra(ViewModelKey);
             if (_viewModel == null && key != null)
             {
+                MvxViewModelRequest request;
                 lock (Pending)
                 {
-                    if (Pending.TryGetValue(key, out var viewModel))
+                    if (Pending.TryGetValue(key, out request))
                     {
                         Pending.Remove(key);
-                        ViewModel = viewModel;
                     }
+                }
+                if (request != null)
+                {
+                    ViewModel = MvxViewModelLoader.Load(request);
                 }
             }
         }
@@ -111,7 +115,7 @@ namespace Cirrious.MvvmCross.Droid.Views
             }
             var context = (Context)ActivityHost.Current ?? _applicationContext;
             var intent = new Intent(context, viewType);
-            intent.PutExtra(MvxActivity.ViewModelKey, MvxActivity.Park(request.ViewModel));
+            intent.PutExtra(MvxActivity.ViewModelKey, MvxActivity.Park(request));
             context.StartActivity(intent);
         }
 

@@ -18,14 +18,13 @@ namespace Cirrious.MvvmCross.ViewModels
         void Start(object hint = null);
     }
 
-    /// <summary>Loads TViewModel (Init with the hint's values, Start) and hands it to the presenter.</summary>
+    /// <summary>Hands a request for TViewModel with the hint's values to the presenter.</summary>
     public class MvxAppStart<TViewModel> : IMvxAppStart
         where TViewModel : IMvxViewModel
     {
         public void Start(object hint = null)
         {
             var request = new MvxViewModelRequest(typeof(TViewModel), hint);
-            MvxViewModelLoader.Load(request);
             Mvx.Resolve<IMvxViewPresenter>().Show(request);
         }
     }

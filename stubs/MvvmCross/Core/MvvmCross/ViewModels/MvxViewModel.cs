@@ -42,8 +42,8 @@ namespace Cirrious.MvvmCross.ViewModels
         }
 
         /// <summary>
-        /// Builds TViewModel through IoC, calls its Init with the parameter object's values matched
-        /// by name, then Start, and hands the request to the registered IMvxViewPresenter.
+        /// Hands a request for TViewModel with the parameter object to the registered
+        /// IMvxViewPresenter; the view loads the view model (MvxViewModelLoader) as it is created.
         /// </summary>
         protected bool ShowViewModel<TViewModel>(object parameterValuesObject = null)
             where TViewModel : IMvxViewModel
@@ -54,7 +54,6 @@ namespace Cirrious.MvvmCross.ViewModels
         protected bool ShowViewModel(Type viewModelType, object parameterValuesObject = null)
         {
             var request = new MvxViewModelRequest(viewModelType, parameterValuesObject);
-            MvxViewModelLoader.Load(request);
             Mvx.Resolve<IMvxViewPresenter>().Show(request);
             return true;
         }

@@ -5,7 +5,7 @@ namespace Cirrious.MvvmCross.Views
 {
     public interface IMvxViewPresenter
     {
-        /// <summary>Shows the view for request.ViewModel (already built, Init-ed and started).</summary>
+        /// <summary>Shows the view for the request; the view loads its view model (MvxViewModelLoader.Load) when created.</summary>
         void Show(MvxViewModelRequest request);
 
         /// <summary>Closes the view showing viewModel.</summary>
