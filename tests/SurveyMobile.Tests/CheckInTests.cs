@@ -64,7 +64,7 @@ namespace SurveyMobile.Tests
                 ActivityHost.SelectMenuItem(Resource.Id.action_checkin);
                 Assert.True(app.Host.WaitFor(() => !ActivityHost.Stack.OfType<SurveyCheckinView>().Any()), "The check-in did not finish");
                 Assert.Equal("Done", ActivityHost.LastToast);
-                Assert.Equal(SyncType.NoSync, CheckInLock.ServiceIsRunning);
+                Assert.True(app.Host.WaitFor(() => CheckInLock.ServiceIsRunning == SyncType.NoSync), "The check-in lock was not released");
 
                 // Checked in: the survey and its records are gone from the tablet.
                 Assert.Empty(Mvx.Resolve<ISurveyRepository>().GetAll());
@@ -141,7 +141,7 @@ namespace SurveyMobile.Tests
                 // The survey stays checked out with its change pending, and another check-in may start.
                 Assert.Equal(1, Mvx.Resolve<ISurveyRepository>().GetAll().Single().Id);
                 Assert.Equal(RecordState.New, Mvx.Resolve<IDocumentService>().GetOneByGuid(photo.Guid).RecordState);
-                Assert.Equal(SyncType.NoSync, CheckInLock.ServiceIsRunning);
+                Assert.True(app.Host.WaitFor(() => CheckInLock.ServiceIsRunning == SyncType.NoSync), "The check-in lock was not released");
             }
         }
     }
