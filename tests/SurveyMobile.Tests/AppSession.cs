@@ -1,7 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Android.App;
+using Android.Views;
+using Android.Widget;
+using Cirrious.CrossCore;
+using Cirrious.CrossCore.Platform;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
@@ -41,6 +46,7 @@ namespace SurveyMobile.Tests
                 session.StopService();
             }
             session.Host = Host.Start();
+            session.RecordTrace();
             return session;
         }
 
@@ -64,6 +70,15 @@ namespace SurveyMobile.Tests
         public void Restart()
         {
             Host = Host.Start();
+            RecordTrace();
+        }
+
+        /// <summary>The binding warnings of the screens opened since the (re)start.</summary>
+        public List<string> BindingWarnings { get; } = new List<string>();
+
+        private void RecordTrace()
+        {
+            Mvx.RegisterSingleton<IMvxTrace>(new TraceRecorder(BindingWarnings));
         }
 
         public Activity Current => Host.Current;
@@ -75,10 +90,94 @@ namespace SurveyMobile.Tests
             return (AlertDialog)ActivityHost.Dialogs.Last(d => d is AlertDialog && !(d is ProgressDialog));
         }
 
+        /// <summary>Waits for screen T; no screen opened so far may have reported a binding it could not make.</summary>
         public T Screen<T>() where T : Activity
         {
             Assert.True(Host.WaitFor(() => Current is T), $"Expected {typeof(T).Name}, but {Current?.GetType().Name} is shown");
+            Assert.Empty(BindingWarnings);
             return (T)Current;
+        }
+
+        /// <summary>
+        /// The view on the current screen (or under <paramref name="root"/>) whose MvxBind text binds
+        /// <paramref name="binding"/>: a source path ("PassWord"), or a target and path ("Text Comments").
+        /// </summary>
+        public T Bound<T>(string binding, View root = null) where T : View
+        {
+            root = root ?? Current.Window.DecorView;
+            var found = ((ViewGroup)root).Descendants().Prepend(root).OfType<T>().Where(v => v.IsShown && Binds(v, binding)).ToList();
+            Assert.True(found.Count == 1, $"{found.Count} shown {typeof(T).Name} views bind {binding} on {Current?.GetType().Name}");
+            return found[0];
+        }
+
+        private static bool Binds(View view, string binding)
+        {
+            var text = view.Attributes?.GetAttributeValue(null, "MvxBind");
+            return text != null && text.Split(';').Select(p => p.Trim()).Any(p => p == binding || p.Substring(p.IndexOf(' ') + 1) == binding || p.EndsWith("(" + binding + ")"));
+        }
+
+        /// <summary>Types into the edit field bound to <paramref name="binding"/>.</summary>
+        public void Type(string binding, string text, View root = null)
+        {
+            var field = Bound<EditText>(binding, root);
+            Assert.True(field.Enabled, binding + " is disabled");
+            ActivityHost.Enter();
+            field.Text = text;
+            ActivityHost.RunPending();
+        }
+
+        /// <summary>Taps the (enabled) view whose click is bound to <paramref name="command"/>.</summary>
+        public void Tap(string command, View root = null)
+        {
+            var view = Bound<View>("Click " + command, root);
+            Assert.True(view.Enabled, command + " is disabled");
+            ActivityHost.Enter();
+            view.PerformClick();
+            ActivityHost.RunPending();
+        }
+
+        /// <summary>The shown text of the view bound to <paramref name="binding"/>.</summary>
+        public string Shown(string binding, View root = null) => Bound<TextView>(binding, root).Text;
+
+        /// <summary>The position of the row of the list bound to <paramref name="itemsSource"/> that shows <paramref name="text"/>.</summary>
+        public int Row(string itemsSource, string text, View root = null)
+        {
+            var list = Bound<AdapterView>("ItemsSource " + itemsSource, root);
+            var position = Enumerable.Range(0, list.Count).FirstOrDefault(i => RowTexts(list.GetItemView(i)).Contains(text), -1);
+            Assert.True(position >= 0, $"No row of {itemsSource} shows \"{text}\"");
+            return position;
+        }
+
+        /// <summary>The texts the rows of the list bound to <paramref name="itemsSource"/> show, a line a row.</summary>
+        public List<string> Rows(string itemsSource, View root = null)
+        {
+            var list = Bound<AdapterView>("ItemsSource " + itemsSource, root);
+            return Enumerable.Range(0, list.Count).Select(i => string.Join(" | ", RowTexts(list.GetItemView(i)))).ToList();
+        }
+
+        private static IEnumerable<string> RowTexts(View row) => ((ViewGroup)row).Descendants().OfType<TextView>().Select(t => t.Text);
+
+        /// <summary>Taps the row that shows <paramref name="text"/> in the list bound to <paramref name="itemsSource"/>.</summary>
+        public void TapRow(string itemsSource, string text, View root = null) => TapRow(itemsSource, Row(itemsSource, text, root), root);
+
+        /// <summary>Taps row <paramref name="position"/> of the list bound to <paramref name="itemsSource"/>.</summary>
+        public void TapRow(string itemsSource, int position, View root = null)
+        {
+            var list = Bound<AdapterView>("ItemsSource " + itemsSource, root);
+            Assert.InRange(position, 0, list.Count - 1);
+            ActivityHost.Enter();
+            list.ClickItem(position);
+            ActivityHost.RunPending();
+        }
+
+        /// <summary>Opens the spinner bound to <paramref name="itemsSource"/> and picks the item that shows <paramref name="text"/>.</summary>
+        public void Pick(string itemsSource, string text, View root = null)
+        {
+            var spinner = Bound<Spinner>("ItemsSource " + itemsSource, root);
+            Assert.True(spinner.Enabled, itemsSource + " is disabled");
+            ActivityHost.Enter();
+            spinner.PerformClick();
+            ((AlertDialog)ActivityHost.LastDialog).ChooseItem(text);
         }
 
         /// <summary>
@@ -93,7 +192,7 @@ namespace SurveyMobile.Tests
 
         /// <summary>
         /// On the login screen: answers the registration dialog if one is shown, types the user name
-        /// and password (as the bound fields would) and taps Login; gives back the login screen.
+        /// and password into their fields and taps Login; gives back the login screen.
         /// </summary>
         public LoginView TapLogin(string user, string password)
         {
@@ -103,16 +202,15 @@ namespace SurveyMobile.Tests
             {
                 registered.PressPositive();
             }
-            var viewModel = (LoginViewModel)login.ViewModel;
-            viewModel.UserName = user;
-            viewModel.PassWord = password;
+            Type("UserName", user);
+            Type("PassWord", password);
             login.FindViewById<Android.Widget.Button>(Resource.Id.LoginButton).PerformClick();
             return login;
         }
 
         /// <summary>
         /// From the surveys screen, once a client: menu Check Out Surveys, waits for the build check
-        /// and the clients, picks the client, selects the surveys in the list, taps Check Out and
+        /// and the clients, picks the client, taps the surveys' rows, taps Check Out and
         /// waits until the surveys screen lists them.
         /// </summary>
         public void CheckOut(params int[] surveyIds)
@@ -125,8 +223,7 @@ namespace SurveyMobile.Tests
                 PickClientOf(checkout, ofClient.First());
                 foreach (var id in ofClient)
                 {
-                    viewModel.SelectedSurvey = viewModel.SurveyAndSites.First(s => s.Id == id);
-                    viewModel.SurveySelectedCommand.Execute(null);
+                    TapRow("SurveyAndSites", viewModel.SurveyAndSites.FindIndex(s => s.Id == id));
                 }
                 ActivityHost.SelectMenuItem(Resource.Id.selectMenuItem);
                 ScreenOrAlert<SurveysView>();
@@ -174,11 +271,10 @@ namespace SurveyMobile.Tests
         /// <summary>Checks out the named buildings of a survey (as OpenBuildings, then select, Check Out); back on the surveys screen.</summary>
         public void CheckOutBuildings(int surveyId, params string[] buildings)
         {
-            var viewModel = (SelectBuildingViewModel)OpenBuildings(surveyId).ViewModel;
+            OpenBuildings(surveyId);
             foreach (var name in buildings)
             {
-                viewModel.SelectedLocation = viewModel.Locations.First(l => l.Name == name);
-                viewModel.LocationSelectedCommand.Execute(null);
+                TapRow("Locations", name);
             }
             ActivityHost.SelectMenuItem(Resource.Id.miCheckOut);
             ScreenOrAlert<SurveysView>();
@@ -193,6 +289,32 @@ namespace SurveyMobile.Tests
             Host.WaitFor(() => Current is T || ActivityHost.Dialogs.Any(d => d is AlertDialog && !(d is ProgressDialog)));
             Assert.True(Current is T, $"Expected {typeof(T).Name}, but {Current?.GetType().Name} shows {ActivityHost.LastDialog}");
             return (T)Current;
+        }
+
+        /// <summary>Keeps the warnings of the bindings (tag MvxBind); other trace lines are dropped, as the app's own trace does.</summary>
+        private sealed class TraceRecorder : IMvxTrace
+        {
+            private readonly List<string> _warnings;
+
+            public TraceRecorder(List<string> warnings)
+            {
+                _warnings = warnings;
+            }
+
+            public void Trace(MvxTraceLevel level, string tag, Func<string> message) => Trace(level, tag, message());
+
+            public void Trace(MvxTraceLevel level, string tag, string message, params object[] args) => Trace(level, tag, string.Format(message, args));
+
+            public void Trace(MvxTraceLevel level, string tag, string message)
+            {
+                if (level == MvxTraceLevel.Warning && tag == "MvxBind")
+                {
+                    lock (_warnings)
+                    {
+                        _warnings.Add(message);
+                    }
+                }
+            }
         }
 
         public void Dispose()

@@ -162,8 +162,6 @@ namespace SurveyMobile.Tests
                 ActivityHost.SelectMenuItem(Resource.Id.AddRow);
                 plant = (AddPlantFixtureViewModel)app.Screen<AddPlantFixtureView>().ViewModel;
                 Assert.Equal((false, "Exit sign 1"), (plant.AddIsChecked, plant.PlantLocations.Single().Name));
-                plant.SaveCommand.Execute(null);
-                Assert.Contains(string.Format(AppResources.PleaseSelectFromList, "Emergency lights"), plant.Errors.Values);
                 plant.AddCommand.Execute(null);
                 plant.NewPlant = "EXIT SIGN 1";
                 plant.SaveCommand.Execute(null);

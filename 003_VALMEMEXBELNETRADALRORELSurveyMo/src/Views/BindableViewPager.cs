@@ -6,12 +6,13 @@ using Android.Content;
 using Android.Support.V4.View;
 using Android.Util;
 using Android.Views;
+using Cirrious.MvvmCross.Binding.Droid.BindingContext;
 
 namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
 {
     /// <summary>
     /// A ViewPager whose pages are the items of a bound collection (the asset's assessments), each
-    /// shown through the layout's item template. Selecting a page runs ItemPageChanged with that
+    /// shown through the layout's item template bound to the item. Selecting a page runs ItemPageChanged with that
     /// page's item.
     /// </summary>
     public class BindableViewPager : ViewPager
@@ -82,8 +83,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
 
             public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
             {
+                var item = _pager._itemsSource?.Cast<object>().ElementAtOrDefault(position);
                 var page = _pager._itemTemplateId != 0
-                    ? LayoutInflater.From(container.Context).Inflate(_pager._itemTemplateId, container, false)
+                    ? new MvxAndroidBindingContext(container.Context, item).BindingInflate(_pager._itemTemplateId, container, false)
                     : new View(container.Context);
                 container.AddView(page);
                 return page;

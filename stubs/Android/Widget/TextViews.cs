@@ -516,12 +516,13 @@ namespace Android.Widget
 
     public static class AdapterText
     {
-        /// <summary>The text an adapter shows for an item (its object's text).</summary>
+        /// <summary>The text an adapter shows for an item: that of its view's first text view, else its object's text.</summary>
         public static string Of(IAdapter adapter, int position)
         {
             if (adapter is ArrayAdapter array) return array.GetItemText(position);
-            var item = adapter.GetItem(position);
-            return item?.ToString();
+            var view = adapter is ISpinnerAdapter spinner ? spinner.GetDropDownView(position, null, null) : adapter.GetView(position, null, null);
+            var text = view as TextView ?? (view as ViewGroup)?.Descendants().OfType<TextView>().FirstOrDefault();
+            return text != null ? text.Text : adapter.GetItem(position)?.ToString();
         }
     }
 }

@@ -1,16 +1,10 @@
-// Replacement for MvvmCross 3's binding types on Android (Cirrious.MvvmCross.Binding.*), not served by NuGet.
-// The MvxBind text in layouts is not evaluated: no binding engine is rebuilt. Target bindings are
-// real objects that set and watch their view, created through the factory registry.
+// Replacement for MvvmCross 3's binding on Android (Cirrious.MvvmCross.Binding.*), not served by NuGet.
+// Binds the MvxBind text of inflated views, and the fluent binding sets, to their data context
+// (MvxBinder.cs); target bindings are real objects that set and watch their view, created through the
+// factory registry (MvxTargets.cs), else through a public property of the view.
 using System;
 using System.Collections.Generic;
-using System.Linq.Expressions;
-using Android.App;
-using Android.Content;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
 using Cirrious.MvvmCross.Binding.Bindings.Target;
-using Cirrious.MvvmCross.Binding.Droid.BindingContext;
 
 namespace Cirrious.MvvmCross.Binding
 {
@@ -144,85 +138,3 @@ namespace Cirrious.MvvmCross.Binding.Droid.Target
 }
 
 
-namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
-{
-    /// <summary>An activity or fragment that inflates layouts over its view model.</summary>
-    public interface IMvxAndroidBindingContextOwner
-    {
-        object DataContext { get; }
-    }
-
-    public static class MvxBindingContextOwnerExtensions
-    {
-        /// <summary>Inflates the layout with the owner's context (a fragment uses its activity's).</summary>
-        public static View BindingInflate(this IMvxAndroidBindingContextOwner owner, int resourceId, ViewGroup viewGroup)
-        {
-            var context = owner is Fragment fragment ? (Context)fragment.Activity : (Context)owner;
-            return LayoutInflater.From(context).Inflate(resourceId, viewGroup);
-        }
-    }
-}
-
-namespace Cirrious.MvvmCross.Binding.BindingContext
-{
-    /// <summary>Fluent binding descriptions; like the layouts' MvxBind text they are kept, not evaluated.</summary>
-    public class MvxFluentBindingDescriptionSet<TOwner, TSource>
-    {
-        public MvxFluentBindingDescription<TSource> Bind(object target)
-        {
-            return new MvxFluentBindingDescription<TSource>();
-        }
-
-        public void Apply()
-        {
-        }
-    }
-
-    public class MvxFluentBindingDescription<TSource>
-    {
-        public MvxFluentBindingDescription<TSource> To(Expression<Func<TSource, object>> sourcePropertyPath)
-        {
-            return this;
-        }
-    }
-
-    public static class MvxBindingContextOwnerExtensions
-    {
-        public static MvxFluentBindingDescriptionSet<TOwner, TSource> CreateBindingSet<TOwner, TSource>(this TOwner owner)
-            where TOwner : IMvxAndroidBindingContextOwner
-        {
-            return new MvxFluentBindingDescriptionSet<TOwner, TSource>();
-        }
-    }
-}
-
-namespace Cirrious.MvvmCross.Binding.Droid.Views
-{
-    public class MvxListView : ListView
-    {
-        public MvxListView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-    }
-
-    public class MvxGridView : GridView
-    {
-        public MvxGridView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-    }
-
-    public class MvxSpinner : Spinner
-    {
-        public MvxSpinner(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-    }
-
-    public class MvxImageView : ImageView
-    {
-        public MvxImageView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-    }
-}

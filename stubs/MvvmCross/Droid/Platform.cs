@@ -7,6 +7,7 @@ using Android.Content;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.Core;
 using Cirrious.MvvmCross.Binding.Bindings.Target.Construction;
+using Cirrious.MvvmCross.Binding.Droid.Target;
 using Cirrious.MvvmCross.Droid.Views;
 using Cirrious.MvvmCross.Platform;
 using Cirrious.MvvmCross.Views;
@@ -29,6 +30,7 @@ namespace Cirrious.MvvmCross.Droid.Platform
             Mvx.RegisterSingleton<IMvxViewPresenter>(new MvxAndroidViewPresenter(ApplicationContext, GetType().Assembly));
             var registry = new MvxTargetBindingFactoryRegistry();
             Mvx.RegisterSingleton<IMvxTargetBindingFactoryRegistry>(registry);
+            MvxAndroidTargetBindings.Fill(registry);
             FillTargetFactories(registry);
         }
 

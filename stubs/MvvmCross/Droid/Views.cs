@@ -6,6 +6,7 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Cirrious.CrossCore;
+using Cirrious.MvvmCross.Binding;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
 using Cirrious.MvvmCross.Droid.Platform;
 using Cirrious.MvvmCross.ViewModels;
@@ -67,6 +68,13 @@ namespace Cirrious.MvvmCross.Droid.Views
                     ViewModel = MvxViewModelLoader.Load(request);
                 }
             }
+        }
+
+        /// <summary>Shows the layout, bound to the view model.</summary>
+        public override void SetContentView(int layoutResID)
+        {
+            base.SetContentView(layoutResID);
+            MvxBinder.BindTree(ContentView, DataContext);
         }
 
         protected virtual void OnViewModelSet()
