@@ -5,7 +5,6 @@ using Android.Widget;
 using Cirrious.CrossCore;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories;
-using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views;
 using Xunit;
@@ -46,9 +45,8 @@ namespace SurveyMobile.Tests
             {
                 app.Alert().PressPositive();
                 var login = app.Screen<LoginView>();
-                var viewModel = (LoginViewModel)login.ViewModel;
-                viewModel.UserName = AppSession.User;
-                viewModel.PassWord = AppSession.Password;
+                app.Type("UserName", AppSession.User);
+                app.Type("PassWord", AppSession.Password);
                 login.FindViewById<Button>(Resource.Id.LoginButton).PerformClick();
                 app.Screen<SurveysView>();
                 Assert.Equal(AppSession.User, App.CurrentUser.UserName);

@@ -16,7 +16,7 @@ namespace SurveyMobile.Tests
             app.LogIn();
             app.CheckOut(1);
             var surveys = (SurveysViewModel)app.Screen<SurveysView>().ViewModel;
-            surveys.SelectedSurvey = surveys.Surveys.First(s => s.Id == 1);
+            app.TapRow("Surveys", surveys.Surveys.FindIndex(s => s.Id == 1));
             return app.Screen<SurveyMenuView>();
         }
 
@@ -25,13 +25,13 @@ namespace SurveyMobile.Tests
         {
             using (var app = AppSession.Start())
             {
-                var menu = (SurveyMenuViewModel)OpenSurveyMenu(app).ViewModel;
-                Assert.Equal("NW001-01", menu.Project);
-                Assert.Equal("Riverside Campus", menu.SiteName);
+                OpenSurveyMenu(app);
+                Assert.Equal("NW001-01", app.Shown("Text Project"));
+                Assert.Equal("Riverside Campus", app.Shown("Text SiteName"));
 
-                T Open<T>(System.Windows.Input.ICommand command) where T : Activity
+                T Open<T>(string command) where T : Activity
                 {
-                    command.Execute(null);
+                    app.Tap(command);
                     return app.Screen<T>();
                 }
 
@@ -41,34 +41,34 @@ namespace SurveyMobile.Tests
                     app.Screen<SurveyMenuView>();
                 }
 
-                var edit = (SurveyEditViewModel)Open<SurveyEditView>(menu.EditSurveyCommand).ViewModel;
+                var edit = (SurveyEditViewModel)Open<SurveyEditView>("EditSurveyCommand").ViewModel;
                 Assert.Equal("NW001-01_1", edit.SurveyDirectoryName);
                 Assert.Equal(6, edit.SurveyData.Count);
                 Back();
 
-                var locationData = (LocationDataEditViewModel)Open<LocationDataEditView>(menu.EditLocationDataCommand).ViewModel;
+                var locationData = (LocationDataEditViewModel)Open<LocationDataEditView>("EditLocationDataCommand").ViewModel;
                 Assert.NotEmpty(locationData.LocationData);
                 Assert.All(locationData.LocationData, d => Assert.Equal(1, d.LocationData.LocationId));
                 Back();
 
-                var locations = (SurveyAssessmentViewModel)Open<SurveyAssessmentView>(menu.EditLocationsCommand).ViewModel;
+                var locations = (SurveyAssessmentViewModel)Open<SurveyAssessmentView>("EditLocationsCommand").ViewModel;
                 Assert.Equal(1, locations.Survey.Id);
                 Assert.Equal("Riverside Campus", locations.CurrentLocation.Name);
                 Back();
 
-                var headings = (HeadingsViewModel)Open<HeadingsView>(menu.EditHeadingsCommand).ViewModel;
+                var headings = (HeadingsViewModel)Open<HeadingsView>("EditHeadingsCommand").ViewModel;
                 Assert.Equal(new Guid("20000000-0000-4000-8000-000000000100"), headings.Headings.Single().AssessmentGuid);
                 Back();
 
-                var gallery = (SurveyGalleryViewModel)Open<SurveyGalleryView>(menu.ViewGalleryCommand).ViewModel;
+                var gallery = (SurveyGalleryViewModel)Open<SurveyGalleryView>("ViewGalleryCommand").ViewModel;
                 Assert.Equal("NW001-01_1", gallery.SurveyDirectoryName);
                 Back();
 
-                var checkIn = (SurveyCheckinViewModel)Open<SurveyCheckinView>(menu.CheckInSurveyCommand).ViewModel;
+                var checkIn = (SurveyCheckinViewModel)Open<SurveyCheckinView>("CheckInSurveyCommand").ViewModel;
                 Assert.Equal(1, checkIn.SurveyId);
                 Back();
 
-                Assert.IsType<EditPhotoViewModel>(Open<EditPhotoView>(menu.EditPhotoCommand).ViewModel);
+                Assert.IsType<EditPhotoViewModel>(Open<EditPhotoView>("EditPhotoCommand").ViewModel);
                 Back();
 
                 // Back on the menu goes to the surveys list.
