@@ -80,5 +80,20 @@ namespace SurveyMobile.Tests
                 Assert.Equal(AppSession.User, App.CurrentUser.UserName);
             }
         }
+
+        [Fact]
+        public void RefusedDeviceOnceAllowedLogsInOnTheFirstTap()
+        {
+            using (var app = AppSession.Start(true, "--AllowDevices", "false"))
+            {
+                app.Screen<LoginView>();
+                app.Alert().PressPositive();
+                app.StopService();
+                app.StartService();
+                app.Restart();
+                app.LogIn();
+                Assert.Equal(AppSession.User, App.CurrentUser.UserName);
+            }
+        }
     }
 }

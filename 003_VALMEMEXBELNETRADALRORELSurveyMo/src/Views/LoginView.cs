@@ -346,9 +346,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
 
                     LoginViewModel.UpdateCoreDevice(device);
 
-                    // A successful device check ends in the same path as a normal login: a
-                    // successful LoginMessage is sent without a user.
-                    LoginViewModel.OnLogin(new LoginMessage(this) { Success = true });
+                    // The device is now allowed, so the login itself runs; its LoginMessage
+                    // closes the dialog as for a normal login.
+                    LoginViewModel.Login();
                 }
                 else
                     new AlertDialog.Builder(this)
