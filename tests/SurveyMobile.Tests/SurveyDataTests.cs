@@ -89,5 +89,25 @@ namespace SurveyMobile.Tests
                 Assert.Equal(RecordState.Clean, textBox.RecordState);
             }
         }
+
+        [Fact]
+        public void ANewCoverPhotoIsStoredOnSave()
+        {
+            using (var app = AppSession.Start())
+            {
+                var view = OpenEditSurvey(app);
+                view.FindViewById<Button>(Resource.Id.takeCoverPhotoBtn).PerformClick();
+                app.Alert().PressPositive();
+                PhotoTests.TakePicture(app, 800, 600);
+                app.Screen<SurveyEditView>();
+                ActivityHost.SelectMenuItem(Resource.Id.surveyview_menu_save);
+                app.Screen<SurveyMenuView>();
+
+                var cover = Mvx.Resolve<ISurveyRepository>().GetById(1).CoverPhotoGuid;
+                var document = Mvx.Resolve<VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services.IDocumentService>().GetOneByGuid(cover);
+                Assert.Equal("NW001-01_C", document.Name);
+                Assert.Equal(RecordState.New, document.RecordState);
+            }
+        }
     }
 }

@@ -459,9 +459,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 			// see if we have an existing document or create a new one
 			if (_document != null)
 			{
-				// Only a document in the Clean state is passed to SaveNewOrExisting; other states
-				// skip this call.
-				if (_document.RecordState == RecordState.Clean)
+				// A never-stored document (a new photo) is inserted and a Clean one marked Dirty;
+				// New and Dirty ones skip this call.
+				if (_document.RecordState == RecordState.Clean || _document.RecordState == RecordState.None)
 					_documentService.SaveNewOrExisting(_document);
 
 				// we need to save the properties
@@ -526,9 +526,11 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 		public void UpdateViewModelAfterPhotoDownloaded(string filePath, string description, string name, Guid guid)
 		{
 			// Builds a new record for the downloaded file, then overwrites its guid with the
-			// server's so it matches the survey's cover guid.
+			// server's so it matches the survey's cover guid. It is the stored document, so a
+			// save updates it rather than inserting it again.
 			_document = _documentService.CreateNewDocument(filePath, description, name, Survey.ClientId);
 			_document.Guid = guid;
+			_document.RecordState = RecordState.Clean;
 			_survey.CoverPhotoDownLoaded = true;
 			RaisePropertyChanged(() => CoverPhotoPath);
 
