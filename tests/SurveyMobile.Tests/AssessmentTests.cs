@@ -338,6 +338,49 @@ namespace SurveyMobile.Tests
             File.WriteAllText(path, seed.ToJsonString());
             return path;
         }
+
+        [Fact]
+        public void VerticalTableAnswersWithoutAStoredRowAreSavedShownAndSent()
+        {
+            using (var app = AppSession.Start())
+            {
+                app.LogIn();
+                app.CheckOut(1);
+                var questions = (QuestionsViewModel)SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: false).ViewModel;
+                var lighting = questions.Questions.OfType<QuestionVerticalTableNonAssetViewModel>().Single();
+                lighting.GoToDetail.Execute(lighting);
+                var table = (NonAssetTableViewModel)app.Screen<NonAssetTableView>().ViewModel;
+                ActivityHost.SelectMenuItem(Resource.Id.AddRow);
+                var plant = (AddPlantFixtureViewModel)app.Screen<AddPlantFixtureView>().ViewModel;
+                plant.NewPlant = "Exit sign 1";
+                plant.SaveCommand.Execute(null);
+                app.Screen<NonAssetTableView>();
+
+                // The seed's first row has no answers stored: both are new on the tablet.
+                table.SelectedRow = table.Rows[0];
+                table.RowClickedCommand.Execute(null);
+                var edit = (NonAssetEditViewModel)app.Screen<NonAssetEditView>().ViewModel;
+                edit.Questions[0].Value = "LED";
+                edit.Questions[1].Value = "2024-05";
+                edit.SaveCommand.Execute(null);
+                Assert.True(app.Host.WaitFor(() => ActivityHost.LastToast == "Record saved."));
+                ActivityHost.PressBack();
+                app.Screen<NonAssetTableView>();
+                Assert.Equal("Q1: LED, Q2: 2024-05", table.Rows[0].DataString);
+                table.RowClickedCommand.Execute(null);
+                Assert.Equal(new[] { "LED", "2024-05" }, ((NonAssetEditViewModel)app.Screen<NonAssetEditView>().ViewModel).Questions.Select(q => q.Value));
+
+                ActivityHost.PressBack();
+                ActivityHost.PressBack();
+                ActivityHost.PressBack();
+                ((SurveyMenuViewModel)app.Screen<SurveyMenuView>().ViewModel).CheckInSurveyCommand.Execute(null);
+                app.Screen<SurveyCheckinView>();
+                ActivityHost.SelectMenuItem(Resource.Id.action_checkin);
+                Assert.True(app.Host.WaitFor(() => !ActivityHost.Stack.OfType<SurveyCheckinView>().Any()), "The check-in did not finish");
+                var sent = App.ServiceClient.Post(new VALMEMEX.BELNETRA.DALROREL.DTO.Requests.DownloadSurveysRequest { SurveyIds = new[] { 1 } }).Assessments;
+                Assert.Equal(new[] { "1 LED", "1 2024-05" }, sent.Where(a => a.AssessmentTypeId == 109 || a.AssessmentTypeId == 110).OrderBy(a => a.AssessmentTypeId).Select(a => a.Instance + " " + a.ResultText));
+            }
+        }
     }
 
     /// <summary>The way to the survey screens of checked-out survey 1, as a user goes.</summary>

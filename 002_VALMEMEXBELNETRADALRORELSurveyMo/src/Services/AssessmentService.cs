@@ -519,17 +519,20 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
         public List<Assessment> SaveMany(IEnumerable<Assessment> assessments)
         {
             var user = App.CurrentUser;
+            var drafts = assessments.Where(a => a.RecordState == RecordState.Draft).ToList();
 
             foreach (var assessment in assessments)
             {
-                // Clean records become Dirty so that they are picked up for sync. New records stay
-                // New, and states other than Clean are left as they are.
-                assessment.RecordState = assessment.RecordState == RecordState.Clean ? RecordState.Dirty : assessment.RecordState;
+                // Clean records become Dirty so that they are picked up for sync. Drafts (never
+                // stored) become New and are inserted below; New records stay New, and other
+                // states are left as they are.
+                assessment.RecordState = assessment.RecordState == RecordState.Clean ? RecordState.Dirty : assessment.RecordState == RecordState.Draft ? RecordState.New : assessment.RecordState;
 
                 assessment.LastUpdated = DateTime.Now;
                 assessment.LastUpdatedByUserId = App.CurrentUser.Id;
             }
-            UpdateMany(assessments);
+            UpdateMany(assessments.Except(drafts));
+            AddMany(drafts);
 
             // The input is enumerated several times here. A lazily built sequence would be
             // re-evaluated each time, and the changes made in the loop would be lost.

@@ -153,14 +153,18 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 			{
 				var assessment = VerticalTableAnswers.Where(a => a.AssessmentTypeId == child.Id).FirstOrDefault();
 
-				// A child with no stored answer gets a new draft marked NotAnswered, added to the
-				// list so Save persists it with the rest.
+				// A child with no stored answer gets a new draft marked NotAnswered (its own guid,
+				// the instance and location of the table), added to the list so Save persists it
+				// with the rest.
 				if(assessment == null)
 				{
 					assessment = new Assessment()
 					{
+						Guid = Guid.NewGuid(),
 						AssessmentTypeId = child.Id,
+						LocationGuid = Assessment.LocationGuid,
 						SurveyId = SurveyId,
+						Instance = Assessment.Instance,
 						RecordState = RecordState.Draft,
 						AssessmentResultCode = AssessmentResultCode.NotAnswered
 					};

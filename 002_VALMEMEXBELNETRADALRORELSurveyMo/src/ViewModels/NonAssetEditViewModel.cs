@@ -141,12 +141,16 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                 Assessment a = VerticalTableAnswers.Where(ans => ans.AssessmentTypeId == child.Id).FirstOrDefault();
                 if (a == null)
                 {
-                    // A child question without an answer gets a draft NotAnswered assessment,
-                    // added to the list so that Save finds it by guid.
+                    // A child question without an answer gets a draft NotAnswered assessment of
+                    // the row (its own guid, instance and location), added to the list so that
+                    // Save finds it by guid.
                     a = new Assessment()
                     {
+                        Guid = Guid.NewGuid(),
                         AssessmentTypeId = child.Id,
+                        LocationGuid = Assessment.LocationGuid,
                         SurveyId = SurveyId,
+                        Instance = _rowNo,
                         RecordState = RecordState.Draft,
                         AssessmentResultCode = AssessmentResultCode.NotAnswered
                     };
