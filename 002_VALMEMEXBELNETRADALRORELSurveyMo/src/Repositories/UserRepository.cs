@@ -52,8 +52,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
 
         public IList<User> GetAllByIDs(IEnumerable<int> ids)
         {
-            string sqlStatement = string.Format("SELECT * FROM User WHERE Id IN ({0}) ORDER BY Name", string.Join(",", ids));
-            return _waterconnection.Connection.Query<User>(sqlStatement);
+            return _waterconnection.Connection.Table<User>().Where(u => ids.Contains(u.Id)).OrderBy(u => u.Name).ToList();
         }
 
         public User GetOneByUserName(string username)
