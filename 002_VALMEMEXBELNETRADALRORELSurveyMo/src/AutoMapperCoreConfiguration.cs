@@ -12,7 +12,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core
     {
         /// <summary>
         /// All profiles are registered in one Mapper.Initialize call, and each profile defines its
-        /// maps in its Configure override. A profile that is defined but not added here contributes
+        /// maps in its constructor. A profile that is defined but not added here contributes
         /// no maps.
         /// </summary>
         public static void Configure()

@@ -86,8 +86,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 
         private void goToDetail(QuestionVerticalTableNonAssetViewModel vm)
         {
-            // Navigation parameters are plain values; SurveyVersionMapping and SurveyResult must
-            // be non-null here or this throws.
+            // Navigation parameters are plain values: the user, the survey and this assessment.
             ShowViewModel<NonAssetTableViewModel>(new { userId = App.CurrentUser.Id, surveyId = _assessment.SurveyId, assessmentGuid = _assessment.Guid});
         }
     }

@@ -191,7 +191,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         {
             var worker = (System.Threading.Tasks.Task<int>)ar;
             AsyncOperation async = (AsyncOperation)ar.AsyncState;
-            // EndInvoke rethrows any exception from the worker; the in-progress flag is then not
+            // GetResult rethrows any exception from the worker; the in-progress flag is then not
             // cleared and the completion event is not raised, so later deletes keep throwing.
             worker.GetAwaiter().GetResult();
             lock (_sync)
