@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Android.App;
+using Android.Widget;
 using Cirrious.CrossCore;
 using ServiceStack.Common.ServiceClient.Web;
 using ServiceStack.ServiceClient.Web;
@@ -33,8 +35,8 @@ namespace SurveyMobile.Tests
                 // Northwind's surveys for jsmith only (survey 2 is pjones's).
                 app.PickClientOf(checkout, 1);
                 Assert.Equal(new[] { 1 }, viewModel.SurveyAndSites.Select(s => s.Id));
-                viewModel.SelectedSurvey = viewModel.SurveyAndSites[0];
-                viewModel.SurveySelectedCommand.Execute(null);
+                Assert.Equal("Riverside Campus", app.Rows("SurveyAndSites").Single().Split(" | ").Last());
+                app.TapRow("SurveyAndSites", 0);
                 ActivityHost.SelectMenuItem(Resource.Id.selectMenuItem);
 
                 // The progress dialog follows the stages the survey service publishes.
@@ -64,8 +66,10 @@ namespace SurveyMobile.Tests
                 viewModel = (CheckoutSurveysViewModel)checkout.ViewModel;
                 app.PickClientOf(checkout, 1);
                 Assert.True(viewModel.SurveyAndSites[0].Locked);
-                viewModel.SelectedSurvey = viewModel.SurveyAndSites[0];
-                viewModel.SurveySelectedCommand.Execute(null);
+                var box = app.Bound<CheckBox>("Checked Selected", checkout.FindViewById<ListView>(Resource.Id.SurveyListView).GetItemView(0));
+                Assert.False(box.Enabled);
+                app.TapRow("SurveyAndSites", 0);
+                Assert.False(box.Checked);
                 Assert.False(viewModel.SurveysSelected);
             }
         }
@@ -77,13 +81,14 @@ namespace SurveyMobile.Tests
             {
                 app.LogIn();
                 app.CheckOut(1, 3);
-                var list = (SurveysViewModel)app.Screen<SurveysView>().ViewModel;
-                Assert.Equal(new[] { "Harbour Office - CH002-01", "Riverside Campus - NW001-01" }, list.Surveys.Select(s => s.ToString()).OrderBy(s => s));
+                app.Screen<SurveysView>();
+                // Each row shows module, project code and date, then the site name.
+                Assert.Equal(new[] { "FRA - NW001-01 | Riverside Campus", "HS - CH002-01 | Harbour Office" }, app.Rows("Surveys").Select(r => Regex.Replace(r, @" - \d\d \S+ \d{4}", "")).OrderBy(s => s));
 
-                list.SelectedSurvey = list.Surveys.First(s => s.Id == 3);
+                app.TapRow("Surveys", "Harbour Office");
                 var menu = app.Screen<SurveyMenuView>();
                 Assert.Equal(3, ((SurveyMenuViewModel)menu.ViewModel).SurveyId);
-                Assert.Equal("Harbour Office", ((SurveyMenuViewModel)menu.ViewModel).SiteName);
+                Assert.Equal("Harbour Office", app.Shown("Text SiteName"));
             }
         }
 
@@ -93,11 +98,8 @@ namespace SurveyMobile.Tests
             using (var app = AppSession.Start())
             {
                 app.LogIn();
-                var checkout = app.OpenCheckout();
-                var viewModel = (CheckoutSurveysViewModel)checkout.ViewModel;
-                app.PickClientOf(checkout, 1);
-                viewModel.SelectedSurvey = viewModel.SurveyAndSites[0];
-                viewModel.SurveySelectedCommand.Execute(null);
+                app.PickClientOf(app.OpenCheckout(), 1);
+                app.TapRow("SurveyAndSites", 0);
 
                 // Meanwhile another tablet checks survey 1 out.
                 var otherTablet = new JsonServiceClient(app.ServiceUrl);
@@ -131,8 +133,7 @@ namespace SurveyMobile.Tests
                 var checkout = app.OpenCheckout();
                 var viewModel = (CheckoutSurveysViewModel)checkout.ViewModel;
                 app.PickClientOf(checkout, 1);
-                viewModel.SelectedSurvey = viewModel.SurveyAndSites[0];
-                viewModel.SurveySelectedCommand.Execute(null);
+                app.TapRow("SurveyAndSites", 0);
                 app.StopService();
 
                 ActivityHost.SelectMenuItem(Resource.Id.selectMenuItem);
@@ -149,9 +150,8 @@ namespace SurveyMobile.Tests
             using (var app = AppSession.Start())
             {
                 app.LogIn();
-                var select = app.OpenBuildings(1);
-                var buildings = ((SelectBuildingViewModel)select.ViewModel).Locations;
-                Assert.Equal(new[] { "Main Building", "Annexe" }, buildings.Select(l => l.Name));
+                app.OpenBuildings(1);
+                Assert.Equal(new[] { "Main Building", "Annexe" }, app.Rows("Locations").Select(r => r.Split(" | ").Last()));
                 ActivityHost.PressBack();
                 ActivityHost.PressBack();
 
@@ -163,11 +163,9 @@ namespace SurveyMobile.Tests
 
                 // Locked at the service: the Main Building is listed locked and cannot be selected.
                 var viewModel = (SelectBuildingViewModel)app.OpenBuildings(1).ViewModel;
-                var main = viewModel.Locations.Single(l => l.Name == "Main Building");
-                Assert.True(main.Locked);
+                Assert.True(viewModel.Locations.Single(l => l.Name == "Main Building").Locked);
                 Assert.False(viewModel.Locations.Single(l => l.Name == "Annexe").Locked);
-                viewModel.SelectedLocation = main;
-                viewModel.LocationSelectedCommand.Execute(null);
+                app.TapRow("Locations", "Main Building");
                 Assert.False(viewModel.LocationsSelected);
             }
         }

@@ -23,18 +23,16 @@ namespace SurveyMobile.Tests
         /// <summary>Opens Locations and Assets from the survey menu and walks down to Main Building, Ground Floor.</summary>
         private static SurveyAssessmentView OpenGroundFloor(AppSession app)
         {
-            var menu = (SurveyMenuViewModel)SurveyMenuTests.OpenSurveyMenu(app).ViewModel;
-            menu.EditLocationsCommand.Execute(null);
+            SurveyMenuTests.OpenSurveyMenu(app);
+            app.Tap("EditLocationsCommand");
             var view = app.Screen<SurveyAssessmentView>();
-            var vm = (SurveyAssessmentViewModel)view.ViewModel;
-            foreach (var name in new[] { "Main Building", "Ground Floor" })
-            {
-                // The list's ItemClick binding: the clicked row becomes SelectedLocation.
-                vm.SelectedLocation = vm.Locations.Single(l => l.Name == name);
-                vm.LocationSelectedCommand.Execute(null);
-            }
+            app.TapRow("Locations", "Main Building");
+            app.TapRow("Locations", "Ground Floor");
             return view;
         }
+
+        /// <summary>The names the location rows show (a row shows the name, then the child count).</summary>
+        private static string[] Names(AppSession app) => app.Rows("Locations").Select(r => r.Split(" | ")[0]).ToArray();
 
         private static void ChooseFromContextMenu(SurveyAssessmentView view, int row, int item)
         {
@@ -50,41 +48,37 @@ namespace SurveyMobile.Tests
             using (var app = AppSession.Start())
             {
                 var view = OpenGroundFloor(app);
-                var vm = (SurveyAssessmentViewModel)view.ViewModel;
-                Assert.Equal(new[] { "Riverside Campus", "Main Building", "Ground Floor", "" }, new[] { vm.Breadcrumb1, vm.Breadcrumb2, vm.Breadcrumb3, vm.Breadcrumb4 });
-                Assert.Equal(new[] { "Reception", "Plant Room" }, vm.Locations.Select(l => l.Name));
-                vm.BreadCrumbClicked1.Execute(null);
-                Assert.Equal(new[] { "Main Building", "Annexe" }, vm.Locations.Select(l => l.Name));
-                vm.SelectedLocation = vm.Locations[0];
-                vm.LocationSelectedCommand.Execute(null);
-                vm.SelectedLocation = vm.Locations[0];
-                vm.LocationSelectedCommand.Execute(null);
+                Assert.Equal(new[] { "Riverside Campus", "Main Building", "Ground Floor", "" }, new[] { 1, 2, 3, 4 }.Select(i => app.Shown("Text Breadcrumb" + i)));
+                Assert.Equal(new[] { "Reception", "Plant Room" }, Names(app));
+                app.Tap("BreadCrumbClicked1");
+                Assert.Equal(new[] { "Main Building", "Annexe" }, Names(app));
+                app.TapRow("Locations", "Main Building");
+                app.TapRow("Locations", "Ground Floor");
 
                 ChooseFromContextMenu(view, 0, Resource.Id.editLocation);
                 var edit = (LocationViewModel)app.Screen<LocationView>().ViewModel;
-                Assert.Equal("Reception", edit.LocationName);
-                edit.LocationName = "";
+                Assert.Equal("Reception", app.Shown("LocationName"));
+                app.Type("LocationName", "");
                 Assert.True(edit.Errors.ContainsKey("LocationName"));
-                edit.SaveCommand.Execute(null);
+                app.Tap("SaveCommand");
                 Assert.IsType<LocationView>(app.Current);
-                edit.LocationName = "Front Desk ";
-                edit.SaveCommand.Execute(null);
+                app.Type("LocationName", "Front Desk ");
+                app.Tap("SaveCommand");
                 app.Screen<SurveyAssessmentView>();
-                Assert.Equal(new[] { "Front Desk", "Plant Room" }, vm.Locations.Select(l => l.Name));
+                Assert.Equal(new[] { "Front Desk", "Plant Room" }, Names(app));
                 var edited = Locations.GetByGuid(new Guid("10000000-0000-4000-8000-000000000004"));
                 Assert.Equal(("Front Desk", RecordState.Dirty), (edited.Name, edited.RecordState));
 
                 ChooseFromContextMenu(view, 1, Resource.Id.copyLocation);
                 var copy = (LocationCopyViewModel)app.Screen<LocationCopyView>().ViewModel;
-                Assert.Equal("Ground Floor", copy.FloorLocation);
+                Assert.Equal("Ground Floor", app.Shown("Text FloorLocation"));
                 Assert.False(copy.DataValid);
-                copy.SelectFloorCommand.Execute(null);
-                var floors = (LocationListViewModel)app.Screen<LocationListView>().ViewModel;
-                floors.SelectedLocation = floors.Locations.Single(l => l.Name == "First Floor");
-                floors.LocationSelectedCommand.Execute(null);
+                app.Tap("SelectFloorCommand");
+                app.Screen<LocationListView>();
+                app.TapRow("Locations", "First Floor");
                 app.Screen<LocationCopyView>();
-                copy.LocationName = "Plant Room 2";
-                copy.SaveCommand.Execute(null);
+                app.Type("LocationName", "Plant Room 2");
+                app.Tap("SaveCommand");
                 app.Screen<SurveyAssessmentView>();
 
                 var copied = Locations.GetAll().Single(l => l.Name == "Plant Room 2");
@@ -99,21 +93,21 @@ namespace SurveyMobile.Tests
         {
             using (var app = AppSession.Start())
             {
-                var view = OpenGroundFloor(app);
+                OpenGroundFloor(app);
                 ActivityHost.SelectMenuItem(Resource.Id.menu_assessment_add_asset);
                 var add = (LocationViewModel)app.Screen<LocationView>().ViewModel;
                 Assert.True(add.IsNew);
                 Assert.True(add.Errors.ContainsKey("LocationName"));
-                add.LocationName = "plant room";
+                app.Type("LocationName", "plant room");
                 Assert.True(add.Errors.ContainsKey("LocationNameExists"));
-                add.SaveCommand.Execute(null);
+                app.Tap("SaveCommand");
                 Assert.IsType<LocationView>(app.Current);
-                add.LocationName = "Kitchen";
+                app.Type("LocationName", "Kitchen");
                 Assert.True(add.DataValid);
-                add.SaveCommand.Execute(null);
+                app.Tap("SaveCommand");
                 app.Screen<SurveyAssessmentView>();
 
-                Assert.Contains("Kitchen", ((SurveyAssessmentViewModel)view.ViewModel).Locations.Select(l => l.Name));
+                Assert.Contains("Kitchen", Names(app));
                 var stored = Locations.GetAll().Single(l => l.Name == "Kitchen");
                 Assert.Equal((GroundFloor, 3, RecordState.New), (stored.ParentGuid, stored.Order, stored.RecordState));
             }
@@ -124,33 +118,32 @@ namespace SurveyMobile.Tests
         {
             using (var app = AppSession.Start())
             {
-                var menu = (SurveyMenuViewModel)SurveyMenuTests.OpenSurveyMenu(app).ViewModel;
-                menu.EditHeadingsCommand.Execute(null);
+                SurveyMenuTests.OpenSurveyMenu(app);
+                app.Tap("EditHeadingsCommand");
                 var headings = (HeadingsViewModel)app.Screen<HeadingsView>().ViewModel;
-                Assert.Single(headings.Headings);
+                Assert.Single(app.Rows("Headings"));
 
                 ActivityHost.SelectMenuItem(Resource.Id.headingsview_menu_add);
                 var add = (AddHeadingViewModel)app.Screen<AddHeadingView>().ViewModel;
-                add.SaveCommand.Execute(null);
+                app.Tap("SaveCommand");
                 Assert.True(add.Errors.ContainsKey("NoHeadingSelected"));
-                add.Response = add.ResponseOptions.Single(r => r.Name == "Main Building");
-                add.SelectedHeading = add.Headings.Single(h => h.AssessmentTypeId == 120);
-                add.HeadingSelectedCommand.Execute(null);
-                add.SaveCommand.Execute(null);
+                app.Pick("ResponseOptions", "Main Building");
+                app.TapRow("Headings", add.Headings.FindIndex(h => h.AssessmentTypeId == 120));
+                app.Tap("SaveCommand");
                 app.Screen<HeadingsView>();
                 Assert.Contains(headings.Headings, h => h.AssessmentTypeId == 120 && h.HeadingLocation == "Main Building");
+                Assert.Equal(2, app.Rows("Headings").Count);
                 var added = Mvx.Resolve<IAssessmentRepository>().GetAll().Where(a => a.LocationGuid == MainBuilding).ToList();
                 Assert.Equal(new[] { 120, 121, 122 }, added.Select(a => a.AssessmentTypeId).OrderBy(id => id));
                 Assert.All(added, a => Assert.Equal(RecordState.New, a.RecordState));
 
                 ActivityHost.SelectMenuItem(Resource.Id.headingsview_menu_clear);
-                var remove = (RemoveHeadingViewModel)app.Screen<RemoveHeadingView>().ViewModel;
-                remove.Response = remove.ResponseOptions.Single(r => r.Name == "Main Building");
-                remove.SelectedHeading = remove.Headings.Single();
-                remove.HeadingSelectedCommand.Execute(null);
-                remove.SaveCommand.Execute(null);
+                app.Screen<RemoveHeadingView>();
+                app.Pick("ResponseOptions", "Main Building");
+                app.TapRow("Headings", 0);
+                app.Tap("SaveCommand");
                 app.Screen<HeadingsView>();
-                Assert.Single(headings.Headings);
+                Assert.Single(app.Rows("Headings"));
                 Assert.DoesNotContain(Mvx.Resolve<IAssessmentRepository>().GetAll(), a => a.LocationGuid == MainBuilding);
             }
         }
@@ -160,25 +153,22 @@ namespace SurveyMobile.Tests
         {
             using (var app = AppSession.Start())
             {
-                var menu = (SurveyMenuViewModel)SurveyMenuTests.OpenSurveyMenu(app).ViewModel;
-                menu.EditLocationDataCommand.Execute(null);
+                SurveyMenuTests.OpenSurveyMenu(app);
+                app.Tap("EditLocationDataCommand");
                 var view = app.Screen<LocationDataEditView>();
-                var vm = (LocationDataEditViewModel)view.ViewModel;
                 Assert.Equal(5, view.FragmentManager.Fragments.Count);
-                var dropDown = vm.LocationData.OfType<LocationDataDropDownViewModel>().Single();
-                Assert.Equal("Brick", dropDown.Response.Name);
+                Assert.Equal("Brick", SurveyDataTests.Chosen(app, "ResponseOptions"));
 
-                // What the bound spinner and text fields set; the date comes from the picker.
-                dropDown.Response = dropDown.ResponseOptions.Single(r => r.Name == "Timber frame");
-                vm.LocationData.OfType<LocationDataTextBoxViewModel>().Single().Text = "3";
-                vm.LocationData.OfType<LocationDataTextAreaViewModel>().Single().Text = "Assemble in the car park";
+                // The spinner and text fields are bound; the date comes from the picker.
+                app.Pick("ResponseOptions", "Timber frame");
+                app.Type("Text Text", "3", view.FragmentManager.FindFragmentByTag("textBoxView").View);
+                app.Type("Text Text", "Assemble in the car park", view.FragmentManager.FindFragmentByTag("textAreaView").View);
                 var dateField = view.FindViewById<EditText>(Resource.Id.assessmentquestiondropdownView);
                 dateField.PerformClick();
                 var picker = (DatePickerDialog)ActivityHost.LastDialog;
                 picker.UpdateDate(2024, 3, 2);
                 picker.PressPositive();
-                vm.LocationData.OfType<LocationDataDatePickerViewModel>().Single().Text = dateField.Text;
-                vm.SaveCommand.Execute(null);
+                app.Tap("SaveCommand");
                 app.Screen<SurveyMenuView>();
 
                 var stored = Mvx.Resolve<ILocationDataRepository>().GetAllByLocationId(1).ToDictionary(d => d.PromptType);

@@ -1,10 +1,10 @@
 using System.Linq;
 using Android.App;
+using Android.Views;
 using Android.Widget;
 using Cirrious.CrossCore;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories;
-using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views;
 using Xunit;
 using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
@@ -16,9 +16,16 @@ namespace SurveyMobile.Tests
     {
         private static SurveyEditView OpenEditSurvey(AppSession app)
         {
-            var menu = (SurveyMenuViewModel)SurveyMenuTests.OpenSurveyMenu(app).ViewModel;
-            menu.EditSurveyCommand.Execute(null);
+            SurveyMenuTests.OpenSurveyMenu(app);
+            app.Tap("EditSurveyCommand");
             return app.Screen<SurveyEditView>();
+        }
+
+        /// <summary>The text the spinner bound to <paramref name="itemsSource"/> shows for its chosen item.</summary>
+        internal static string Chosen(AppSession app, string itemsSource)
+        {
+            var spinner = app.Bound<Spinner>("ItemsSource " + itemsSource);
+            return AdapterText.Of(spinner.Adapter, spinner.SelectedItemPosition);
         }
 
         [Fact]
@@ -27,31 +34,25 @@ namespace SurveyMobile.Tests
             using (var app = AppSession.Start())
             {
                 var view = OpenEditSurvey(app);
-                var vm = (SurveyEditViewModel)view.ViewModel;
                 Assert.Equal(6, view.FragmentManager.Fragments.Count);
-                var dropDown = vm.SurveyData.OfType<SurveyDataDropDownViewModel>().Single();
-                var textBox = vm.SurveyData.OfType<SurveyDataTextBoxViewModel>().Single();
-                var textArea = vm.SurveyData.OfType<SurveyDataTextAreaViewModel>().Single();
-                var yesNo = vm.SurveyData.OfType<SurveyDataYesNoViewModel>().Single();
-                var date = vm.SurveyData.OfType<SurveyDataDatePickerViewModel>().Single();
-                Assert.Equal("Office", dropDown.Response.Name);
-                Assert.Equal("Facilities Manager", textBox.Text);
-                Assert.Equal("Keys at reception", textArea.Text);
-                Assert.Equal("Yes", yesNo.Response.Name);
-                Assert.Equal("2024-03-01", date.Text);
-                Assert.Equal("Contacts", vm.SurveyData.OfType<SurveyDataSubHeadingViewModel>().Single().SurveyDataLabel);
-
-                // What the bound spinners and text fields set; the date comes from the picker.
-                dropDown.Response = dropDown.ResponseOptions.First(r => r.Name == "Retail");
-                textBox.Text = "Site manager";
-                textArea.Text = "Ask security for keys";
-                yesNo.Response = yesNo.Responses.First(r => r.Name == "No");
+                View Prompt(string tag) => view.FragmentManager.FindFragmentByTag(tag).View;
                 var dateField = view.FindViewById<EditText>(Resource.Id.locationdatadate);
+                Assert.Equal("Office", Chosen(app, "ResponseOptions"));
+                Assert.Equal("Facilities Manager", app.Shown("Text Text", Prompt("textBoxView")));
+                Assert.Equal("Keys at reception", app.Shown("Text Text", Prompt("textAreaView")));
+                Assert.Equal("Yes", Chosen(app, "Responses"));
+                Assert.Equal("2024-03-01", dateField.Text);
+                Assert.Equal("Contacts", app.Shown("SurveyDataLabel", Prompt("subHeadingView")));
+
+                // The spinners and text fields are bound; the date comes from the picker.
+                app.Pick("ResponseOptions", "Retail");
+                app.Type("Text Text", "Site manager", Prompt("textBoxView"));
+                app.Type("Text Text", "Ask security for keys", Prompt("textAreaView"));
+                app.Pick("Responses", "No");
                 dateField.PerformClick();
                 var picker = (DatePickerDialog)ActivityHost.LastDialog;
                 picker.UpdateDate(2024, 5, 20);
                 picker.PressPositive();
-                date.Text = dateField.Text;
                 ActivityHost.SelectMenuItem(Resource.Id.surveyview_menu_save);
                 app.Screen<SurveyMenuView>();
 
@@ -74,8 +75,7 @@ namespace SurveyMobile.Tests
             using (var app = AppSession.Start())
             {
                 var view = OpenEditSurvey(app);
-                var vm = (SurveyEditViewModel)view.ViewModel;
-                vm.SurveyData.OfType<SurveyDataTextBoxViewModel>().Single().Text = "Site manager";
+                app.Type("Text Text", "Site manager", view.FragmentManager.FindFragmentByTag("textBoxView").View);
 
                 ActivityHost.PressBack();
                 app.Alert().PressNegative();
