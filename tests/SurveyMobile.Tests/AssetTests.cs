@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
 using Android.App;
+using Android.Widget;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Binding.Droid.Views;
+using Cirrious.MvvmCross.Droid.FullFragging.Fragments;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Resx;
@@ -135,19 +137,19 @@ namespace SurveyMobile.Tests
                 app.CheckOut(1);
                 var questions = (QuestionsViewModel)SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: false).ViewModel;
                 var lighting = questions.Questions.OfType<QuestionVerticalTableNonAssetViewModel>().Single();
-                lighting.GoToDetail.Execute(lighting);
+                app.Tap("GoToDetail", app.Current.FragmentManager.Fragments.OfType<MvxFragment>().Single(f => f.ViewModel == lighting).View);
                 var table = (NonAssetTableViewModel)app.Screen<NonAssetTableView>().ViewModel;
-                Assert.Empty(table.Rows);
+                Assert.Empty(app.Rows("Rows"));
 
                 ActivityHost.SelectMenuItem(Resource.Id.AddRow);
                 var plant = (AddPlantFixtureViewModel)app.Screen<AddPlantFixtureView>().ViewModel;
-                Assert.True(plant.AddIsChecked);
-                plant.SaveCommand.Execute(null);
+                Assert.True(app.Bound<RadioButton>("AddIsChecked").Checked);
+                app.Tap("SaveCommand");
                 Assert.Equal(new[] { AppResources.EnterNamePlantFixture }, plant.Errors.Values);
-                plant.NewPlant = "Exit sign 1";
-                plant.SaveCommand.Execute(null);
+                app.Type("NewPlant", "Exit sign 1");
+                app.Tap("SaveCommand");
                 app.Screen<NonAssetTableView>();
-                Assert.Equal(new[] { "Exit sign 1" }, table.Rows.Select(r => r.LocationName));
+                Assert.Equal(new[] { "Exit sign 1" }, app.Rows("Rows").Select(r => r.Split(" | ")[0]));
 
                 // The plant goes under the site's "Emergency lights" location, both new; the
                 // table's first instance is taken for it.
@@ -161,29 +163,28 @@ namespace SurveyMobile.Tests
                 // Next time the existing items are offered; a new one must have another name.
                 ActivityHost.SelectMenuItem(Resource.Id.AddRow);
                 plant = (AddPlantFixtureViewModel)app.Screen<AddPlantFixtureView>().ViewModel;
-                Assert.Equal((false, "Exit sign 1"), (plant.AddIsChecked, plant.PlantLocations.Single().Name));
-                plant.AddCommand.Execute(null);
-                plant.NewPlant = "EXIT SIGN 1";
-                plant.SaveCommand.Execute(null);
+                Assert.Equal((false, "Exit sign 1"), (app.Bound<RadioButton>("AddIsChecked").Checked, app.Rows("PlantLocations").Single()));
+                app.Tap("AddCommand");
+                app.Type("NewPlant", "EXIT SIGN 1");
+                app.Tap("SaveCommand");
                 Assert.Equal(new[] { AppResources.NameAlreadyExists }, plant.Errors.Values);
-                plant.NewPlant = "Exit sign 2";
-                plant.SaveCommand.Execute(null);
+                app.Type("NewPlant", "Exit sign 2");
+                app.Tap("SaveCommand");
                 app.Screen<NonAssetTableView>();
-                Assert.Equal(new[] { "Exit sign 1", "Exit sign 2" }, table.Rows.Select(r => r.LocationName));
+                Assert.Equal(new[] { "Exit sign 1", "Exit sign 2" }, app.Rows("Rows").Select(r => r.Split(" | ")[0]));
                 Assert.Equal(RecordState.New, Mvx.Resolve<IAssessmentRepository>().GetByGuid(table.Rows[1].AssessmentGuid).RecordState);
 
                 // A row opens the questions of its instance.
-                table.SelectedRow = table.Rows[0];
-                table.RowClickedCommand.Execute(null);
+                app.TapRow("Rows", 0);
                 var edit = (NonAssetEditViewModel)app.Screen<NonAssetEditView>().ViewModel;
-                Assert.Equal((string.Format(AppResources.EditVerticalTable, "Exit sign 1"), "Lamp type, Last test"), (edit.Title, string.Join(", ", edit.Questions.Select(q => q.QuestionText))));
-                edit.Questions[0].Value = "LED";
-                edit.SaveCommand.Execute(null);
+                Assert.Equal((string.Format(AppResources.EditVerticalTable, "Exit sign 1"), "Lamp type, Last test"), (edit.Title, string.Join(", ", app.Rows("Questions").Select(r => r.Split(" | ")[0]))));
+                app.Type("Value", "LED", app.Bound<ListView>("ItemsSource Questions").GetItemView(0));
+                app.Tap("SaveCommand");
                 var lamp = Mvx.Resolve<IAssessmentRepository>().GetByGuid(edit.Questions[0].AssessmentGuid);
                 Assert.Equal(("LED", 0, 1, RecordState.Dirty), (lamp.ResultText, lamp.ResultCode, lamp.Instance, lamp.RecordState));
                 ActivityHost.PressBack();
                 app.Screen<NonAssetTableView>();
-                Assert.Equal("Q1: LED, Q2: ?", table.Rows[0].DataString);
+                Assert.Equal("Exit sign 1 | Q1: LED, Q2: ?", app.Rows("Rows")[0]);
             }
         }
 

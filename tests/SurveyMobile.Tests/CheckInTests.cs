@@ -37,7 +37,8 @@ namespace SurveyMobile.Tests
 
         private static SurveyCheckinView OpenCheckIn(AppSession app)
         {
-            ((SurveyMenuViewModel)app.Screen<SurveyMenuView>().ViewModel).CheckInSurveyCommand.Execute(null);
+            app.Screen<SurveyMenuView>();
+            app.Tap("CheckInSurveyCommand");
             return app.Screen<SurveyCheckinView>();
         }
 
@@ -57,8 +58,8 @@ namespace SurveyMobile.Tests
                 ActivityHost.OpenContextMenu(gallery.FindViewById<MvxGridView>(Resource.Id.photo_grid), 0);
                 ActivityHost.SelectContextMenuItem(Resource.Id.surveygalleryview_menu_delete);
                 var photo = TakeGalleryPhoto(app);
-                var checkin = (SurveyCheckinViewModel)OpenCheckIn(app).ViewModel;
-                Assert.Equal((1, 1, 1), (checkin.GalleryNew, checkin.GalleryDeleted, checkin.DocumentsNew));
+                OpenCheckIn(app);
+                Assert.Equal(("1", "1", "1"), (app.Shown("GalleryNew"), app.Shown("GalleryDeleted"), app.Shown("DocumentsNew")));
                 Assert.True(LockedAtTheService(1));
 
                 ActivityHost.SelectMenuItem(Resource.Id.action_checkin);
@@ -89,21 +90,21 @@ namespace SurveyMobile.Tests
             {
                 var question = FailureTests.OpenFireDoorQuestion(app);
                 var list = FailureTests.OpenFailures(app, question);
-                var edited = FailureTests.OpenFailure(app, list, FailureTests.SeedFailure);
-                edited.Failure.Recommendation = "Replace the door leaf";
-                edited.SaveCommand.Execute(null);
+                FailureTests.OpenFailure(app, list, FailureTests.SeedFailure);
+                app.Type("Failure.Recommendation", "Replace the door leaf");
+                app.Tap("SaveCommand");
                 app.Screen<FailureListView>();
                 ActivityHost.SelectMenuItem(Resource.Id.menu_add);
-                var added = (FailureEditViewModel)app.Screen<FailureEditView>().ViewModel;
-                added.SaveCommand.Execute(null);
+                app.Screen<FailureEditView>();
+                app.Tap("SaveCommand");
                 app.Screen<FailureListView>();
                 var newFailure = Mvx.Resolve<IFailureService>().GetAllByAssessmentGuid(FailureTests.FireDoors).Single(f => f.RecordState == RecordState.New);
 
                 ActivityHost.PressBack();
                 app.Screen<QuestionsView>();
                 ActivityHost.PressBack();
-                var checkin = (SurveyCheckinViewModel)OpenCheckIn(app).ViewModel;
-                Assert.Equal((1, 1, 0), (checkin.FailuresNew, checkin.FailuresModified, checkin.FailuresDeleted));
+                OpenCheckIn(app);
+                Assert.Equal(("1", "1", "0"), (app.Shown("FailuresNew"), app.Shown("FailuresModified"), app.Shown("FailuresDeleted")));
                 ActivityHost.SelectMenuItem(Resource.Id.action_checkin);
                 Assert.True(app.Host.WaitFor(() => !ActivityHost.Stack.OfType<SurveyCheckinView>().Any()), "The check-in did not finish");
 

@@ -6,6 +6,7 @@ using Android.Content;
 using Android.Provider;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Binding.Droid.Views;
+using Cirrious.MvvmCross.Droid.FullFragging.Fragments;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
@@ -33,8 +34,9 @@ namespace SurveyMobile.Tests
             app.LogIn();
             app.CheckOut(1);
             var surveys = (SurveysViewModel)app.Screen<SurveysView>().ViewModel;
-            surveys.SelectedSurvey = surveys.Surveys.First(s => s.Id == 1);
-            ((SurveyMenuViewModel)app.Screen<SurveyMenuView>().ViewModel).ViewGalleryCommand.Execute(null);
+            app.TapRow("Surveys", surveys.Surveys.FindIndex(s => s.Id == 1));
+            app.Screen<SurveyMenuView>();
+            app.Tap("ViewGalleryCommand");
             return app.Screen<SurveyGalleryView>();
         }
 
@@ -74,7 +76,7 @@ namespace SurveyMobile.Tests
                 app.Alert().PressPositive();
                 app.Screen<ExternalActivity>().Answer(Result.Canceled);
                 app.Screen<SurveyGalleryView>();
-                Assert.Single(gallery.Documents);
+                Assert.Single(app.Rows("Documents"));
 
                 ActivityHost.SelectMenuItem(Resource.Id.surveygalleryview_menu_take_photo);
                 TakePicture(app, 1600, 1200);
@@ -95,16 +97,17 @@ namespace SurveyMobile.Tests
             using (var app = AppSession.Start())
             {
                 var question = FailureTests.OpenFireDoorQuestion(app);
-                Assert.Equal(string.Empty, question.PhotoCount);
-                question.GoToPhotos.Execute(question);
+                var panel = app.Current.FragmentManager.Fragments.OfType<MvxFragment>().Single(f => f.ViewModel == question).View;
+                Assert.Equal(string.Empty, app.Shown("PhotoCount", panel));
+                app.Tap("GoToPhotos", panel);
                 var view = app.Screen<AssessmentGalleryView>();
                 var gallery = view.AssessmentGalleryViewModel;
-                Assert.Equal("Are fire doors in good order?", gallery.Details);
+                Assert.Equal("Are fire doors in good order?", app.Shown("Details"));
 
                 view.FindViewById<Android.Widget.Button>(Resource.Id.gallery_cameraButton).PerformClick();
                 TakePicture(app, 900, 1200);
                 app.Screen<AssessmentGalleryView>();
-                Assert.Equal("1", question.PhotoCount);
+                Assert.Equal("1", app.Shown("PhotoCount", panel));
 
                 view.FindViewById<Android.Widget.Button>(Resource.Id.gallery_selectButton).PerformClick();
                 app.Screen<GetFileHandlerActivity>();
@@ -120,10 +123,10 @@ namespace SurveyMobile.Tests
                 picker.Answer(Result.Ok, new Intent().SetData(Uri.FromFile(new Java.IO.File(picked))));
                 app.Screen<AssessmentGalleryView>();
 
-                Assert.Equal(new[] { "NW001-01_Q1", "NW001-01_Q2" }, gallery.Documents.Select(d => d.Name));
+                Assert.Equal(new[] { "NW001-01_Q1", "NW001-01_Q2" }, app.Rows("Documents").Select(r => r.Split(" | ")[0]));
                 AssertPicture(gallery.Documents[0].FilePath, 600, 800);
                 AssertPicture(gallery.Documents[1].FilePath, 800, 600);
-                Assert.Equal("2", question.PhotoCount);
+                Assert.Equal("2", app.Shown("PhotoCount", panel));
                 var assigns = Mvx.Resolve<IAssessmentDocumentAssignService>().GetByAssessmentGuid(FailureTests.FireDoors);
                 Assert.Equal(gallery.Documents.Select(d => d.Guid).OrderBy(g => g), assigns.Select(a => a.DocumentGuid).OrderBy(g => g));
                 Assert.All(gallery.Documents, d => Assert.Equal(RecordState.New, d.RecordState));
