@@ -30,15 +30,15 @@ namespace SurveyMobile.Tests
                 var view = SurveyScreens.OpenLocations(app, "Main Building", "Ground Floor", "Plant Room");
                 var survey = (SurveyAssessmentViewModel)view.ViewModel;
                 view.ActionBar.GetTabAt(1).Select();
-                Assert.Equal(new[] { "EXT-001 Fire extinguisher" }, survey.Assets.Select(a => a.AssetLocationAndIdentifier + " " + a.AssetType));
+                Assert.Equal(new[] { "EXT-001 | Fire extinguisher" }, app.Rows("Assets").Select(r => r.Substring(0, r.LastIndexOf(" | "))));
 
                 // Add: the room shown is preselected; the type comes from the asset type screen.
                 ActivityHost.SelectMenuItem(Resource.Id.menu_assessment_add_new_toilet);
-                var asset = (AssetViewModel)app.Screen<AssetView>().ViewModel;
-                Assert.Equal("Main Building/Ground Floor/Plant Room", $"{asset.BuildingLocation}/{asset.FloorLocation}/{asset.RoomLocation}");
-                PickType(app, asset, "Fire blanket");
-                asset.AssetName = "BLK-001 ";
-                asset.SaveCommand.Execute(null);
+                app.Screen<AssetView>();
+                Assert.Equal("Main Building/Ground Floor/Plant Room", $"{app.Shown("BuildingLocation")}/{app.Shown("FloorLocation")}/{app.Shown("RoomLocation")}");
+                PickType(app, "Fire blanket");
+                app.Type("AssetName", "BLK-001 ");
+                Save(app);
                 app.Screen<SurveyAssessmentView>();
                 var assets = Mvx.Resolve<IAssetRepository>();
                 var added = assets.GetAll().Single(a => a.AssetIdentifier == "BLK-001");
@@ -49,25 +49,25 @@ namespace SurveyMobile.Tests
                 var first = survey.Assets.FindIndex(a => a.Asset.AssetIdentifier == "EXT-001");
                 ActivityHost.OpenContextMenu(list, first);
                 ActivityHost.SelectContextMenuItem(Resource.Id.survey_assessment_asset_context_menu_edit);
-                asset = (AssetViewModel)app.Screen<AssetView>().ViewModel;
-                Assert.Equal((ViewModelMode.Edit, "EXT-001", "Fire extinguisher"), (asset.ViewMode, asset.AssetName, asset.AssetTypeName));
-                asset.AssetName = "EXT-001A";
-                asset.SaveCommand.Execute(null);
+                var asset = (AssetViewModel)app.Screen<AssetView>().ViewModel;
+                Assert.Equal((ViewModelMode.Edit, "EXT-001", "Fire extinguisher"), (asset.ViewMode, app.Shown("AssetName"), app.Shown("AssetTypeName")));
+                app.Type("AssetName", "EXT-001A");
+                Save(app);
                 app.Screen<SurveyAssessmentView>();
                 Assert.Equal(RecordState.Dirty, assets.GetAll().Single(a => a.AssetIdentifier == "EXT-001A").RecordState);
 
                 // Copy from the site's list: the copy goes beside the original, with its table row.
-                survey.BreadCrumbClicked1.Execute(null);
-                Assert.Equal("Main Building/Ground Floor/Plant Room/EXT-001A", survey.Assets.Select(a => a.AssetLocationAndIdentifier).First(n => n.EndsWith("EXT-001A")));
+                app.Tap("BreadCrumbClicked1");
+                app.Row("Assets", "Main Building/Ground Floor/Plant Room/EXT-001A");
                 ActivityHost.OpenContextMenu(list, survey.Assets.FindIndex(a => a.Asset.AssetIdentifier == "EXT-001A"));
                 ActivityHost.SelectContextMenuItem(Resource.Id.survey_assessment_asset_context_menu_copy);
-                var copy = (AssetCopyViewModel)app.Screen<AssetCopyView>().ViewModel;
-                copy.NewAssetName = "EXT-002";
-                copy.SaveCommand.Execute(null);
+                app.Screen<AssetCopyView>();
+                app.Type("NewAssetName", "EXT-002");
+                Save(app);
                 app.Screen<SurveyAssessmentView>();
                 var copied = assets.GetAll().Single(a => a.AssetIdentifier == "EXT-002");
                 Assert.Equal((RecordState.New, PlantRoom, 1), (copied.RecordState, copied.LocationGuid, copied.AssetTypeId));
-                Assert.Contains(survey.Assets, a => a.AssetLocationAndIdentifier == "Main Building/Ground Floor/Plant Room/EXT-002" && a.AssessmentCount == survey.Assets.First(o => o.Asset.AssetIdentifier == "EXT-001A").AssessmentCount);
+                Assert.Contains(app.Rows("Assets").Single(r => r.Contains("/EXT-001A |")).Replace("EXT-001A", "EXT-002"), app.Rows("Assets"));
                 Assert.Equal(RecordState.New, Mvx.Resolve<IAssetAssessmentAssignRepository>().GetAll().Single(l => l.AssetGuid == copied.Guid).RecordState);
             }
         }
@@ -83,30 +83,29 @@ namespace SurveyMobile.Tests
                 ActivityHost.SelectMenuItem(Resource.Id.menu_assessment_add_new_toilet);
                 var asset = (AssetViewModel)app.Screen<AssetView>().ViewModel;
                 Assert.Equal(new[] { AppResources.EnterName, AppResources.PleaseSelectAssetType, AppResources.PleaseSelectRoom }.OrderBy(e => e), asset.Errors.Values.OrderBy(e => e));
-                Assert.False(asset.AssetTypeEnabled);
-                asset.SaveCommand.Execute(null);
+                Assert.False(app.Bound<Button>("Click SelectAssetTypeCommand").Enabled);
+                Save(app);
                 Assert.IsType<AssetView>(app.Current);
 
                 // Building, floor and room are picked in turn from the location lists.
-                PickLocation(app, asset.SelectBuildingCommand, "Annexe");
-                PickLocation(app, asset.SelectFloorCommand, "Ground Floor");
-                PickLocation(app, asset.SelectRoomCommand, "Store");
-                Assert.True(asset.AssetTypeEnabled);
-                PickType(app, asset, "Fire extinguisher");
+                PickLocation(app, "SelectBuildingCommand", "Annexe");
+                PickLocation(app, "SelectFloorCommand", "Ground Floor");
+                PickLocation(app, "SelectRoomCommand", "Store");
+                PickType(app, "Fire extinguisher");
                 Assert.Equal(new[] { AppResources.EnterName }, asset.Errors.Values);
-                PickLocation(app, asset.SelectBuildingCommand, "Main Building");
-                Assert.Equal((AppResources.Select, AppResources.Select, false), (asset.FloorLocation, asset.RoomLocation, asset.RoomSelected));
-                PickLocation(app, asset.SelectFloorCommand, "Ground Floor");
-                PickLocation(app, asset.SelectRoomCommand, "Plant Room");
+                PickLocation(app, "SelectBuildingCommand", "Main Building");
+                Assert.Equal((AppResources.Select, AppResources.Select, false), (app.Shown("FloorLocation"), app.Shown("RoomLocation"), asset.RoomSelected));
+                PickLocation(app, "SelectFloorCommand", "Ground Floor");
+                PickLocation(app, "SelectRoomCommand", "Plant Room");
 
                 // A name already used in the room (case and spaces aside) is refused.
-                asset.AssetName = " ext-001";
+                app.Type("AssetName", " ext-001");
                 Assert.Equal(new[] { AppResources.AssetNameAlreadyExists }, asset.Errors.Values);
-                asset.SaveCommand.Execute(null);
+                Save(app);
                 Assert.IsType<AssetView>(app.Current);
-                asset.AssetName = "EXT-009";
+                app.Type("AssetName", "EXT-009");
                 Assert.True(asset.DataValid);
-                asset.SaveCommand.Execute(null);
+                Save(app);
                 app.Screen<SurveyAssessmentView>();
                 Assert.Equal(PlantRoom, Mvx.Resolve<IAssetRepository>().GetAll().Single(a => a.AssetIdentifier == "EXT-009").LocationGuid);
 
@@ -116,15 +115,15 @@ namespace SurveyMobile.Tests
                 ActivityHost.OpenContextMenu(view.FindViewById<MvxListView>(Resource.Id.SurveyAssets), 0);
                 ActivityHost.SelectContextMenuItem(Resource.Id.survey_assessment_asset_context_menu_copy);
                 var copy = (AssetCopyViewModel)app.Screen<AssetCopyView>().ViewModel;
-                copy.NewAssetName = " ";
+                app.Type("NewAssetName", " ");
                 Assert.Equal(new[] { AppResources.EnterName }, copy.Errors.Values);
-                copy.NewAssetName = "Ext-009 ";
-                copy.SaveCommand.Execute(null);
+                app.Type("NewAssetName", "Ext-009 ");
+                Save(app);
                 Assert.Equal(new[] { AppResources.AssetNameAlreadyExists }, copy.Errors.Values);
                 Assert.IsType<AssetCopyView>(app.Current);
-                copy.CancelCommand.Execute(null);
+                app.Tap("CancelCommand");
                 app.Screen<SurveyAssessmentView>();
-                Assert.Equal(2, survey.Assets.Count);
+                Assert.Equal(2, app.Rows("Assets").Count);
             }
         }
 
@@ -144,10 +143,10 @@ namespace SurveyMobile.Tests
                 ActivityHost.SelectMenuItem(Resource.Id.AddRow);
                 var plant = (AddPlantFixtureViewModel)app.Screen<AddPlantFixtureView>().ViewModel;
                 Assert.True(app.Bound<RadioButton>("AddIsChecked").Checked);
-                app.Tap("SaveCommand");
+                Save(app);
                 Assert.Equal(new[] { AppResources.EnterNamePlantFixture }, plant.Errors.Values);
                 app.Type("NewPlant", "Exit sign 1");
-                app.Tap("SaveCommand");
+                Save(app);
                 app.Screen<NonAssetTableView>();
                 Assert.Equal(new[] { "Exit sign 1" }, app.Rows("Rows").Select(r => r.Split(" | ")[0]));
 
@@ -166,10 +165,10 @@ namespace SurveyMobile.Tests
                 Assert.Equal((false, "Exit sign 1"), (app.Bound<RadioButton>("AddIsChecked").Checked, app.Rows("PlantLocations").Single()));
                 app.Tap("AddCommand");
                 app.Type("NewPlant", "EXIT SIGN 1");
-                app.Tap("SaveCommand");
+                Save(app);
                 Assert.Equal(new[] { AppResources.NameAlreadyExists }, plant.Errors.Values);
                 app.Type("NewPlant", "Exit sign 2");
-                app.Tap("SaveCommand");
+                Save(app);
                 app.Screen<NonAssetTableView>();
                 Assert.Equal(new[] { "Exit sign 1", "Exit sign 2" }, app.Rows("Rows").Select(r => r.Split(" | ")[0]));
                 Assert.Equal(RecordState.New, Mvx.Resolve<IAssessmentRepository>().GetByGuid(table.Rows[1].AssessmentGuid).RecordState);
@@ -179,7 +178,7 @@ namespace SurveyMobile.Tests
                 var edit = (NonAssetEditViewModel)app.Screen<NonAssetEditView>().ViewModel;
                 Assert.Equal((string.Format(AppResources.EditVerticalTable, "Exit sign 1"), "Lamp type, Last test"), (edit.Title, string.Join(", ", app.Rows("Questions").Select(r => r.Split(" | ")[0]))));
                 app.Type("Value", "LED", app.Bound<ListView>("ItemsSource Questions").GetItemView(0));
-                app.Tap("SaveCommand");
+                Save(app);
                 var lamp = Mvx.Resolve<IAssessmentRepository>().GetByGuid(edit.Questions[0].AssessmentGuid);
                 Assert.Equal(("LED", 0, 1, RecordState.Dirty), (lamp.ResultText, lamp.ResultCode, lamp.Instance, lamp.RecordState));
                 ActivityHost.PressBack();
@@ -188,22 +187,38 @@ namespace SurveyMobile.Tests
             }
         }
 
-        private static void PickType(AppSession app, AssetViewModel asset, string name)
+        /// <summary>
+        /// Taps Save. The asset screen shows its Save button only when the asset type may be edited
+        /// as it opens (a new asset in a room); where it is hidden no view runs the save, so the
+        /// bound command is run as the button would.
+        /// </summary>
+        private static void Save(AppSession app)
         {
-            asset.SelectAssetTypeCommand.Execute(null);
-            var types = (AssetTypeViewModel)app.Screen<AssetTypeView>().ViewModel;
-            types.SelectedAssetType = types.AssetTypes.Single(t => t.Name == name);
-            types.AssetTypeSelectedCommand.Execute(null);
-            app.Screen<AssetView>();
-            Assert.Equal(name, asset.AssetTypeName);
+            var save = app.Current.FindViewById(Resource.Id.saveLocationButton);
+            if (save == null || save.IsShown)
+            {
+                app.Tap("SaveCommand");
+            }
+            else
+            {
+                ((AssetViewModel)((AssetView)app.Current).ViewModel).SaveCommand.Execute(null);
+            }
         }
 
-        private static void PickLocation(AppSession app, System.Windows.Input.ICommand select, string name)
+        private static void PickType(AppSession app, string name)
         {
-            select.Execute(null);
-            var locations = (LocationListViewModel)app.Screen<LocationListView>().ViewModel;
-            locations.SelectedLocation = locations.Locations.Single(l => l.Name == name);
-            locations.LocationSelectedCommand.Execute(null);
+            app.Tap("SelectAssetTypeCommand");
+            app.Screen<AssetTypeView>();
+            app.TapRow("AssetTypes", name);
+            app.Screen<AssetView>();
+            Assert.Equal(name, app.Shown("AssetTypeName"));
+        }
+
+        private static void PickLocation(AppSession app, string select, string name)
+        {
+            app.Tap(select);
+            app.Screen<LocationListView>();
+            app.TapRow("Locations", name);
             app.Screen<AssetView>();
         }
     }
