@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Android.App;
 using Android.Preferences;
+using Android.Views;
+using Android.Widget;
 using Cirrious.CrossCore;
+using Cirrious.MvvmCross.Droid.FullFragging.Fragments;
 using Cirrious.MvvmCross.Plugins.Messenger;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
@@ -29,27 +33,28 @@ namespace SurveyMobile.Tests
                 app.CheckOut(1);
                 var view = SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: false);
                 var questions = (QuestionsViewModel)view.ViewModel;
+                View Of(object question) => SurveyScreens.QuestionView(view, question);
                 Assert.Equal("NW001-01 - Riverside Campus - Fire Safety", view.Title);
                 Assert.Equal(new[] { "SubHeading", "YesNo", "TextBox", "Observations", "RiskAssessment3x3", "StandardTable", "StandardTableNonAsset", "VerticalTableNonAsset", "RiskAssessment5x5", "YesNoNA2" },
                     questions.Questions.Select(q => q.GetType().Name.Replace("Question", "").Replace("ViewModel", "")));
 
-                // One answer of each kind, as their bound controls would set them.
+                // One answer of each kind, given through its bound control.
                 var doors = questions.Questions.OfType<QuestionYesNoViewModel>().Single();
-                doors.Response = doors.ResponseOptions.Single(r => r.Name == AppResources.Answer_Yes);
-                questions.Questions.OfType<QuestionTextBoxViewModel>().Single().ResultText = "4";
-                questions.Questions.OfType<QuestionObservationsViewModel>().Single().Comments = "Exit sign missing";
+                app.Pick("ResponseOptions", AppResources.Answer_Yes, Of(doors));
+                app.Type("ResultText", "4");
+                app.Type("Comments", "Exit sign missing", Of(questions.Questions[3]));
                 var risk = questions.Questions.OfType<QuestionRiskAssessment3x3ViewModel>().Single();
-                risk.SeverityResponse = risk.SeverityResponseOptions.Single(r => r.Name == AppResources.Medium);
-                risk.LikelihoodResponse = risk.LikelihoodResponseOptions.Single(r => r.Name == AppResources.High);
+                app.Pick("SeverityResponseOptions", AppResources.Medium, Of(risk));
+                app.Pick("LikelihoodResponseOptions", AppResources.High, Of(risk));
                 var risk5 = questions.Questions.OfType<QuestionRiskAssessment5x5ViewModel>().Single();
-                risk5.SeverityResponse = risk5.SeverityResponseOptions.Single(r => r.Name == AppResources.Serious);
-                risk5.LikelihoodResponse = risk5.LikelihoodResponseOptions.Single(r => r.Name == AppResources.Medium);
+                app.Pick("SeverityResponseOptions", AppResources.Serious, Of(risk5));
+                app.Pick("LikelihoodResponseOptions", AppResources.Medium, Of(risk5));
                 var signs = questions.Questions.OfType<QuestionYesNoNA2ViewModel>().Single();
-                Assert.Equal("2. Signs in place?", signs.QuestionLabelWithNumber);
-                signs.Response = signs.ResponseOptions.Single(r => r.Name == AppResources.Answer_NA);
-                Assert.Equal(("High", "High"), (risk.RiskRating, risk5.RiskRating));
+                Assert.Equal("2. Signs in place?", app.Shown("QuestionLabelWithNumber", Of(signs)));
+                app.Pick("ResponseOptions", AppResources.Answer_NA, Of(signs));
+                Assert.Equal(("High", "High"), (app.Shown("RiskRating", Of(risk)), app.Shown("RiskRating", Of(risk5))));
 
-                questions.SaveCommand.Execute(null);
+                app.Tap("SaveCommand");
                 Assert.True(app.Host.WaitFor(() => ActivityHost.LastToast == "Saved."));
                 var stored = Mvx.Resolve<IAssessmentRepository>();
                 Assessment Stored(QuestionBaseViewModel q) => stored.GetByGuid(q.Assessment.Guid);
@@ -63,18 +68,17 @@ namespace SurveyMobile.Tests
                 Assert.All(new[] { 0, 5, 6, 7 }, i => Assert.Equal(RecordState.Clean, Stored(questions.Questions[i]).RecordState));
 
                 // Reset asks first, then puts back what was saved.
-                var exits = questions.Questions.OfType<QuestionTextBoxViewModel>().Single();
-                exits.ResultText = "9";
-                questions.ResetCommand.Execute(null);
+                app.Type("ResultText", "9");
+                app.Tap("ResetCommand");
                 app.Alert().PressPositive();
-                Assert.Equal(("4", false), (exits.ResultText, questions.Questions.Any(q => q.Modified)));
+                Assert.Equal(("4", false), (app.Shown("ResultText"), questions.Questions.Any(q => q.Modified)));
 
                 // Save and next opens the next heading of the location.
-                questions.SaveNextCommand.Execute(null);
+                app.Tap("SaveNextCommand");
                 app.Host.WaitFor(() => app.Current is QuestionsView next && next != view);
                 var security = (QuestionsViewModel)app.Screen<QuestionsView>().ViewModel;
-                Assert.Equal("NW001-01 - Riverside Campus - Security", security.Title);
-                Assert.False(security.SaveNextEnabled);
+                Assert.Equal("NW001-01 - Riverside Campus - Security", app.Current.Title);
+                Assert.False(app.Bound<View>("Click SaveNextCommand").Enabled);
                 Assert.IsType<QuestionYesNoNAViewModel>(security.Questions.Single());
             }
         }
@@ -86,28 +90,28 @@ namespace SurveyMobile.Tests
             {
                 app.LogIn();
                 app.CheckOut(1);
-                var questions = (QuestionsViewModel)SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: false).ViewModel;
-                var doors = questions.Questions.OfType<QuestionYesNoViewModel>().Single();
+                var view = SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: false);
+                var doors = ((QuestionsViewModel)view.ViewModel).Questions.OfType<QuestionYesNoViewModel>().Single();
                 var stored = Mvx.Resolve<IAssessmentRepository>();
-                doors.Response = doors.ResponseOptions.Single(r => r.Name == AppResources.Answer_Yes);
-                questions.ResetCommand.Execute(null);
+                app.Pick("ResponseOptions", AppResources.Answer_Yes, SurveyScreens.QuestionView(view, doors));
+                app.Tap("ResetCommand");
                 app.Alert().PressPositive();
                 Assert.Equal((1, false), (doors.Response.Score, doors.Modified));
-                questions.SaveCommand.Execute(null);
+                app.Tap("SaveCommand");
                 Assert.True(app.Host.WaitFor(() => ActivityHost.LastToast == "No changes made."));
 
                 // Leaving with an answer not saved warns, and continuing drops it.
-                doors.Response = doors.ResponseOptions.Single(r => r.Name == AppResources.Answer_Yes);
+                app.Pick("ResponseOptions", AppResources.Answer_Yes, SurveyScreens.QuestionView(view, doors));
                 ActivityHost.PressBack();
                 app.Alert().PressPositive();
                 app.Screen<SurveyMenuView>();
                 Assert.Equal((1, RecordState.Clean), (stored.GetByGuid(doors.Assessment.Guid).ResultCode, stored.GetByGuid(doors.Assessment.Guid).RecordState));
 
                 // With auto save (the settings' default) each answer is stored as it is given.
-                questions = (QuestionsViewModel)SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: true).ViewModel;
+                var questions = (QuestionsViewModel)SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: true).ViewModel;
                 Assert.False(questions.ShowButtons);
                 var exits = questions.Questions.OfType<QuestionTextBoxViewModel>().Single();
-                exits.ResultText = "5";
+                app.Type("ResultText", "5");
                 Assert.Equal(("5", RecordState.Dirty), (stored.GetByGuid(exits.Assessment.Guid).ResultText, stored.GetByGuid(exits.Assessment.Guid).RecordState));
             }
         }
@@ -164,18 +168,18 @@ namespace SurveyMobile.Tests
                 var view = SurveyScreens.OpenLocations(app);
                 var survey = (SurveyAssessmentViewModel)view.ViewModel;
                 Assert.Equal("NW001-01: Riverside Campus", view.Title);
-                Assert.Equal(new[] { "Main Building", "Annexe" }, survey.Locations.Select(l => l.Name));
-                SurveyScreens.Walk(survey, "Main Building", "Ground Floor");
-                Assert.Equal(("Riverside Campus", "Main Building", "Ground Floor", ""), (survey.Breadcrumb1, survey.Breadcrumb2, survey.Breadcrumb3, survey.Breadcrumb4));
-                Assert.Equal(new[] { "Reception", "Plant Room" }, survey.Locations.Select(l => l.Name));
+                Assert.Equal(new[] { "Main Building", "Annexe" }, Names(app.Rows("Locations")));
+                SurveyScreens.Walk(app, "Main Building", "Ground Floor");
+                Assert.Equal(("Riverside Campus", "Main Building", "Ground Floor", ""), (app.Shown("Breadcrumb1"), app.Shown("Breadcrumb2"), app.Shown("Breadcrumb3"), app.Shown("Breadcrumb4")));
+                Assert.Equal(new[] { "Reception", "Plant Room" }, Names(app.Rows("Locations")));
                 // A floor lists the assets of its rooms, named by their path below it.
                 Assert.Equal(new[] { "Plant Room/EXT-001" }, survey.Assets.Select(a => a.AssetLocationAndIdentifier));
                 Assert.Equal("Add Room", ActivityHost.GetOptionsMenu().FindItem(Resource.Id.menu_assessment_add_asset).Title);
 
-                survey.BreadCrumbClicked2.Execute(null);
-                Assert.Equal(("Main Building", ""), (survey.CurrentLocation.Name, survey.Breadcrumb3));
+                app.Tap("BreadCrumbClicked2");
+                Assert.Equal(("Main Building", ""), (survey.CurrentLocation.Name, app.Shown("Breadcrumb3")));
                 Assert.Equal(new[] { "Ground Floor/Plant Room/EXT-001" }, survey.Assets.Select(a => a.AssetLocationAndIdentifier));
-                survey.BreadCrumbClicked4.Execute(null);
+                app.Tap("BreadCrumbClicked4");
                 Assert.Equal("Main Building", survey.CurrentLocation.Name);
 
                 // Back from the assets tab shows the locations again and goes one level up; at the
@@ -183,9 +187,9 @@ namespace SurveyMobile.Tests
                 view.ActionBar.GetTabAt(1).Select();
                 ActivityHost.PressBack();
                 Assert.Equal((0, "Riverside Campus"), (view.ActionBar.SelectedTab.Position, survey.CurrentLocation.Name));
-                SurveyScreens.Walk(survey, "Annexe", "Ground Floor", "Store");
+                SurveyScreens.Walk(app, "Annexe", "Ground Floor", "Store");
                 Assert.Empty(survey.Assets);
-                survey.BreadCrumbClicked1.Execute(null);
+                app.Tap("BreadCrumbClicked1");
                 ActivityHost.PressBack();
                 app.Screen<SurveyMenuView>();
             }
@@ -201,12 +205,13 @@ namespace SurveyMobile.Tests
                 var locations = SurveyScreens.OpenLocations(app, "Main Building", "Ground Floor", "Plant Room");
                 var survey = (SurveyAssessmentViewModel)locations.ViewModel;
                 locations.ActionBar.GetTabAt(1).Select();
-                survey.AssetClicked.Execute(survey.Assets.Single());
+                Assert.Single(app.Rows("Assets"));
+                app.TapRow("Assets", 0);
                 var view = app.Screen<AssetAssessmentsView>();
                 var asset = (AssetAssessmentsViewModel)view.ViewModel;
-                var pager = SurveyScreens.BindPager(view, asset);
+                var pager = view.FindViewById<BindableViewPager>(Resource.Id.pager);
                 Assert.Equal(("Plant Room: EXT-001", "Extinguishers"), (view.Title, view.ActionBar.GetTabAt(0).Text));
-                Assert.Equal(new[] { "Last serviced=2024-01-10" }, asset.CurrentAssessment.Questions.Select(q => q.QuestionText + "=" + q.Value));
+                Assert.Equal(new[] { "Last serviced | 2024-01-10" }, app.Rows("Questions", pager.GetPageView(0)));
 
                 // Another assessment type of the asset gets its own page, shown at once.
                 ActivityHost.SelectMenuItem(Resource.Id.Assesments);
@@ -215,9 +220,9 @@ namespace SurveyMobile.Tests
                 types.ChooseItem("Extinguisher checks");
                 Assert.Equal((2, 1, 1), (view.ActionBar.TabCount, view.ActionBar.SelectedTab.Position, pager.CurrentItem));
                 var checks = asset.CurrentAssessment;
-                Assert.Equal(new[] { "Pressure" }, checks.Questions.Select(q => q.QuestionText));
-                checks.Questions[0].Value = "OK";
-                checks.SaveCommand.Execute(null);
+                Assert.Equal(new[] { "Pressure | " }, app.Rows("Questions", pager.GetPageView(1)));
+                app.Type("Value", "OK", QuestionRow(app, 0, pager.GetPageView(1)));
+                app.Tap("SaveCommand", pager.GetPageView(1));
                 Assert.True(app.Host.WaitFor(() => ActivityHost.LastToast == "Assessment saved."));
                 var stored = Mvx.Resolve<IAssessmentRepository>();
                 var pressure = stored.GetByGuid(checks.VerticalTableAnswers.Single(a => a.AssessmentTypeId == 114).Guid);
@@ -227,15 +232,15 @@ namespace SurveyMobile.Tests
                 view.ActionBar.GetTabAt(0).Select();
                 var row = asset.CurrentAssessment;
                 Assert.Equal("EXT-001: Extinguishers", row.Name);
-                row.Questions[0].Value = "2025-02-01";
-                row.SaveCommand.Execute(null);
+                app.Type("Value", "2025-02-01", QuestionRow(app, 0, pager.GetPageView(0)));
+                app.Tap("SaveCommand", pager.GetPageView(0));
                 var cell = Mvx.Resolve<IAssessmentTableDataRepository>().GetAllForAsset(asset.Asset.Guid).Single(d => d.ColumnHeaderId == 8);
                 Assert.Equal(("2025-02-01", RecordState.Dirty), (cell.Data, cell.RecordState));
 
                 // Reset clears the page after asking; leaving with it unsaved asks to abandon.
-                row.ResetCommand.Execute(null);
+                app.Tap("ResetCommand", pager.GetPageView(0));
                 app.Alert().PressPositive();
-                Assert.Equal(("", true), (row.Questions[0].Value, row.HasBeenModified));
+                Assert.Equal(("", true), (app.Shown("Value", QuestionRow(app, 0, pager.GetPageView(0))), row.HasBeenModified));
 
                 // Only an assessment added on the tablet can be deleted: the one on the page shown.
                 ActivityHost.SelectMenuItem(Resource.Id.DeleteAssessment);
@@ -264,16 +269,16 @@ namespace SurveyMobile.Tests
             {
                 app.LogIn();
                 app.CheckOut(1);
-                var questions = (QuestionsViewModel)SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: false).ViewModel;
+                var view = SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: false);
+                var questions = (QuestionsViewModel)view.ViewModel;
 
                 // The asset table lists each asset's row; a row opens the asset's assessments.
-                var extinguishers = questions.Questions.OfType<QuestionStandardTableViewModel>().Single();
-                Assert.Equal(AppResources.OneAssetAdded, extinguishers.RowMessage);
-                extinguishers.GoToDetail.Execute(extinguishers);
-                var assets = (AssetTableViewModel)app.Screen<AssetTableView>().ViewModel;
-                Assert.Equal(new[] { "Main Building, Ground Floor, Plant Room, EXT-001: Last serviced: 2024-01-10" }, assets.AssetRows.Select(r => r.DisplayName + ": " + r.DataString));
-                assets.SelectedAssetRow = assets.AssetRows[0];
-                assets.AssetClickedCommand.Execute(null);
+                var extinguishers = SurveyScreens.QuestionView(view, questions.Questions.OfType<QuestionStandardTableViewModel>().Single());
+                Assert.Equal(AppResources.OneAssetAdded, app.Shown("RowMessage", extinguishers));
+                app.Tap("GoToDetail", extinguishers);
+                app.Screen<AssetTableView>();
+                Assert.Equal(new[] { "Main Building, Ground Floor, Plant Room, EXT-001 | Last serviced: 2024-01-10" }, app.Rows("AssetRows"));
+                app.TapRow("AssetRows", 0);
                 Assert.Equal("EXT-001: Extinguishers", ((AssetAssessmentsViewModel)app.Screen<AssetAssessmentsView>().ViewModel).CurrentAssessment.Name);
                 ActivityHost.PressBack();
                 ActivityHost.PressBack();
@@ -281,36 +286,45 @@ namespace SurveyMobile.Tests
                 // The alarm panel table: a row edited, a row added.
                 app.Screen<QuestionsView>();
                 var panels = questions.Questions.OfType<QuestionStandardTableNonAssetViewModel>().Single();
-                panels.GoToDetail.Execute(panels);
-                var table = (NonAssetTableViewModel)app.Screen<NonAssetTableView>().ViewModel;
-                Assert.Equal(new[] { "Panel: Panel A, Zones: 8" }, table.Rows.Select(r => r.DataString));
-                table.SelectedRow = table.Rows[0];
-                table.RowClickedCommand.Execute(null);
+                app.Tap("GoToDetail", SurveyScreens.QuestionView(view, panels));
+                app.Screen<NonAssetTableView>();
+                Assert.Equal(new[] { "Panel: Panel A, Zones: 8" }, Data(app.Rows("Rows")));
+                app.TapRow("Rows", 0);
                 var edit = (NonAssetEditViewModel)app.Screen<NonAssetEditView>().ViewModel;
-                Assert.Equal(new[] { "Panel=Panel A", "Zones=8" }, edit.Questions.Select(q => q.QuestionText + "=" + q.Value));
-                edit.Questions[1].Value = "12";
-                edit.SaveCommand.Execute(null);
+                Assert.Equal(new[] { "Panel | Panel A", "Zones | 8" }, app.Rows("Questions"));
+                app.Type("Value", "12", QuestionRow(app, 1));
+                app.Tap("SaveCommand");
                 Assert.True(app.Host.WaitFor(() => ActivityHost.LastToast == "Record saved."));
                 ActivityHost.PressBack();
                 app.Screen<NonAssetTableView>();
                 ActivityHost.SelectMenuItem(Resource.Id.AddRow);
                 edit = (NonAssetEditViewModel)app.Screen<NonAssetEditView>().ViewModel;
-                Assert.All(edit.Questions, q => Assert.Equal("", q.Value));
-                edit.Questions[0].Value = "Panel X";
-                edit.ResetCommand.Execute(null);
-                Assert.Equal(("", false), (edit.Questions[0].Value, edit.HasBeenModified));
-                edit.Questions[0].Value = "Panel B";
-                edit.SaveCommand.Execute(null);
+                Assert.Equal(new[] { "Panel | ", "Zones | " }, app.Rows("Questions"));
+                app.Type("Value", "Panel X", QuestionRow(app, 0));
+                app.Tap("ResetCommand");
+                Assert.Equal(("", false), (app.Shown("Value", QuestionRow(app, 0)), edit.HasBeenModified));
+                app.Type("Value", "Panel B", QuestionRow(app, 0));
+                app.Tap("SaveCommand");
                 ActivityHost.PressBack();
                 app.Screen<NonAssetTableView>();
-                Assert.Equal(new[] { "Panel: Panel A, Zones: 12", "Panel: Panel B, Zones: ?" }, table.Rows.Select(r => r.DataString));
+                Assert.Equal(new[] { "Panel: Panel A, Zones: 12", "Panel: Panel B, Zones: ?" }, Data(app.Rows("Rows")));
                 var cells = Mvx.Resolve<IAssessmentTableDataRepository>().GetAllForAssessment(panels.Assessment.Guid);
                 Assert.Equal(new[] { "1 Panel A Dirty", "1 12 Dirty", "2 Panel B New", "2  New" }, cells.OrderBy(c => c.RowNo).ThenBy(c => c.ColumnNo).Select(c => $"{c.RowNo} {c.Data} {c.RecordState}"));
                 ActivityHost.PressBack();
                 app.Screen<QuestionsView>();
-                Assert.Equal(string.Format(AppResources.MultipleRowsAdded, 2), panels.RowMessage);
+                Assert.Equal(string.Format(AppResources.MultipleRowsAdded, 2), app.Shown("RowMessage", SurveyScreens.QuestionView(view, panels)));
             }
         }
+
+        /// <summary>The first texts of the rows (a location's name).</summary>
+        private static IEnumerable<string> Names(List<string> rows) => rows.Select(r => r.Split(" | ")[0]);
+
+        /// <summary>The second texts of the rows (a table row's data).</summary>
+        private static IEnumerable<string> Data(List<string> rows) => rows.Select(r => r.Split(" | ")[1]);
+
+        /// <summary>Row <paramref name="position"/> of the question list (of the screen, or of a pager page).</summary>
+        private static View QuestionRow(AppSession app, int position, View root = null) =>
+            app.Bound<AdapterView>("ItemsSource Questions", root).GetItemView(position);
 
         /// <summary>
         /// The service's seed plus, under Fire Safety, a 5x5 risk and a yes/yes with
@@ -346,26 +360,26 @@ namespace SurveyMobile.Tests
         public static SurveyMenuView OpenSurvey(AppSession app, int surveyId = 1)
         {
             var surveys = (SurveysViewModel)app.Screen<SurveysView>().ViewModel;
-            surveys.SelectedSurvey = surveys.Surveys.Single(s => s.Id == surveyId);
+            app.TapRow("Surveys", surveys.Surveys.FindIndex(s => s.Id == surveyId));
             return app.Screen<SurveyMenuView>();
         }
 
         /// <summary>Survey menu, locations (the site), then down the named locations.</summary>
         public static SurveyAssessmentView OpenLocations(AppSession app, params string[] path)
         {
-            ((SurveyMenuViewModel)OpenSurvey(app).ViewModel).EditLocationsCommand.Execute(null);
+            OpenSurvey(app);
+            app.Tap("EditLocationsCommand");
             var view = app.Screen<SurveyAssessmentView>();
-            Walk((SurveyAssessmentViewModel)view.ViewModel, path);
+            Walk(app, path);
             return view;
         }
 
-        /// <summary>Picks each named child location in turn, as a tap on its row does.</summary>
-        public static void Walk(SurveyAssessmentViewModel survey, params string[] path)
+        /// <summary>Taps the row of each named child location in turn.</summary>
+        public static void Walk(AppSession app, params string[] path)
         {
             foreach (var name in path)
             {
-                survey.SelectedLocation = survey.Locations.Single(l => l.Name == name);
-                survey.LocationSelectedCommand.Execute(null);
+                app.TapRow("Locations", name);
             }
         }
 
@@ -374,26 +388,14 @@ namespace SurveyMobile.Tests
         {
             var menu = app.Current as SurveyMenuView ?? OpenSurvey(app);
             PreferenceManager.GetDefaultSharedPreferences(menu).Edit().PutBoolean("autosave", autoSave).Commit();
-            ((SurveyMenuViewModel)menu.ViewModel).EditHeadingsCommand.Execute(null);
+            app.Tap("EditHeadingsCommand");
             var headings = (HeadingsViewModel)app.Screen<HeadingsView>().ViewModel;
-            headings.HeadingClicked.Execute(headings.Headings.Single(h => h.ToString().StartsWith(heading + " ")));
+            app.TapRow("Headings", headings.Headings.FindIndex(h => h.ToString().StartsWith(heading + " ")));
             return app.Screen<QuestionsView>();
         }
 
-        /// <summary>Does what the layout's pager binding does: pages of the assessments, the page shown reported back.</summary>
-        public static BindableViewPager BindPager(AssetAssessmentsView view, AssetAssessmentsViewModel viewModel)
-        {
-            var pager = view.FindViewById<BindableViewPager>(Resource.Id.pager);
-            pager.ItemsSource = viewModel.Assessments;
-            pager.ItemPageChanged = viewModel.ItemPageChangedCommand;
-            viewModel.PropertyChanged += (sender, e) =>
-            {
-                if (e.PropertyName == nameof(viewModel.Assessments))
-                {
-                    pager.ItemsSource = viewModel.Assessments;
-                }
-            };
-            return pager;
-        }
+        /// <summary>The shown panel (fragment view) of a question on the questions screen.</summary>
+        public static View QuestionView(QuestionsView view, object question) =>
+            view.FragmentManager.Fragments.OfType<MvxFragment>().Single(f => f.ViewModel == question).View;
     }
 }

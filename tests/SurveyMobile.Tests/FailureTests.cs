@@ -27,28 +27,30 @@ namespace SurveyMobile.Tests
         {
             app.LogIn();
             app.CheckOut(1);
-            var surveys = (SurveysViewModel)app.Screen<SurveysView>().ViewModel;
-            surveys.SelectedSurvey = surveys.Surveys.First(s => s.Id == 1);
-            ((SurveyMenuViewModel)app.Screen<SurveyMenuView>().ViewModel).EditHeadingsCommand.Execute(null);
+            SurveyScreens.OpenSurvey(app);
+            app.Tap("EditHeadingsCommand");
             var headings = (HeadingsViewModel)app.Screen<HeadingsView>().ViewModel;
-            headings.HeadingClicked.Execute(headings.Headings.First(h => h.AssessmentGuid == Heading));
+            app.TapRow("Headings", headings.Headings.FindIndex(h => h.AssessmentGuid == Heading));
             var questions = (QuestionsViewModel)app.Screen<QuestionsView>().ViewModel;
             return questions.Questions.OfType<QuestionYesNoViewModel>().Single(q => q.AssessmentGuid == FireDoors);
         }
 
-        /// <summary>From the question: its failure list (the row click binding is done by hand).</summary>
+        /// <summary>From the question's panel on the questions screen: its failure list.</summary>
         internal static FailureListViewModel OpenFailures(AppSession app, QuestionYesNoViewModel question)
         {
-            question.GoToFailures.Execute(question);
+            app.Tap("GoToFailures", SurveyScreens.QuestionView((QuestionsView)app.Current, question));
             return (FailureListViewModel)app.Screen<FailureListView>().ViewModel;
         }
 
         internal static FailureEditViewModel OpenFailure(AppSession app, FailureListViewModel list, Guid failure)
         {
-            list.SelectedRow = list.Rows.First(r => r.FailureGuid == failure);
-            list.RowClickedCommand.Execute(null);
+            app.TapRow("Rows", list.Rows.FindIndex(r => r.FailureGuid == failure));
             return (FailureEditViewModel)app.Screen<FailureEditView>().ViewModel;
         }
+
+        /// <summary>The names the corrective task panels of the failure screen show.</summary>
+        private static IOrderedEnumerable<string> Tasks(AppSession app) =>
+            app.Current.FragmentManager.Fragments.Select(f => app.Shown("Name", f.View)).OrderBy(n => n);
 
         [Fact]
         public void FailureRaisedFromAQuestionTakesAPresetAndIsSavedAndCounted()
@@ -104,9 +106,9 @@ namespace SurveyMobile.Tests
                 var list = OpenFailures(app, OpenFireDoorQuestion(app));
                 ActivityHost.SelectMenuItem(Resource.Id.menu_add);
                 var edit = (FailureEditViewModel)app.Screen<FailureEditView>().ViewModel;
-                edit.Failure.Description = string.Empty;
-                edit.TaskTitle = string.Empty;
-                edit.SaveCommand.Execute(null);
+                app.Type("Failure.Description", string.Empty);
+                app.Type("TaskTitle", string.Empty);
+                app.Tap("SaveCommand");
 
                 Assert.Equal(new[] { "Hazard", "TaskTitle" }, edit.Errors.Keys.OrderBy(k => k));
                 app.Screen<FailureEditView>();
@@ -120,11 +122,12 @@ namespace SurveyMobile.Tests
             using (var app = AppSession.Start())
             {
                 var question = OpenFireDoorQuestion(app);
+                var panel = SurveyScreens.QuestionView(app.Screen<QuestionsView>(), question);
                 var list = OpenFailures(app, question);
-                var edit = OpenFailure(app, list, SeedFailure);
-                edit.Failure.Recommendation = "Replace the door leaf";
-                edit.TaskTitle = "Replace door";
-                edit.SaveCommand.Execute(null);
+                OpenFailure(app, list, SeedFailure);
+                app.Type("Failure.Recommendation", "Replace the door leaf");
+                app.Type("TaskTitle", "Replace door");
+                app.Tap("SaveCommand");
                 app.Screen<FailureListView>();
 
                 // A checked-out failure becomes Dirty and its task takes the new title.
@@ -139,8 +142,8 @@ namespace SurveyMobile.Tests
                 ActivityHost.SelectMenuItem(Resource.Id.menu_delete);
                 app.Alert().PressPositive();
                 app.Screen<FailureListView>();
-                Assert.Empty(list.Rows);
-                Assert.Equal("0", question.FailureCount);
+                Assert.Empty(app.Rows("Rows"));
+                Assert.Equal("0", app.Shown("FailureCount", panel));
                 Assert.Equal(RecordState.Deleted, failures.GetByGuid(SeedFailure).RecordState);
             }
         }
@@ -151,24 +154,23 @@ namespace SurveyMobile.Tests
             using (var app = AppSession.Start())
             {
                 var list = OpenFailures(app, OpenFireDoorQuestion(app));
-                var failure = OpenFailure(app, list, SeedFailure);
-                Assert.Single(failure.CorrectiveTasks);
+                OpenFailure(app, list, SeedFailure);
+                Assert.Equal(new[] { "Repair door" }, Tasks(app));
 
                 ActivityHost.SelectMenuItem(Resource.Id.menu_addtask);
                 var taskView = app.Screen<CorrectiveTaskView>();
                 var task = (CorrectiveTaskViewModel)taskView.ViewModel;
-                task.Task.Name = "Fit door closer";
-                task.Task.Description = "Overhead self-closing device";
-                task.SelectedSkill = task.SkillTypes.First(s => s.Name == "Carpenter");
-                task.Task.OffsetDays = 30;
-                task.SaveCommand.Execute(null);
+                app.Type("Task.Name", "Fit door closer");
+                app.Type("Task.Description", "Overhead self-closing device");
+                app.Pick("SkillTypes", "Carpenter");
+                app.Type("Task.OffsetDays", "30");
+                app.Tap("SaveCommand");
                 Assert.Equal("Record saved.", ActivityHost.LastToast);
                 Assert.True(task.DeleteAvailable);
 
                 ActivityHost.PressBack();
-                var failureView = app.Screen<FailureEditView>();
-                Assert.Equal(new[] { "Fit door closer", "Repair door" }, failure.CorrectiveTasks.Select(t => t.Name).OrderBy(n => n));
-                Assert.Equal(2, failureView.FragmentManager.Fragments.Count);
+                app.Screen<FailureEditView>();
+                Assert.Equal(new[] { "Fit door closer", "Repair door" }, Tasks(app));
                 var stored = Mvx.Resolve<ICorrectiveTaskService>().GetAllBySurveyId(1).Single(t => t.Name == "Fit door closer");
                 Assert.Equal(RecordState.New, stored.RecordState);
                 Assert.Equal(1, stored.SkillTypeId);
