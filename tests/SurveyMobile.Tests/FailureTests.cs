@@ -58,35 +58,34 @@ namespace SurveyMobile.Tests
             using (var app = AppSession.Start())
             {
                 var question = OpenFireDoorQuestion(app);
-                Assert.Equal("1", question.FailureCount);
-                var list = OpenFailures(app, question);
-                Assert.Single(list.Rows);
+                var panel = SurveyScreens.QuestionView(app.Screen<QuestionsView>(), question);
+                Assert.Equal("1", app.Shown("FailureCount", panel));
+                OpenFailures(app, question);
+                Assert.Single(app.Rows("Rows"));
 
-                ActivityHost.SelectMenuItem(Resource.Id.menu_add);
-                var edit = (FailureEditViewModel)app.Screen<FailureEditView>().ViewModel;
                 // The default preset of the "No" answer fills the new failure.
-                Assert.True(edit.PresetsAvailable);
-                Assert.Equal("Fire door is damaged", edit.Failure.Description);
-                Assert.Equal("Repair door", edit.TaskTitle);
-
-                edit.SelectFailureCommand.Execute(null);
-                var select = (SelectFailureTypeViewModel)app.Screen<SelectFailureTypeView>().ViewModel;
-                Assert.Equal(new[] { "Door damaged", "Door wedged open" }, select.FailureTypes.Select(t => t.Name));
-                select.SelectedFailureType = select.FailureTypes[1];
-                select.FailureTypeSelectedCommand.Execute(null);
+                ActivityHost.SelectMenuItem(Resource.Id.menu_add);
                 app.Screen<FailureEditView>();
-                Assert.Equal("Remove the wedge; fit a hold-open device", edit.Failure.Recommendation);
-                Assert.Equal("FD-2", edit.Failure.Reference);
-                Assert.Equal("Fit hold-open device", edit.TaskTitle);
+                Assert.Equal("Fire door is damaged", app.Shown("Failure.Description"));
+                Assert.Equal("Repair door", app.Shown("TaskTitle"));
 
-                edit.Failure.Description = "Kitchen door wedged open";
-                edit.SelectedPriority = edit.Priorities.First(p => p.Severity == 2);
-                edit.SaveCommand.Execute(null);
+                app.Tap("SelectFailureCommand");
+                app.Screen<SelectFailureTypeView>();
+                Assert.Equal(new[] { "Door damaged | Fire door is damaged", "Door wedged open | Fire door is held open" }, app.Rows("FailureTypes"));
+                app.TapRow("FailureTypes", "Door wedged open");
+                app.Screen<FailureEditView>();
+                Assert.Equal("Remove the wedge; fit a hold-open device", app.Shown("Failure.Recommendation"));
+                Assert.Equal("FD-2", app.Shown("Failure.Reference"));
+                Assert.Equal("Fit hold-open device", app.Shown("TaskTitle"));
+
+                app.Type("Failure.Description", "Kitchen door wedged open");
+                app.Pick("Priorities", "Medium");
+                app.Tap("SaveCommand");
 
                 app.Screen<FailureListView>();
                 Assert.Equal("Non-compliance saved.", ActivityHost.LastToast);
-                Assert.Contains("Kitchen door wedged open", list.Rows.Select(r => r.DisplayName));
-                Assert.Equal("2", question.FailureCount);
+                Assert.Contains(app.Rows("Rows"), r => r.Contains("Kitchen door wedged open"));
+                Assert.Equal("2", app.Shown("FailureCount", panel));
                 var saved = Mvx.Resolve<IFailureService>().GetAllByAssessmentGuid(FireDoors).Single(f => f.Guid != SeedFailure);
                 Assert.Equal(RecordState.New, saved.RecordState);
                 Assert.Equal(2, saved.Priority);

@@ -533,6 +533,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                 }
             }
             RaisePropertyChanged(() => Failure);
+            RaisePropertyChanged(() => TaskTitle);
         }
         void RowClicked()
         {
