@@ -4,7 +4,6 @@ using Android.App;
 using Android.Widget;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Binding.Droid.Views;
-using Cirrious.MvvmCross.Droid.FullFragging.Fragments;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Resx;
@@ -136,7 +135,7 @@ namespace SurveyMobile.Tests
                 app.CheckOut(1);
                 var questions = (QuestionsViewModel)SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: false).ViewModel;
                 var lighting = questions.Questions.OfType<QuestionVerticalTableNonAssetViewModel>().Single();
-                app.Tap("GoToDetail", app.Current.FragmentManager.Fragments.OfType<MvxFragment>().Single(f => f.ViewModel == lighting).View);
+                app.Tap("GoToDetail", SurveyScreens.QuestionView((QuestionsView)app.Current, lighting));
                 var table = (NonAssetTableViewModel)app.Screen<NonAssetTableView>().ViewModel;
                 Assert.Empty(app.Rows("Rows"));
 

@@ -6,7 +6,6 @@ using Android.Content;
 using Android.Provider;
 using Cirrious.CrossCore;
 using Cirrious.MvvmCross.Binding.Droid.Views;
-using Cirrious.MvvmCross.Droid.FullFragging.Fragments;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
@@ -97,7 +96,7 @@ namespace SurveyMobile.Tests
             using (var app = AppSession.Start())
             {
                 var question = FailureTests.OpenFireDoorQuestion(app);
-                var panel = app.Current.FragmentManager.Fragments.OfType<MvxFragment>().Single(f => f.ViewModel == question).View;
+                var panel = SurveyScreens.QuestionView((QuestionsView)app.Current, question);
                 Assert.Equal(string.Empty, app.Shown("PhotoCount", panel));
                 app.Tap("GoToPhotos", panel);
                 var view = app.Screen<AssessmentGalleryView>();
