@@ -177,7 +177,7 @@ namespace Cirrious.MvvmCross.Binding
         public MvxFullBinding(object dataContext, string sourcePath, Func<object, object> converter, IMvxTargetBinding target)
         {
             _dataContext = dataContext;
-            _path = string.IsNullOrEmpty(sourcePath) || sourcePath == "." ? new string[0] : sourcePath.Split('.');
+            _path = sourcePath.Split('.');
             _converter = converter;
             _target = target;
             Watch(true);
@@ -236,17 +236,7 @@ namespace Cirrious.MvvmCross.Binding
             _watched.Clear();
         }
 
-        private object SourceValue
-        {
-            get
-            {
-                if (_path.Length == 0)
-                {
-                    return _dataContext;
-                }
-                return _leafProperty != null && _leafProperty.CanRead ? _leafProperty.GetValue(_leaf) : null;
-            }
-        }
+        private object SourceValue => _leafProperty != null && _leafProperty.CanRead ? _leafProperty.GetValue(_leaf) : null;
 
         private void OnSourcePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -316,11 +306,10 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
         }
     }
 
-    /// <summary>Inflates layouts bound to one data context, and keeps their bindings.</summary>
+    /// <summary>Inflates layouts bound to one data context.</summary>
     public class MvxAndroidBindingContext
     {
         private readonly Context _context;
-        private readonly List<IDisposable> _bindings = new List<IDisposable>();
 
         public MvxAndroidBindingContext(Context context, object dataContext)
         {
@@ -333,23 +322,13 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
         public View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
         {
             var view = LayoutInflater.From(_context).Inflate(resourceId, viewGroup, false);
-            _bindings.AddRange(MvxBinder.BindTree(view, DataContext));
+            MvxBinder.BindTree(view, DataContext);
             if (attachToRoot)
             {
                 viewGroup.AddView(view);
                 return viewGroup;
             }
             return view;
-        }
-
-        /// <summary>Ends the bindings made so far.</summary>
-        public void ClearAllBindings()
-        {
-            foreach (var binding in _bindings)
-            {
-                binding.Dispose();
-            }
-            _bindings.Clear();
         }
     }
 }
