@@ -84,6 +84,28 @@ namespace SurveyMobile.Tests
         }
 
         [Fact]
+        public void RiskDropDownsShowThePickedItemAndNoLongerOfferNotChosen()
+        {
+            using (var app = AppSession.Start(true, "--seed", Seed()))
+            {
+                app.LogIn();
+                app.CheckOut(1);
+                var view = SurveyScreens.OpenHeading(app, "Fire Safety", autoSave: false);
+                var questions = ((QuestionsViewModel)view.ViewModel).Questions;
+                var risk3 = SurveyScreens.QuestionView(view, questions.OfType<QuestionRiskAssessment3x3ViewModel>().Single());
+                var risk5 = SurveyScreens.QuestionView(view, questions.OfType<QuestionRiskAssessment5x5ViewModel>().Single());
+                foreach (var (root, options, text) in new[] { (risk3, "SeverityResponseOptions", AppResources.High), (risk3, "LikelihoodResponseOptions", AppResources.Low),
+                    (risk5, "SeverityResponseOptions", AppResources.Moderate), (risk5, "LikelihoodResponseOptions", AppResources.High) })
+                {
+                    app.Pick(options, text, root);
+                    var spinner = app.Bound<Spinner>("ItemsSource " + options, root);
+                    Assert.Equal(text, AdapterText.Of(spinner.Adapter, spinner.SelectedItemPosition));
+                    Assert.DoesNotContain(AppResources.NotChosen, Enumerable.Range(0, spinner.Count).Select(i => AdapterText.Of(spinner.Adapter, i)));
+                }
+            }
+        }
+
+        [Fact]
         public void ResetAndLeavingWriteNothingAndAutoSaveWritesEachAnswer()
         {
             using (var app = AppSession.Start())

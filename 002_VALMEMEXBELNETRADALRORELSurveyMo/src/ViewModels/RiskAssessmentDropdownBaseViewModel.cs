@@ -33,18 +33,18 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             set
             {
                 _severityResponse = value;
-                RaisePropertyChanged(() => SeverityResponse);
-                // The rating is recalculated on every change and needs LikelihoodResponse to be
-                // set already, because CalculateRiskRating reads both scores.
-                CalculateRiskRating();
-
                 // Once a real severity is chosen, the score-0 option is removed from the list so
                 // it cannot be picked again. When none is left, FirstOrDefault yields null and
-                // nothing is removed.
+                // nothing is removed. This happens before the change is announced, so the bound
+                // spinner selects the chosen item in the shortened list.
                 if (_severityResponse.Score != 0)
                 {
                     _severityResponses.Remove(_severityResponses.Where(x => x.Score == 0).FirstOrDefault());
                 }
+                RaisePropertyChanged(() => SeverityResponse);
+                // The rating is recalculated on every change and needs LikelihoodResponse to be
+                // set already, because CalculateRiskRating reads both scores.
+                CalculateRiskRating();
             }
         }
 
@@ -64,14 +64,13 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             set
             {
                 _likelihoodResponse = value;
-                RaisePropertyChanged(() => LikelihoodResponse);
-                CalculateRiskRating();
-
                 // Same rule for likelihood: the score-0 option goes once a scored choice is made.
                 if (_likelihoodResponse.Score != 0)
                 {
                     _likelihoodResponses.Remove(_likelihoodResponses.Where(x => x.Score == 0).FirstOrDefault());
                 }
+                RaisePropertyChanged(() => LikelihoodResponse);
+                CalculateRiskRating();
             }
         }
 

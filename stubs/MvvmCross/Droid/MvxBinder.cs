@@ -161,7 +161,8 @@ namespace Cirrious.MvvmCross.Binding
 
     /// <summary>
     /// One binding: watches each object along the source path (INotifyPropertyChanged) and sets the
-    /// target from the value; a two-way target sets the source back when the user changes the view.
+    /// target from the value; a two-way target sets the source back when the user changes the view, and
+    /// what the source then announces goes back to the view (a spinner selects the announced item).
     /// </summary>
     internal sealed class MvxFullBinding : IDisposable
     {
@@ -172,7 +173,6 @@ namespace Cirrious.MvvmCross.Binding
         private readonly List<INotifyPropertyChanged> _watched = new List<INotifyPropertyChanged>();
         private object _leaf;
         private PropertyInfo _leafProperty;
-        private bool _updatingSource;
 
         public MvxFullBinding(object dataContext, string sourcePath, Func<object, object> converter, IMvxTargetBinding target)
         {
@@ -240,7 +240,7 @@ namespace Cirrious.MvvmCross.Binding
 
         private void OnSourcePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (_updatingSource || (!string.IsNullOrEmpty(e.PropertyName) && !_path.Contains(e.PropertyName)))
+            if (!string.IsNullOrEmpty(e.PropertyName) && !_path.Contains(e.PropertyName))
             {
                 return;
             }
@@ -268,15 +268,7 @@ namespace Cirrious.MvvmCross.Binding
             {
                 return;
             }
-            _updatingSource = true;
-            try
-            {
-                _leafProperty.SetValue(_leaf, converted);
-            }
-            finally
-            {
-                _updatingSource = false;
-            }
+            _leafProperty.SetValue(_leaf, converted);
         }
 
         public void Dispose()

@@ -86,7 +86,10 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
         public new ICommand ItemClick { get; set; }
     }
 
-    /// <summary>A drop-down; the picked item is SelectedItem, and a SelectedItem set from outside is picked.</summary>
+    /// <summary>
+    /// A drop-down; the picked item is SelectedItem, and a SelectedItem set from outside is picked (again
+    /// when it is the same item, whose position may have moved in the list).
+    /// </summary>
     public class MvxSpinner : Spinner, IMvxSelectedItemView
     {
         private readonly MvxAdapter _adapter;
@@ -112,17 +115,17 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
             get { return _selectedItem; }
             set
             {
-                if (Equals(_selectedItem, value))
-                {
-                    return;
-                }
+                var changed = !Equals(_selectedItem, value);
                 _selectedItem = value;
                 var position = _adapter.GetPosition(value);
                 if (position >= 0)
                 {
                     SetSelection(position);
                 }
-                SelectedItemChanged?.Invoke(this, EventArgs.Empty);
+                if (changed)
+                {
+                    SelectedItemChanged?.Invoke(this, EventArgs.Empty);
+                }
             }
         }
     }
