@@ -10,7 +10,9 @@ using VALMEMEX.BELNETRA.DALROREL.DTO.Requests;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views;
 using Xunit;
+using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
 
 namespace SurveyMobile.Tests
 {
@@ -97,6 +99,28 @@ namespace SurveyMobile.Tests
                 Android.App.ActivityHost.WaitFor(() => false, TimeSpan.FromSeconds(1));
                 Assert.Equal(RecordState.Dirty, LocalState());
                 Assert.NotEqual("T-1", AtService(app));
+
+                // The frequency cannot be chosen (so sync cannot be started) until auto sync is switched on.
+                Assert.True(Android.App.ActivityHost.SelectMenuItem(Resource.Id.menu_settings));
+                var settings = app.Screen<SettingsView>();
+                var frequency = settings.FindPreference("auto_sync_frequency_preference");
+                try
+                {
+                    Assert.False(frequency.Enabled);
+                    frequency.PerformClick();
+                    Assert.Empty(Android.App.ActivityHost.Dialogs);
+                    Assert.False(SyncTimer?.Enabled ?? false);
+                    Assert.Equal(RecordState.Dirty, LocalState());
+                    settings.FindPreference("use_auto_sync_preference").PerformClick();
+                    Assert.True(frequency.Enabled);
+                    frequency.PerformClick();
+                    app.Alert().ChooseItem("2 hours");
+                    Assert.Equal(120 * 60000, SyncTimer.Interval);
+                }
+                finally
+                {
+                    BackgroundSync.Stop();
+                }
             }
         }
     }

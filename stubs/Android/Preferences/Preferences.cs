@@ -29,10 +29,17 @@ namespace Android.Preferences
         }
     }
 
-    /// <summary>One setting. PerformClick does what a tap does: PreferenceClick, then the activity's OnPreferenceTreeClick, then the preference's own action.</summary>
+    /// <summary>
+    /// One setting. PerformClick does what a tap does: PreferenceClick, then the activity's OnPreferenceTreeClick, then the preference's own action.
+    /// A preference with a Dependency is disabled while the preference of that key disables its dependents (a two-state one that is off).
+    /// </summary>
     [Register("android/preference/Preference")]
     public class Preference : Java.Lang.Object
     {
+        private readonly List<Preference> _dependents = new List<Preference>();
+        private bool _enabled = true;
+        private bool _dependencyMet = true;
+
         public Preference(Context context)
         {
             Context = context;
@@ -49,7 +56,16 @@ namespace Android.Preferences
         public Java.Lang.ICharSequence TitleFormatted { get => Title == null ? null : new Java.Lang.String(Title); set => Title = value?.ToString(); }
         public string Summary { get; set; }
         public Java.Lang.ICharSequence SummaryFormatted { get => Summary == null ? null : new Java.Lang.String(Summary); set => Summary = value?.ToString(); }
-        public bool Enabled { get; set; } = true;
+        public bool Enabled
+        {
+            get => _enabled && _dependencyMet;
+            set
+            {
+                _enabled = value;
+                NotifyDependencyChange(ShouldDisableDependents());
+            }
+        }
+
         public bool Selectable { get; set; } = true;
         public bool Persistent { get; set; } = true;
         public bool ShouldDisableView { get; set; } = true;
@@ -69,6 +85,29 @@ namespace Android.Preferences
         public void SetTitle(int resId) => Title = Context.GetString(resId);
         public void SetSummary(int resId) => Summary = Context.GetString(resId);
         public void SetDefaultValue(Java.Lang.Object value) => DefaultValue = Java.Lang.Object.ToManaged(value);
+
+        public virtual bool ShouldDisableDependents() => !Enabled;
+
+        /// <summary>Tells the preferences that depend on this one whether they are to be disabled.</summary>
+        public virtual void NotifyDependencyChange(bool disableDependents)
+        {
+            foreach (var dependent in _dependents) dependent.OnDependencyChanged(this, disableDependents);
+        }
+
+        public virtual void OnDependencyChanged(Preference dependency, bool disableDependent)
+        {
+            _dependencyMet = !disableDependent;
+            NotifyDependencyChange(ShouldDisableDependents());
+        }
+
+        /// <summary>Joins this preference to the one its Dependency names, and takes that one's state.</summary>
+        internal void RegisterDependency(PreferenceGroup screen)
+        {
+            if (string.IsNullOrEmpty(Dependency)) return;
+            var dependency = screen.FindPreference(Dependency) ?? throw new InvalidOperationException($"Dependency \"{Dependency}\" not found for preference \"{Key}\"");
+            dependency._dependents.Add(this);
+            OnDependencyChanged(dependency, dependency.ShouldDisableDependents());
+        }
 
         /// <summary>Taps the preference (only when enabled and selectable); returns whether the tap was handled.</summary>
         public bool PerformClick()
@@ -254,8 +293,11 @@ namespace Android.Preferences
             {
                 _checked = value;
                 PersistBoolean(value);
+                NotifyDependencyChange(ShouldDisableDependents());
             }
         }
+
+        public override bool ShouldDisableDependents() => !Checked || base.ShouldDisableDependents();
 
         protected override void OnClick()
         {
@@ -401,6 +443,7 @@ namespace Android.Preferences
             var screen = new PreferenceScreen(context);
             screen.SetOwner(owner);
             Fill(context, table, document.Root, screen, screen);
+            foreach (var preference in screen.AllPreferences()) preference.RegisterDependency(screen);
             return screen;
         }
 
