@@ -74,11 +74,11 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models
             string[] splitEnteredName = Name.Split(delimiters, StringSplitOptions.RemoveEmptyEntries);
             string[] splitOtherSearch = other.Name.Split(delimiters, StringSplitOptions.RemoveEmptyEntries);
 
-            // For example, "Ann Smith" vs "Bob Smith": the surnames are equal, but the loop needs
-            // more than two words on each side, so it never runs and the result is 0. Names made
-            // only of spaces leave an empty array and throw here.
+            // For example, "Ann Smith" vs "Bob Smith": the surnames are equal, so the loop goes on
+            // to compare the first names. Names made only of spaces leave an empty array and throw
+            // here.
             int result = splitEnteredName[splitEnteredName.Length - 1].CompareTo(splitOtherSearch[splitOtherSearch.Length - 1]);
-            for (int i = 0; result == 0 && (i < splitEnteredName.Count() - 2) && (i < splitOtherSearch.Length - 2); i++)
+            for (int i = 0; result == 0 && (i < splitEnteredName.Count() - 1) && (i < splitOtherSearch.Length - 1); i++)
                 result = splitEnteredName[i].CompareTo(splitOtherSearch[i]);
             return result;
         }
