@@ -318,7 +318,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
                 if (at.LocationGuid != asset.LocationGuid && assessmentType.QuestionType == QuestionType.VerticalTable)
                 {
                     //mark the assessment record as dirty if the record has been surveyed should already be dirty.
-                    if (at.RecordState != RecordState.New)
+                    if (at.RecordState != RecordState.New && at.RecordState != RecordState.Deleted)
                     {
                         // New records stay New, so that they are still inserted rather than
                         // updated when data is sent.
