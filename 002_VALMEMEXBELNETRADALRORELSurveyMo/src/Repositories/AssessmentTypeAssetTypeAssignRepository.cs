@@ -110,11 +110,11 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
             }
             catch (SQLiteException ex)
             {
-                // On an SQLite error the transaction is rolled back and the whole replacement is
-                // retried by calling itself, with no limit on attempts.
+                // On an SQLite error the transaction is rolled back and the error is rethrown to
+                // the caller.
                 Cirrious.CrossCore.Mvx.Trace(ex.Message, null);
                 _waterconnection.Connection.Rollback();
-                DeleteAndInsertMany(assigns);
+                throw;
             }
             catch (System.Exception e)
             {
