@@ -90,8 +90,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
 
         public IList<AssessmentType> GetAllForAssetTypeId(int assetTypeId)
         {
-            // For question type 9 the parent's name is shown instead of the type's own. The inner
-            // join on parent drops types with no matching parent row, and only the listed columns
+            // For question type 9 the parent's name is shown instead of the type's own. The left
+            // join on parent keeps types with no matching parent row, and only the listed columns
             // are filled on the returned objects.
             const string query =
                 @"SELECT at.Id
@@ -104,7 +104,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
                             , at.LastUpdated
                         FROM AssessmentType at 
                             JOIN AssessmentTypeAssetTypeAssign atata ON atata.AssessmentTypeId = at.Id
-                            JOIN AssessmentType parent ON parent.Id = at.ParentId
+                            LEFT JOIN AssessmentType parent ON parent.Id = at.ParentId
                         WHERE atata.AssetTypeId = ?";
 
             return _waterconnection.Connection.Query<AssessmentType>(query, assetTypeId).ToList();
