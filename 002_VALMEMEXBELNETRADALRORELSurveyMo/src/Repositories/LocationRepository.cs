@@ -118,12 +118,13 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
 
         }
         /// <summary>
-        /// The siteGuids argument is not used in the query, so every Location row is returned.
+        /// Returns the Location rows whose SiteGuid is one of the given siteGuids.
         /// </summary>
         public IList<Location> GetAllForSites(IEnumerable<Guid> siteGuids)
         {
-            string strQ = string.Format(@"SELECT * FROM [Location]");
-            return _waterconnection.Connection.Query<Location>(strQ);
+            object[] guids = siteGuids.Select(g => (object)g.ToString()).ToArray();
+            string strQ = string.Format(@"SELECT * FROM [Location] WHERE SiteGuid IN ({0})", string.Join(",", guids.Select(g => "?")));
+            return _waterconnection.Connection.Query<Location>(strQ, guids);
         }
 
         public Location GetByGuid(Guid guid)
