@@ -307,6 +307,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
         /// </summary>
         private void DeleteSurveyData(int surveyId, int count)
         {
+            bool transactionStarted = false;
             try
             {
                 // Only starts work when no transaction is open, because SQLite-net cannot nest
@@ -314,6 +315,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
                 if (_waterconnection.Connection.IsInTransaction == false)
                 {
                     _waterconnection.Connection.BeginTransaction();
+                    transactionStarted = true;
 
                     // Documents are removed before their AssessmentDocumentAssign rows, since the
                     // joins that find them go through those rows.
@@ -491,9 +493,11 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
             }
             catch (Exception ex)
             {
-                // Rollback also runs when the failure is the retry limit, where this call never
-                // opened a transaction.
-                _waterconnection.Connection.Rollback();
+                // Rollback only runs when this call opened the transaction.
+                if (transactionStarted)
+                {
+                    _waterconnection.Connection.Rollback();
+                }
                 Mvx.Trace(Cirrious.CrossCore.Platform.MvxTraceLevel.Error, ex.Message);
                 throw;
             }
