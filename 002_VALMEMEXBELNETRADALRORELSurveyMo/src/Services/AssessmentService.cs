@@ -115,6 +115,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
         {
 
             // get all questions and remove attached questions with location guid
+            if (locationGuid == null)
+                locationGuid = _surveyRepo.GetById(surveyId).SiteGuid;
             var questions = GetAllByParentAssessmentTypedIdAndSurveyId((headingId), surveyId).Where(x => x.LocationGuid == locationGuid);
 
             foreach (var question in questions)
@@ -657,6 +659,18 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
             else
             {
                 //single vertical table so clear out data
+                assessment.LocationGuid = _surveyRepo.GetById(assessment.SurveyId).SiteGuid;
+                assessment.ResultCode = (int)AssessmentResultCode.NotAnswered;
+                assessment.Comments = string.Empty;
+                assessment.ResultText = string.Empty;
+                assessment.LastUpdatedByUserId = App.CurrentUser.Id;
+                assessment.LastUpdated = DateTime.Now;
+
+                if (assessment.RecordState != RecordState.New)
+                    assessment.RecordState = RecordState.Dirty;
+
+                _repo.UpdateOne(assessment);
+
                 var assessmentsSearch = GetAllByAssessmentTypedIdsAndSurveyId(assessmentTypes1, assessment.SurveyId);
 
                 foreach (var assessmentSearch in assessmentsSearch)
