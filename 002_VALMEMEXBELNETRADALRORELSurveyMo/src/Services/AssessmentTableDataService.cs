@@ -119,9 +119,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
                         {
                             count++;
                             d.Data = newValue;
-                            // Forced to Dirty even if the cell was New, unlike the asset-side
-                            // rename which keeps New.
-                            d.RecordState = RecordState.Dirty;
+                            // Clean cells become Dirty while New keeps its state, like the
+                            // asset-side rename.
+                            d.RecordState = d.RecordState == RecordState.Clean ? RecordState.Dirty : d.RecordState;
                             d.LastUpdated = DateTime.Now;
                             d.LastUpdatedByUserId = App.CurrentUser.Id;
                             _repo.Update(d);
