@@ -84,7 +84,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
 
         public List<Asset> GetAllForLocationByGuid(Guid siteGuid)
         {
-            return _repo.GetAllForSiteBySiteGuid(siteGuid);
+            return _repo.GetAllForLocationByGuid(siteGuid);
         }
 
         public List<Asset> GetAllForLocationByGuidAndRecordStates(Guid locationGuid, IEnumerable<int> recordStates)
