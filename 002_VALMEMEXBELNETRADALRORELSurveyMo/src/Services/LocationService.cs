@@ -209,13 +209,13 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
 			}
 			catch (Exception ex)
 			{
-				// Request failures are published as GotSurveysMessage, not GotLocationsMessage,
-				// with an empty survey list.
-				var message = new GotSurveysMessage(this)
+				// Request failures are published as GotLocationsMessage with an empty location
+				// list.
+				var message = new GotLocationsMessage(this)
 				{
 					Message = ex.Message,
 					Success = false,
-					Surveys = new List<Survey>(0)
+					Locations = new List<Location>()
 				};
 				_messenger.Publish(message);
 			}
@@ -223,11 +223,11 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
 
 		public void OnGotLocationsFailure(LocationListResponse response, Exception ex)
 		{
-			var message = new GotSurveysMessage(this)
+			var message = new GotLocationsMessage(this)
 			{
 				Message = ex.Message + (response == null ? string.Empty : response.Message),
 				Success = false,
-				Surveys = new List<Survey>(0)
+				Locations = new List<Location>()
 			};
 
 			_messenger.Publish(message);
