@@ -1456,12 +1456,15 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
 
                             foreach (var asa in surveyAllData.AstAssAssigns)
                             {
-                                asa.RecordState = RecordState.Clean;
+                                if (asa.RecordState != RecordState.Deleted)
+                                {
+                                    asa.RecordState = RecordState.Clean;
+                                }
                             }
 
                             _assetAssAssignRepo.UpdateMany(surveyAllData.AstAssAssigns);
-                            // Deleted asset assessment assigns were just set to Clean above, so
-                            // this filter never matches. They remain as Clean rows.
+                            // Deleted asset assessment assigns keep their state above, so this
+                            // filter finds them and removes them locally.
                             _assetAssAssignRepo.DeleteMany(surveyAllData.AstAssAssigns.Where(g => g.RecordState == RecordState.Deleted));
 
                             foreach (var atd in surveyAllData.TableData)
@@ -1635,17 +1638,20 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
                 // Rows are renumbered from 1 for each assessment, so gaps left by the server
                 // collapse. Example: server rows 2,5,5 become 1,2,2.
                 var expectedRowNo = 1;
+                int? lastServerRowNo = null;
                 // The ordering by RowNo and then ColumnNo is what the wrap detection below depends
                 // on. Without it, a column reset would not mean a new row.
                 foreach (var atd in cells.Where(atd => atd.AssessmentGuid == assmntGuid).OrderBy(rn => rn.RowNo).ThenBy(cn => cn.ColumnNo))
                 {
                     // A column number lower than the previous one means the ordered sequence has
-                    // wrapped onto the next row. Equal column numbers do not advance the row, so
-                    // duplicate columns stay on the same row.
-                    if (atd.ColumnNo < rowNo)
+                    // wrapped onto the next row. A change of stored row number also starts a new
+                    // row. Equal column numbers within the same stored row do not advance the row,
+                    // so duplicate columns stay on the same row.
+                    if (atd.ColumnNo < rowNo || (lastServerRowNo.HasValue && atd.RowNo != lastServerRowNo.Value))
                     {
                         expectedRowNo++;
                     }
+                    lastServerRowNo = atd.RowNo;
 
                     // Only cells whose row number changes are marked Dirty and written back.
                     // Already-sequential rows cause no database writes and are not picked up by a
