@@ -181,7 +181,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
                     LoginFailure (ex.Message);
                 }
             }
-            else if (response.User == null)
+            else if (response.Success)
             {
                 LoginFailure("User was not returned by web service");
             }
