@@ -370,6 +370,11 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Resx
             get { return ResourceManager.GetString("PleaseSelectFromList", Culture); }
         }
 
+        public static string PleaseSelectLocation
+        {
+            get { return ResourceManager.GetString("PleaseSelectLocation", Culture); }
+        }
+
         public static string PleaseSelectNonCompliance
         {
             get { return ResourceManager.GetString("PleaseSelectNonCompliance", Culture); }

@@ -62,10 +62,11 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 
 		private void Validate()
 		{
-			// Selecting no heading is the only validation rule; the error is removed again once
-			// one is picked.
+			// Selecting no heading or no location are the validation rules; each error is removed
+			// again once the choice is made.
 			var headingSelectedError = _headings.Where(hdg => hdg.Selected).Count() == 0;
 			UpdateError(headingSelectedError, "NoHeadingSelected", AppResources.PleaseSelectOneHeading);
+			UpdateError(_response == null, "NoLocationSelected", AppResources.PleaseSelectLocation);
 		}
 
 		private void UpdateError(bool isInError, string propertyName, string errorMessage)
@@ -260,8 +261,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 			{
 				var msg = new AddHeadingRequestMessage(this);
 				msg.Headings = Headings.Where(hdg => hdg.Selected).Select(h => h.AssessmentTypeId).ToArray();
-				// A location must have been chosen; validation does not check for one, so a null
-				// response throws here.
+				// A location must have been chosen; validation checks for one before this point.
 				msg.LocationGuid = _response.Guid;
 				msg.Cancelled = false;
 				_messenger.Publish(msg);
