@@ -363,11 +363,11 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 				ass.AssessmentType = GetAssessmentTypesForAsset().Where(at => at.Id == ass.AssessmentTypeId).FirstOrDefault();
 
             // Reload and refresh views
-            Assessments = new ObservableCollection<AssetAssessmentViewModel>(Asset.Assessments.Select(ass => new AssetAssessmentViewModel(_userId, SurveyId, _userService, ass, Asset, _messenger)));
-            // The collection is rebuilt from all of the asset's assessments, and the setter raises
-            // Assessments changed. The newly added assessment becomes current, or null if no entry
-            // has its guid.
-            _currentAssessment = Assessments.Where(ass => ass.Assessment.Guid == assessment.Guid).FirstOrDefault();
+            Assessments = new ObservableCollection<AssetAssessmentViewModel>(Asset.Assessments.Where(ass => ass.SurveyId == SurveyId).Select(ass => new AssetAssessmentViewModel(_userId, SurveyId, _userService, ass, Asset, _messenger)));
+            // The collection is rebuilt from the asset's assessments in this survey, and the setter
+            // raises Assessments changed. The newly added assessment becomes current, or null if no
+            // entry has its guid.
+            _currentAssessment = Assessments.Where(ass => assessment != null && ass.Assessment.Guid == assessment.Guid).FirstOrDefault();
 
 			if(this.OnAssessmentAdded != null)
 				this.OnAssessmentAdded(this, new AssetAssessmentAddedEvent(assessment, assessmentType));
