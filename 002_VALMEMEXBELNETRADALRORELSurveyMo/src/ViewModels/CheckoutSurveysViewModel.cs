@@ -89,6 +89,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         private MvxSubscriptionToken _surveyCheckoutMessageToken;
         private MvxSubscriptionToken _downloadSurveyDataToken;
         private MvxSubscriptionToken _buildNumberVerifiedToken;
+        private List<SurveyAndSiteViewModel> _checkoutSurveys = new List<SurveyAndSiteViewModel>();
 
 
         public CheckoutSurveysViewModel(IClientsService clientsService, ISurveyService surveysService, IAssetTypeService assetTypeService,
@@ -200,15 +201,16 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             {
                 return;
             }
-            // selectedSurveys and the id sequences below are lazy LINQ queries. The stage handlers
-            // evaluate them again later against whatever Selected flags hold at that moment.
-            var selectedSurveys = SurveyAndSites.Where(s => s.Selected);
+            // selectedSurveys and the id sequences below are taken once here, so the stage handlers
+            // work on the surveys selected when the checkout started.
+            var selectedSurveys = SurveyAndSites.Where(s => s.Selected).ToList();
             if (selectedSurveys == null || selectedSurveys.Count() == 0)
             {
                 return;
             }
-            var selectedSurveyIds = selectedSurveys.Select(s => s.Id);
-            var selectedModuleIds = selectedSurveys.Select(s => s.ModuleId).Distinct();
+            _checkoutSurveys = selectedSurveys;
+            var selectedSurveyIds = selectedSurveys.Select(s => s.Id).ToList();
+            var selectedModuleIds = selectedSurveys.Select(s => s.ModuleId).Distinct().ToList();
             var useNL = false;
             // Any UI culture whose name starts with "nl" makes the failure types refresh in Dutch;
             // every other culture uses the default.
@@ -276,6 +278,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                 {
                     //clean up the surveys that didn't complete downloading
                     _checkOutInProgress = false;
+                    StopCheckoutSubscriptions();
                     foreach (var surveyId in selectedSurveyIds)
                     {
                         _surveysService.DeleteSurveyData(surveyId);
@@ -300,7 +303,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         /// </summary>
         private void UpdateAlreadyDownloadedImages()
         {
-            foreach (var item in SurveyAndSites.Where(s => s.Selected).ToList())
+            foreach (var item in _checkoutSurveys)
             {
                 if (item.FilesAlreadyOnDevice != null && item.FilesAlreadyOnDevice.Count > 0 
                     && !string.IsNullOrEmpty(item.Folder))
@@ -411,9 +414,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         {
             try
             {
-                // Surveys are matched by id against the currently selected rows, so changing the
-                // selection during a download changes what gets saved.
-                var surveys = Surveys.Where(s => SurveyAndSites.Where(ss => ss.Selected == true && ss.Id == s.Id).Count() > 0);
+                // Surveys are matched by id against the rows taken when the checkout started, so
+                // changing the selection during a download does not change what gets saved.
+                var surveys = Surveys.Where(s => _checkoutSurveys.Where(ss => ss.Id == s.Id).Count() > 0);
                 var surveyData = new SurveyAllData(
                                          surveys,
                                          Mapper.Map<List<Location>>(
@@ -444,10 +447,30 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             }
             catch (Exception ex)
             {
+                _checkOutInProgress = false;
+                StopCheckoutSubscriptions();
+                foreach (var survey in _checkoutSurveys)
+                {
+                    _surveysService.DeleteSurveyData(survey.Id);
+                }
                 if (OnWebServiceError != null)
                 {
                     OnWebServiceError.Invoke(this, new WebServiceErrorEventArgs(ex.Message));
                 }
+            }
+        }
+
+        private void StopCheckoutSubscriptions()
+        {
+            if (_downloadSurveyDataToken != null)
+            {
+                Messenger.Unsubscribe<SurveysDataDownloadedMessage>(_downloadSurveyDataToken);
+                _downloadSurveyDataToken = null;
+            }
+            if (_surveyCheckoutMessageToken != null)
+            {
+                Messenger.Unsubscribe<SurveyCheckoutMessage>(_surveyCheckoutMessageToken);
+                _surveyCheckoutMessageToken = null;
             }
         }
 
