@@ -128,6 +128,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                 }
             }
             RaisePropertyChanged(() => Rows);
+            RaisePropertyChanged(() => PromptLabel);
 
             // Publishes the count change after every refresh, including the first one from Start,
             // even when nothing has changed.
