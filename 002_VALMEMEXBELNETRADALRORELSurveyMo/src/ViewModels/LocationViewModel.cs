@@ -291,6 +291,10 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                 // Trimming through the property runs Validate again on the trimmed name before
                 // publishing.
                 LocationName = LocationName.Trim();
+                if (!DataValid)
+                {
+                    return;
+                }
                 SaveLocationRequestMessage msg = new SaveLocationRequestMessage(this);
                 msg.Location = this.Location;
                 msg.AddingLocation = this.IsNew;
