@@ -251,6 +251,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 
 			// This message doesn't need to be subscribed to any longer.
 			Messenger.Unsubscribe<DeviceRegisteredMessage>(_registerToken);
+			_registerToken = null;
 		}
 
 		public void Login()
