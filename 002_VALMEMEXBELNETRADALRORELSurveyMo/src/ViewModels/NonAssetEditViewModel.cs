@@ -197,7 +197,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                         AssessmentTypeId = Assessment.AssessmentType.Id,
                         ColumnHeaderId = column.Id,
                         ColumnNo = column.Order,
-                        RowNo = -1,
+                        RowNo = _rowNo,
                         RecordState = RecordState.Draft
                     };
                     TableRow.Add(atd);
