@@ -279,6 +279,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 					Stage = CheckoutStage.Completed,
 					Message = message
 				});
+				_checkOutInProgress = false;
 				return;
 			}
 
