@@ -876,9 +876,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                 }
                 else
                 {
-                    // A detached node is used only to walk the saved subtree, and children are
-                    // read from the store at each level.
-                    LocationTreeNode node = new LocationTreeNode(location, null);
+                    // The location's node in the loaded tree is used only to walk its subtree, and
+                    // children are read from the store at each level.
+                    LocationTreeNode node = Survey.GetSurveyLocationNodeByLocationGuid(location.Guid);
 
                     node.Traverse(nde =>
                     {
