@@ -297,7 +297,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid
                 }
                 var activity = (Activity)context;
 #pragma warning disable 0618
-                using (var cursortwo = activity.ManagedQuery(Android.Provider.MediaStore.Images.Media.ExternalContentUri, null, "_id =? ", new string[] { data }, null))
+                var cursortwo = activity.ManagedQuery(Android.Provider.MediaStore.Images.Media.ExternalContentUri, null, "_id =? ", new string[] { data }, null);
 #pragma warning restore 0618
                 {
                     if (cursortwo == null)
