@@ -65,9 +65,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
                 _questionClicked = _messenger.SubscribeOnMainThread<QuestionClickedMessage>(QuestionClicked);
             }
 
-            // The saved and reset subscriptions are guarded by the token field instead. The field
-            // keeps its value after OnPause unsubscribes, so in the same instance they are not
-            // re-created on a later resume.
+            // The saved and reset subscriptions are guarded by the token field instead. OnPause
+            // clears the field after unsubscribing, so they are re-created on a later resume.
             if (_assessmentClicked == null)
             {
                 _assessmentClicked = _messenger.SubscribeOnMainThread<AssessmentSavedMessage>(AssessmentSaved);
@@ -101,11 +100,13 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
             if (_resetClicked != null)
             {
                 _messenger.Unsubscribe<AssessmentResetRequestMessage>(_resetClicked);
+                _resetClicked = null;
             }
 
             if (_assessmentClicked != null)
             {
                 _messenger.Unsubscribe<AssessmentSavedMessage>(_assessmentClicked);
+                _assessmentClicked = null;
             }
         }
 
