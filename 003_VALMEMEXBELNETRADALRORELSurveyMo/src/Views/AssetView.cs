@@ -34,7 +34,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
 
         /// <summary>
         /// Subscribing in OnStart and unsubscribing in OnStop keeps messages out while the activity
-        /// is not visible; the token is kept so a restart does not add a second subscription.
+        /// is not visible; the token is cleared on stop so a restart subscribes again, and only once.
         /// </summary>
         protected override void OnStart()
         {
@@ -49,6 +49,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
         {
             if (this._changedAssetTypeToken != null)
                 this.AssetViewModel.Messenger.Unsubscribe<AssetTypeSelectedMessage>(this._changedAssetTypeToken);
+            this._changedAssetTypeToken = null;
 
             base.OnStop();
         }
