@@ -188,7 +188,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
 
         /// <summary>
         /// OnStart decides among three states: a finished check-out closes the screen, a running
-        /// one shows its progress again, and otherwise the client list is loaded.
+        /// one is left to OnResume, which shows its progress again, and otherwise the client list
+        /// is loaded.
         /// </summary>
         protected override void OnStart()
         {
@@ -200,6 +201,16 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
                 return;
             }
 
+            if (!CheckoutSurveysViewModel.CheckOutInProgress)
+            {
+                this.GetClientList();
+            }
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+
             // After a rotation or resume while a check-out runs, the progress dialog is rebuilt at
             // 0 and resubscribed; it catches up on the next stage message.
             if (CheckoutSurveysViewModel.CheckOutInProgress)
@@ -210,10 +221,6 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
                                                    ?? this.CheckoutSurveysViewModel.Messenger
                                                        .SubscribeOnMainThread<SurveyCheckoutMessage>(
                                                            this.CheckoutProgressUpdate);
-            }
-            else
-            {
-                this.GetClientList();
             }
         }
 
@@ -329,10 +336,13 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
         protected override void OnPause()
         {
             // Progress messages are dropped while paused, since the dialog is dismissed and cannot
-            // be updated; OnStart subscribes again if the check-out is still running.
+            // be updated; OnResume subscribes again if the check-out is still running.
             if (this._surveyCheckoutMessageToken != null)
+            {
                 this.CheckoutSurveysViewModel.Messenger.Unsubscribe<SurveyCheckoutMessage>(
                     this._surveyCheckoutMessageToken);
+                this._surveyCheckoutMessageToken = null;
+            }
 
             this.ProgressDialogDismiss();
             GC.Collect(0);
