@@ -122,7 +122,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views.Fragments
 
         /// <summary>
         /// Lets the user pick a new building, and for non-buildings a floor, writing the choice
-        /// straight into location.ParentGuid before saving.
+        /// into location.ParentGuid only when saving.
         /// </summary>
         private void ShowMoveLocationDialog(Location location)
         {
@@ -132,6 +132,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views.Fragments
             var floorButton = view.FindViewById<Button>(Resource.Id.floorButton);
 
             var oldLocationNode = SurveyAssessmentViewModel.Survey.GetSurveyLocationNodeByLocationGuid(location.Guid);
+            var newParentGuid = location.ParentGuid;
             string title;
             Location building;
             Location floor;
@@ -149,9 +150,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views.Fragments
                 {
                     building = SurveyAssessmentViewModel.GetAllChildLocationsByParentGuid(SurveyAssessmentViewModel.Survey.SiteGuid)[e.Which];
                     buildingButton.Text = building.Name;
-                    // ParentGuid changes at selection time, so it keeps the new value even if the
-                    // dialog is then cancelled.
-                    location.ParentGuid = building.Guid;
+                    // The new parent is only applied to the location when the dialog is saved.
+                    newParentGuid = building.Guid;
                 };
 
                 Helper.SetUpButtonListSelect(Activity, buildingButton, Resources.GetString(Resource.String.COMMON_SelectFromList), SurveyAssessmentViewModel.GetAllChildLocationsByParentGuid(SurveyAssessmentViewModel.Survey.SiteGuid).Select(l => l.Name).ToArray(), onBuildingSelected);
@@ -170,7 +170,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views.Fragments
                     {
                         floor = SurveyAssessmentViewModel.GetAllChildLocationsByParentGuid(building.Guid)[e.Which];
                         floorButton.Text = floor.Name;
-                        location.ParentGuid = floor.Guid;
+                        newParentGuid = floor.Guid;
                     };
 
                 // The returned handler is kept so that a later building change can detach it
@@ -181,9 +181,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views.Fragments
                 {
                     building = SurveyAssessmentViewModel.GetAllChildLocationsByParentGuid(SurveyAssessmentViewModel.Survey.SiteGuid)[e.Which];
                     buildingButton.Text = building.Name;
-                    // Choosing a building parents the location to the building until a floor is
-                    // picked, since floor is reset to null.
-                    location.ParentGuid = building.Guid;
+                    // Choosing a building keeps the original parent until a floor is picked,
+                    // since floor is reset to null.
+                    newParentGuid = location.ParentGuid;
 
                     //Re-assign the floor list for the new building
                     building = SurveyAssessmentViewModel.GetAllChildLocationsByParentGuid(SurveyAssessmentViewModel.Survey.SiteGuid)[e.Which];
@@ -203,7 +203,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views.Fragments
 .SetIcon(Resource.Drawable.ic_ClipBoardSmall)
 .SetTitle(title)
 .SetView(view)
-.SetPositiveButton(Resource.String.COMMON_SaveLocation, (sender, e) => SurveyAssessmentViewModel.SaveExistingLocation(location))
+.SetPositiveButton(Resource.String.COMMON_SaveLocation, (sender, e) => { location.ParentGuid = newParentGuid; SurveyAssessmentViewModel.SaveExistingLocation(location); })
 
 .SetNegativeButton(Resource.String.COMMON_Cancel, (sender, e) => { })
 .Show();
