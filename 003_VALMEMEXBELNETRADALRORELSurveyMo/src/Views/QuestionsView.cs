@@ -61,8 +61,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views {
             // dialogs and toasts while this activity is visible.
             _messenger = _messenger ?? Mvx.Resolve<IMvxMessenger>();
             // The token guard means a second OnResume without a new token does not subscribe
-            // twice. Tokens are not cleared after Unsubscribe in OnStop, so after a stop and
-            // resume these checks are false and no new subscription is made.
+            // twice. Tokens are cleared after Unsubscribe in OnStop, so after a stop and
+            // resume these checks are true and the subscriptions are made again.
             if (_assessmentClicked == null)
             {
                 _assessmentClicked = _messenger.SubscribeOnMainThread<AssessmentSavedMessage>(AssessmentSaved);
@@ -104,11 +104,13 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views {
             if (_assessmentClicked != null)
             {
                 _messenger.Unsubscribe<AssessmentSavedMessage>(_assessmentClicked);
+                _assessmentClicked = null;
             }
 
             if (_resetClicked != null)
             {
                 _messenger.Unsubscribe<AssessmentResetRequestMessage>(_resetClicked);
+                _resetClicked = null;
             }
 
             if (_errorMessage != null)
