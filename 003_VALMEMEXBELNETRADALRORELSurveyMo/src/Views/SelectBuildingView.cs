@@ -44,6 +44,11 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
         protected override void OnStart()
         {
             base.OnStart();
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
 
             //The intent to download survey has started while on the Location view
             if(SelectBuildingViewModel.CheckOutInProgress)
@@ -52,24 +57,17 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
                 // the correct stage when the next SurveyCheckoutMessage arrives.
                 ShowProgressDialog();
 
-                // This restores the check-out subscription that OnPause removed.
+                // The ?? keeps a single check-out subscription if one is still live.
                 _surveyCheckoutMessageToken = _surveyCheckoutMessageToken ?? SelectBuildingViewModel.Messenger.SubscribeOnMainThread<SurveyCheckoutMessage>(CheckoutProgressUpdate);
             }
             
         }
         /// <summary>
-        /// The check-out subscription is dropped while the activity is not visible. OnStart
-        /// subscribes again only if CheckOutInProgress is still true, so stages sent in between are
-        /// not seen.
+        /// The check-out subscription is kept while the activity is not visible and released in
+        /// OnDestroy, so stages and failures sent in between are still seen.
         /// </summary>
         protected override void OnPause()
         {
-            if (_surveyCheckoutMessageToken != null)
-            {
-                SelectBuildingViewModel.Messenger.Unsubscribe<SurveyCheckoutMessage>(_surveyCheckoutMessageToken);
-                _surveyCheckoutMessageToken = null;
-            }
-
             // The dialog is dismissed before the activity leaves the foreground so its window does
             // not outlive the activity.
             ProgressDialogDismiss();
@@ -202,6 +200,12 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
             if (_gotLocationsToken != null)
             {
                 SelectBuildingViewModel.Messenger.Unsubscribe<GotLocationsMessage>(_gotLocationsToken);
+            }
+
+            if (_surveyCheckoutMessageToken != null)
+            {
+                SelectBuildingViewModel.Messenger.Unsubscribe<SurveyCheckoutMessage>(_surveyCheckoutMessageToken);
+                _surveyCheckoutMessageToken = null;
             }
 
             // The view model's own subscriptions are released before the reference is cleared,
