@@ -315,7 +315,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
                         // instead of adding a second one.
                         BackgroundSync.Stop();
                         BackgroundSync.SyncMinutes = int.Parse(freqEntryValues);
-                        BackgroundSync.Start();
+                        if (((SwitchPreference)FindPreference("use_auto_sync_preference")).Checked)
+                            BackgroundSync.Start();
                     }
                     break;
             }
