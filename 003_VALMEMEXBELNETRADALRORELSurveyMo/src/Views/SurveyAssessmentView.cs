@@ -23,10 +23,10 @@ using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Models;
 namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
 {
 	/// <summary>
-	/// ConfigChanges lists Orientation, so rotating the tablet does not recreate the activity; the
-	/// tabs and any open Add Locations dialog survive the rotation.
+	/// ConfigChanges lists Orientation and ScreenSize, so rotating the tablet does not recreate the
+	/// activity; the tabs and any open Add Locations dialog survive the rotation.
 	/// </summary>
-	[Activity(Label = "Survey Locations and Assets", Theme = "@android:style/Theme.Holo.Light", ParentActivity = typeof(SurveysView), ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation)]
+	[Activity(Label = "Survey Locations and Assets", Theme = "@android:style/Theme.Holo.Light", ParentActivity = typeof(SurveysView), ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
 	public class SurveyAssessmentView : MvxActivity
 	{		
         private Fragment[] _fragments;
