@@ -143,14 +143,21 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
             if (SurveyCheckinViewModel != null)
             {
                 // A check-in still running in the view model when the activity starts again gets a
-                // fresh progress dialog and subscription, so later stages still reach this screen.
+                // progress dialog and subscription if it has none, so later stages still reach this
+                // screen.
                 if (SurveyCheckinViewModel.CheckInProgress)
                 {
                     _messenger = Mvx.Resolve<IMvxMessenger>();
-                    ShowCheckInProgressDialog();
+                    if (ProgressDialog == null)
+                    {
+                        ShowCheckInProgressDialog();
+                    }
                     // Messages arrive on a thread pool thread, so every UI change in the handler
                     // goes through RunOnUiThread.
-                    _surveyCheckInMessageToken = _messenger.SubscribeOnThreadPoolThread<SurveyCheckInMessage>(SureyCheckInMessageReceived);
+                    if (_surveyCheckInMessageToken == null)
+                    {
+                        _surveyCheckInMessageToken = _messenger.SubscribeOnThreadPoolThread<SurveyCheckInMessage>(SureyCheckInMessageReceived);
+                    }
                 }
             }
         }
