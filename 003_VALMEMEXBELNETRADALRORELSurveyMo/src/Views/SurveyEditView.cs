@@ -143,9 +143,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
             else
             {
                 downloadBtn.Visibility = ViewStates.Visible;
-                // This runs again after every result and download, so each call while the photo is
-                // downloadable adds one more Click handler and one tap can start several
-                // downloads.
+                // This runs again after every result and download, so the handler is detached
+                // first to keep a single Click handler on the button.
+                downloadBtn.Click -= DownloadCoverPhotoButtonClick;
                 downloadBtn.Click += DownloadCoverPhotoButtonClick;
 
                 coverPhotoLabel.SetText(Resource.String.coverphotoavailable);
