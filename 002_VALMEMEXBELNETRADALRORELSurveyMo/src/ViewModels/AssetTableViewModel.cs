@@ -389,6 +389,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 			// navigations that subscribe.
 			if (_assessmentSavedToken != null)
 				_messenger.Unsubscribe<AssessmentSavedMessage>(_assessmentSavedToken);
+			_assessmentSavedToken = null;
 
 			if (_assessmentCountChangedToken != null)
 				_messenger.Unsubscribe<AssessmentCountChangedMessage>(_assessmentCountChangedToken);
