@@ -73,6 +73,16 @@ namespace SurveyMobile.Tests
                 app.Alert().PressPositive();
                 Assert.Equal(("4", false), (app.Shown("ResultText"), questions.Questions.Any(q => q.Modified)));
 
+                // Back from another screen, saving still shows its toast.
+                app.Tap("GoToPhotos", Of(doors));
+                app.Screen<AssessmentGalleryView>();
+                ActivityHost.PressBack();
+                app.Screen<QuestionsView>();
+                var toasts = ActivityHost.Toasts.Count;
+                app.Type("ResultText", "5");
+                app.Tap("SaveCommand");
+                Assert.True(app.Host.WaitFor(() => ActivityHost.Toasts.Count > toasts && ActivityHost.LastToast == "Saved."));
+
                 // Save and next opens the next heading of the location.
                 app.Tap("SaveNextCommand");
                 app.Host.WaitFor(() => app.Current is QuestionsView next && next != view);
@@ -281,6 +291,15 @@ namespace SurveyMobile.Tests
                 ActivityHost.PressBack();
                 app.Alert().PressButton(view.GetString(Resource.String.abandon_and_leave));
                 app.Screen<SurveyAssessmentView>();
+
+                // The emptied table is unanswered again, so adding the checks once more takes it
+                // instead of starting a second table.
+                Assert.Equal(-2, stored.GetByGuid(checks.Assessment.Guid).ResultCode);
+                app.TapRow("Assets", 0);
+                asset = (AssetAssessmentsViewModel)app.Screen<AssetAssessmentsView>().ViewModel;
+                ActivityHost.SelectMenuItem(Resource.Id.Assesments);
+                app.Alert().ChooseItem("Extinguisher checks");
+                Assert.Equal(checks.Assessment.Guid, asset.CurrentAssessment.Assessment.Guid);
             }
         }
 

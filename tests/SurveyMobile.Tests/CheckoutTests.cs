@@ -141,6 +141,14 @@ namespace SurveyMobile.Tests
                 Assert.Contains("Connection refused", ((AlertDialog)ActivityHost.LastDialog).Message);
                 Assert.False(viewModel.CheckOutInProgress);
                 Assert.Empty(Mvx.Resolve<ISurveyRepository>().GetAll());
+
+                // The buildings of a survey cannot be loaded either: the building screen says so.
+                app.Alert().PressPositive();
+                Assert.True(checkout.FindViewById<ListView>(Resource.Id.SurveyListView).LongClickItem(0));
+                ActivityHost.SelectContextMenuItem(Resource.Id.ctxMenuSelectBuildings);
+                var select = app.Screen<SelectBuildingView>();
+                Assert.Contains("Connection refused", app.Alert().Message);
+                Assert.False(((SelectBuildingViewModel)select.ViewModel).GetLocationsInProgress);
             }
         }
 

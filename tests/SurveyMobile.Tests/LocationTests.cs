@@ -62,6 +62,10 @@ namespace SurveyMobile.Tests
                 Assert.True(edit.Errors.ContainsKey("LocationName"));
                 app.Tap("SaveCommand");
                 Assert.IsType<LocationView>(app.Current);
+                // A name of spaces only is empty once trimmed, and is refused too.
+                app.Type("LocationName", "   ");
+                app.Tap("SaveCommand");
+                Assert.IsType<LocationView>(app.Current);
                 app.Type("LocationName", "Front Desk ");
                 app.Tap("SaveCommand");
                 app.Screen<SurveyAssessmentView>();
