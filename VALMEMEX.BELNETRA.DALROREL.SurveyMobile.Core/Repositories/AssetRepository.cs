@@ -63,7 +63,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
         /// Returns null when nothing matches instead of throwing, which is why
         /// InsertManyExcludingDuplicates uses it for its existence check.
         /// </summary>
-        public Asset GetZooByGuid(Guid guid)
+        public Asset FindByGuid(Guid guid)
         {
             return _waterconnection.Connection.Query<Asset>("SELECT * FROM Asset WHERE Guid = ?", guid.ToString()).FirstOrDefault();
         }
@@ -155,7 +155,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
             int retVal = 0;
             foreach (var item in assets)
             {
-                if (GetZooByGuid(item.Guid) == null)
+                if (FindByGuid(item.Guid) == null)
                 {
                     _waterconnection.Connection.Insert(item);
                     retVal++;

@@ -132,7 +132,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
 
 
         /// <summary>
-        /// The Guid goes in as a parameter object; GetZooByGuid below passes guid.ToString()
+        /// The Guid goes in as a parameter object; FindByGuid below passes guid.ToString()
         /// instead, so the two may not match the same stored form.
         /// </summary>
         public List<Document> GetAllDocumentsByAssessmentId(Guid assessmentGuid)
@@ -193,7 +193,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
         /// <summary>
         /// Returns null when no row matches, unlike GetByGuid.
         /// </summary>
-        public Document GetZooByGuid(Guid guid)
+        public Document FindByGuid(Guid guid)
         {
             return _waterconnection.Connection.Query<Document>("SELECT * FROM [Document] WHERE Guid = ?", guid.ToString()).FirstOrDefault();
         }

@@ -36,7 +36,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
         /// Takes the same Guid key as GetByGuid but is a separate member, so the two are not
         /// interchangeable by signature alone.
         /// </summary>
-        Asset GetZooByGuid(Guid guid);
+        Asset FindByGuid(Guid guid);
         int Update(Asset asset);
         int UpdateMany(IEnumerable<Asset> assets);
         /// <summary>

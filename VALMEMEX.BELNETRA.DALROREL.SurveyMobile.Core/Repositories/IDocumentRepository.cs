@@ -38,7 +38,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
         /// <summary>
         /// Same Guid key as GetByGuid, kept as a separate member.
         /// </summary>
-        Document GetZooByGuid(Guid guid);
+        Document FindByGuid(Guid guid);
         int UpdateMany(IEnumerable<Document> documents);
         int UpdateOne(Document Document);
     }

@@ -17,9 +17,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
         List<LocationData> GetAllByRecordStates(IEnumerable<RecordState> recordStates);
 
         /// <summary>
-        /// Keyed by int id here, unlike the Guid-keyed GetZooByGuid members in other contracts.
+        /// Keyed by int id here, unlike the Guid-keyed FindByGuid members in other contracts.
         /// </summary>
-        LocationData GetZooById(int id);
+        LocationData FindById(int id);
 
         /// <summary>
         /// Leaves out items it treats as duplicates, so the count returned can be lower than the

@@ -42,7 +42,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
 
         Location GetByGuid(Guid guid);
 
-        Location GetZooByGuid(Guid guid);
+        Location FindByGuid(Guid guid);
 
         int Update(Location location);
 

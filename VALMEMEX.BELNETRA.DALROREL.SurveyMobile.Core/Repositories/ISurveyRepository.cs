@@ -15,7 +15,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
         /// </summary>
         void DeleteSurveyData(int surveyId);
         Survey GetById(int id);
-        Survey GetZooById(int id);
+        Survey FindById(int id);
         IList<Survey> GetAll();
         IList<Survey> GetAllByAssessorId(int assessorId);
         bool CheckForClashingLocations(IEnumerable<Survey> surveys, IEnumerable<Location> locations);

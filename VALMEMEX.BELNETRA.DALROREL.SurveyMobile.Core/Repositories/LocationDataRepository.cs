@@ -64,7 +64,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
         /// <summary>
         /// Returns null when no row has that LocationDataId.
         /// </summary>
-        public LocationData GetZooById(int id)
+        public LocationData FindById(int id)
         {
             var query = _waterconnection.Connection.Query<LocationData>("SELECT * FROM LocationData WHERE LocationDataId = ?", id);
             return query.FirstOrDefault();
@@ -78,12 +78,12 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
         public int InsertManyExcludingDuplicates(IEnumerable<LocationData> locationData)
         {
             int added = 0;
-            foreach (LocationData zoo in locationData)
+            foreach (LocationData item in locationData)
             {
-                var existingEntry = GetZooById(zoo.LocationDataId);
+                var existingEntry = FindById(item.LocationDataId);
                 if (existingEntry == null)
                 {
-                    _waterconnection.Connection.Insert(zoo);
+                    _waterconnection.Connection.Insert(item);
                     added++;
                 }
             }

@@ -133,7 +133,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
             return _waterconnection.Connection.Get<Location>(guid);
         }
 
-        public Location GetZooByGuid(Guid guid)
+        public Location FindByGuid(Guid guid)
         {
             // Returns null when no Location matches.
             return _waterconnection.Connection.Query<Location>("SELECT * FROM [Location] WHERE Guid = ?", guid.ToString()).FirstOrDefault();

@@ -51,7 +51,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
         /// <summary>
         /// Unlike GetById, which throws when no row matches, this returns null for an unknown id.
         /// </summary>
-        public Survey GetZooById(int id)
+        public Survey FindById(int id)
         {
             var survey = _waterconnection.Connection.Query<Survey>("SELECT * FROM Survey WHERE Id = ?", id).FirstOrDefault();
             return survey;
@@ -465,7 +465,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
                     _waterconnection.Connection.Execute(sql, surveyId);
 
                     // LocationData (some data uploaded)
-                    var survey = GetZooById(surveyId);
+                    var survey = FindById(surveyId);
                     if (survey != null)
                     {
                         sql = @"DELETE 

@@ -110,7 +110,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
                 // ColumnHeaderId must resolve to a column.
                 if (column.IsLocation)
                 {
-                    var asset = _assetService.GetZooByGuid(d.AssetGuid);
+                    var asset = _assetService.FindByGuid(d.AssetGuid);
                     // Cells whose asset cannot be found are left untouched rather than cleared.
                     if (asset != null)
                     {

@@ -114,9 +114,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
             return _repo.GetByGuid(guid);
         }
 
-        public Asset GetZooByGuid(Guid guid)
+        public Asset FindByGuid(Guid guid)
         {
-            return _repo.GetZooByGuid(guid);
+            return _repo.FindByGuid(guid);
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
                 // Each level is prepended, leaving a trailing ", " from the first pass that is
                 // trimmed below.
                 locationName = string.Format("{0}, {1}", location.Name, locationName);
-                var parent = _locationRepo.GetZooByGuid(location.ParentGuid);
+                var parent = _locationRepo.FindByGuid(location.ParentGuid);
                 if (parent != null && parent.LocationType != returnType && parent.LocationType != LocationType.Site)
                 {
                     location = parent;

@@ -106,9 +106,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
             return _repo.GetByGuid(guid);
         }
 
-        public Document GetZooByGuid(Guid guid)
+        public Document FindByGuid(Guid guid)
         {
-            return _repo.GetZooByGuid(guid);
+            return _repo.FindByGuid(guid);
         }
 
         public int UpdateOne(Document document)

@@ -23,7 +23,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
         List<Asset> GetAllForSiteBySiteGuid(Guid siteGuid);
         List<Asset> GetAllForSiteBySiteGuidAndRecordStates(Guid guid, IEnumerable<int> recordStates);
         Asset GetOneByGuid(Guid guid);
-        Asset GetZooByGuid(Guid guid);
+        Asset FindByGuid(Guid guid);
         /// <summary>
         /// The survey id is needed because a change of name or location must also be reflected in
         /// that survey's table columns.

@@ -24,10 +24,10 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
 
         Document GetOneByGuid(Guid guid);
         /// <summary>
-        /// The Zoo lookups here and on the other services stand next to the plain lookups, so the
+        /// The Find lookups here and on the other services stand next to the plain lookups, so the
         /// two kinds are not interchangeable.
         /// </summary>
-        Document GetZooByGuid(Guid guid);
+        Document FindByGuid(Guid guid);
 
         int UpdateOne(Document document);
         

@@ -28,7 +28,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
         List<Location> GetAllLocationsBySiteGuid(Guid guid, IEnumerable<LocationType> locationTypesToExclude);
         List<Location> GetAllLocationsBySiteGuids(IEnumerable<Guid> guids);
         Location GetOneByGuid(Guid guid);
-        Location GetZooByGuid(Guid guid);
+        Location FindByGuid(Guid guid);
         /// <summary>
         /// Builds the whole tree under one site for display.
         /// </summary>

@@ -108,9 +108,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
 			return _repo.GetByGuid(guid);
 		}
 
-		public Location GetZooByGuid(Guid guid)
+		public Location FindByGuid(Guid guid)
 		{
-			return _repo.GetZooByGuid(guid);
+			return _repo.FindByGuid(guid);
 		}
 
 		public LocationTreeNode LoadLocationsTreeBySiteGuid(Guid siteGuid)

@@ -219,7 +219,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
 
             foreach (var survey in surveys)
             {
-                var site = _locationRepo.GetZooByGuid(survey.SiteGuid);
+                var site = _locationRepo.FindByGuid(survey.SiteGuid);
 
                 var invalidSiteLocation = (site == null);
 
@@ -1359,7 +1359,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
 
             foreach (var assign in galleryAssigns)
             {
-                var doc = _docRepo.GetZooByGuid(assign.DocumentGuid);
+                var doc = _docRepo.FindByGuid(assign.DocumentGuid);
                 // An assign can point at a document that is already Clean, so its image was
                 // already uploaded. Only documents in one of the sync record states are added.
                 if (doc != null && recordStates.Contains(doc.RecordState))
@@ -1370,7 +1370,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
 
             foreach (var assign in assDocAssigns)
             {
-                var doc = _docRepo.GetZooByGuid(assign.DocumentGuid);
+                var doc = _docRepo.FindByGuid(assign.DocumentGuid);
                 if (doc != null && recordStates.Contains(doc.RecordState))
                 {
                     documents.Add(doc);

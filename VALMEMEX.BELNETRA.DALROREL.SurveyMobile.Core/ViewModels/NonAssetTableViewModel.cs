@@ -178,7 +178,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                 row.Row = instRow.Instance;
                 row.AssessmentGuid = instRow.Guid;
 
-                Location location = _locationService.GetZooByGuid(instRow.LocationGuid);
+                Location location = _locationService.FindByGuid(instRow.LocationGuid);
                 // A row whose location cannot be found is still listed but cannot be opened for
                 // editing.
                 if (location == null)

@@ -360,7 +360,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                 // guid means there is no cover photo.
                 if (Surveys[0].CoverPhotoGuid != Guid.Empty)
                 {
-                    Document coverPhoto = _docService.GetZooByGuid(Surveys[0].CoverPhotoGuid);
+                    Document coverPhoto = _docService.FindByGuid(Surveys[0].CoverPhotoGuid);
                     if (coverPhoto != null)
                     {
                         Documents.Add(coverPhoto);

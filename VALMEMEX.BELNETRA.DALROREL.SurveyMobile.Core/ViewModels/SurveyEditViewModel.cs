@@ -187,7 +187,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 			}
 
 			// get the Document from the database
-			_document = _documentService.GetZooByGuid(_survey.CoverPhotoGuid);
+			_document = _documentService.FindByGuid(_survey.CoverPhotoGuid);
 
 			// we want to download the thumbnail from the server
 			if (CoverPhotoAvailableForDownload)
