@@ -166,13 +166,13 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             // attach order and avoid a lookup per question.
             var child_types = _assessmentTypeService.GetAllByParentId(_question.AssessmentTypeId);
             var child_type_arr = child_types.Select(ast => ast.Id).ToArray();
-            List<Assessment> loqotr = _assessmentService.GetAllByAssessmentTypedIdsAndSurveyId(new int[] { _question.AssessmentTypeId }, _surveyId)
+            List<Assessment> instances = _assessmentService.GetAllByAssessmentTypedIdsAndSurveyId(new int[] { _question.AssessmentTypeId }, _surveyId)
                 .OrderBy(ins => ins.Instance).ToList();
 
             // Capacity is a hint only; rows for an unanswered first instance are skipped below.
-            _rows = new List<NonAssetTableRowViewModel>(loqotr.Count);
+            _rows = new List<NonAssetTableRowViewModel>(instances.Count);
 
-            foreach (Assessment instRow in loqotr)
+            foreach (Assessment instRow in instances)
             {
                 row = new NonAssetTableRowViewModel();
                 row.Row = instRow.Instance;
