@@ -21,7 +21,7 @@ using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
 
 namespace SurveyMobile.Tests
 {
-    /// <summary>Job 12: locations and assets of a survey, the questions of a heading, asset assessments, tables.</summary>
+    /// <summary>Locations and assets of a survey, the questions of a heading, asset assessments, tables.</summary>
     public class AssessmentTests
     {
         [Fact]

@@ -14,7 +14,7 @@ using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
 
 namespace SurveyMobile.Tests
 {
-    /// <summary>Job 11: the assets of a location, asset add, edit and copy, plant and fixtures.</summary>
+    /// <summary>The assets of a location, asset add, edit and copy, plant and fixtures.</summary>
     public class AssetTests
     {
         private static readonly Guid PlantRoom = new Guid("10000000-0000-4000-8000-000000000005");

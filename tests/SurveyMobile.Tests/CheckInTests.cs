@@ -17,7 +17,7 @@ using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
 namespace SurveyMobile.Tests
 {
     /// <summary>
-    /// Job 16: check in from SurveyCheckinView. The changed records go to the service in one
+    /// Check in from SurveyCheckinView. The changed records go to the service in one
     /// SurveyCheckInRequest, the service stores them and unlocks the survey, the local copy is
     /// removed; an error is shown and leaves everything in place.
     /// </summary>

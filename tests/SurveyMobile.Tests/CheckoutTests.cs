@@ -17,7 +17,7 @@ using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
 
 namespace SurveyMobile.Tests
 {
-    /// <summary>Jobs 4 to 6: the surveys list, check-out by client and by building, with the rules they rest on.</summary>
+    /// <summary>The surveys list, check-out by client and by building, with the rules they rest on.</summary>
     public class CheckoutTests
     {
         private static readonly Guid Riverside = new Guid("10000000-0000-4000-8000-000000000001");

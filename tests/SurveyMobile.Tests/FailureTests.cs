@@ -12,7 +12,7 @@ using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
 namespace SurveyMobile.Tests
 {
     /// <summary>
-    /// Jobs 13 and 14: failures (non-compliances) raised from a question, their preset type, edit,
+    /// Failures (non-compliances) raised from a question, their preset type, edit,
     /// save and delete; corrective tasks added to a failure.
     /// </summary>
     public class FailureTests

@@ -13,7 +13,7 @@ using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
 
 namespace SurveyMobile.Tests
 {
-    /// <summary>Jobs 9 and 10: the location tree, location edit and copy, headings, location data.</summary>
+    /// <summary>The location tree, location edit and copy, headings, location data.</summary>
     public class LocationTests
     {
         private static readonly Guid MainBuilding = new Guid("10000000-0000-4000-8000-000000000002");

@@ -11,7 +11,7 @@ using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
 
 namespace SurveyMobile.Tests
 {
-    /// <summary>Jobs 2 and 3: the rules behind device registration and log in (online, wrong password, offline).</summary>
+    /// <summary>The rules behind device registration and log in (online, wrong password, offline).</summary>
     public class LoginTests
     {
         [Fact]

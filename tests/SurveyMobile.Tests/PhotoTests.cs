@@ -20,7 +20,7 @@ using Uri = Android.Net.Uri;
 namespace SurveyMobile.Tests
 {
     /// <summary>
-    /// Job 15: photos from the camera and attached files, resized into the survey folder, stored as
+    /// Photos from the camera and attached files, resized into the survey folder, stored as
     /// documents and assigned to the survey or an assessment; documents downloaded by guid.
     /// </summary>
     public class PhotoTests

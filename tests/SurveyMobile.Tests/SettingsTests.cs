@@ -17,7 +17,7 @@ using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
 
 namespace SurveyMobile.Tests
 {
-    /// <summary>Job 18: the settings screen opened from the surveys screen's menu.</summary>
+    /// <summary>The settings screen opened from the surveys screen's menu.</summary>
     public class SettingsTests
     {
         private static SettingsView OpenSettings(AppSession app)

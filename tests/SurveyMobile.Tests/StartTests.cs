@@ -12,7 +12,7 @@ using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
 
 namespace SurveyMobile.Tests
 {
-    /// <summary>Jobs 1 to 3: the start, device registration and log in, through the login screen.</summary>
+    /// <summary>The start, device registration and log in, through the login screen.</summary>
     public class StartTests
     {
         [Fact]

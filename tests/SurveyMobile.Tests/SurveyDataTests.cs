@@ -11,7 +11,7 @@ using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
 
 namespace SurveyMobile.Tests
 {
-    /// <summary>Job 8: the survey's data questions on the edit survey screen.</summary>
+    /// <summary>The survey's data questions on the edit survey screen.</summary>
     public class SurveyDataTests
     {
         private static SurveyEditView OpenEditSurvey(AppSession app)

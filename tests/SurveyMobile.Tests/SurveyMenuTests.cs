@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SurveyMobile.Tests
 {
-    /// <summary>Job 7: the survey menu routes to each part of the survey it was opened for.</summary>
+    /// <summary>The survey menu routes to each part of the survey it was opened for.</summary>
     public class SurveyMenuTests
     {
         /// <summary>Logs in, checks survey 1 out and opens it from the surveys list (as its row's click does).</summary>

@@ -16,7 +16,7 @@ using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
 
 namespace SurveyMobile.Tests
 {
-    /// <summary>Job 17: background sync on the auto-sync setting read at login.</summary>
+    /// <summary>Background sync on the auto-sync setting read at login.</summary>
     public class SyncTests
     {
         /// <summary>The running timer BackgroundSync keeps (null when none has been made).</summary>
