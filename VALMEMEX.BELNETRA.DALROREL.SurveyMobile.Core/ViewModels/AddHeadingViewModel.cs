@@ -225,7 +225,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 			foreach (var r in locations)
 			{
 				// Only locations with these type ids are offered as heading targets.
-				if (r.LocationTypeId == 1 || r.LocationTypeId == 10 || r.LocationTypeId == 12)
+				if (r.LocationType == LocationType.Building || r.LocationType == LocationType.Room || r.LocationType == LocationType.Site)
 				{
 					_responses.Add(new LocationResponseViewModel() { Guid = r.Guid, Name = r.Name });
 				}

@@ -192,7 +192,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             var assessments = _assessmentService.GetAllByAssessmentSurveyId(surveyId);
             var allChildAssessments = _assessmentTypeService.GetAllByParentId(assessmentTypeId);
             bool unAnswered = assessments.Where(x => allChildAssessments.Any(y => y.Id == x.AssessmentTypeId
-                                              && y.QuestionTypeId != 5) && x.LocationGuid == locationGuid).All(x => x.AssessmentResultCode
+                                              && y.QuestionType != QuestionType.GeneralAssessmentInformation) && x.LocationGuid == locationGuid).All(x => x.AssessmentResultCode
                                                                                                                                               == AssessmentResultCode.NotAnswered);
             if (unAnswered)
                 return true;

@@ -178,7 +178,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 
             return theseAssessments
                     .Where(x => allChildAssessments
-                    .Any(y => y.Id == x.AssessmentTypeId && y.QuestionTypeId != 5) && x.LocationGuid == locationGuid)
+                    .Any(y => y.Id == x.AssessmentTypeId && y.QuestionType != QuestionType.GeneralAssessmentInformation) && x.LocationGuid == locationGuid)
                     .All(x => x.AssessmentResultCode == AssessmentResultCode.NotAnswered);
         }
 
@@ -237,7 +237,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 
 			foreach (var location in locations)
 			{
-				if(location.LocationTypeId == 1 || location.LocationTypeId == 10 || location.LocationTypeId == 12)
+				if(location.LocationType == LocationType.Building || location.LocationType == LocationType.Room || location.LocationType == LocationType.Site)
 				{
 					_responses.Add(new LocationResponseViewModel() { Guid = location.Guid, Name = location.Name });
 				}
