@@ -205,7 +205,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
 					ParentId = parentId
 				};
 
-				((ServiceClientBase)App.ServiceClient).PostAsync<LocationListResponse>(request, OnGotLocationsSuccess, OnGotLocationsFailure);
+				App.ServiceClient.PostAsync<LocationListResponse>(request, OnGotLocationsSuccess, OnGotLocationsFailure);
 			}
 			catch (Exception ex)
 			{
