@@ -53,8 +53,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
         /// </summary>
         public Survey FindById(int id)
         {
-            var survey = _waterconnection.Connection.Query<Survey>("SELECT * FROM Survey WHERE Id = ?", id).FirstOrDefault();
-            return survey;
+            return _waterconnection.Connection.Query<Survey>("SELECT * FROM Survey WHERE Id = ?", id).FirstOrDefault();
         }
 
         public int AddSurvey(Survey survey)

@@ -42,8 +42,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
 
         public List<Assessment> GetAll()
         {
-            var assessments = _repo.GetAll().ToList();
-            return assessments;
+            return _repo.GetAll().ToList();
         }
 
         public List<Assessment> GetAllByAssessmentSurveyId(int surveyID)

@@ -350,7 +350,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         public bool ClosedOnTourAvailable
         {
             // The closed-on-tour option is offered only for module 137.
-            get { return _moduleId == 137 ? true : false; }              
+            get { return _moduleId == 137; }              
         }
 
         public bool AddTaskAvailable

@@ -191,12 +191,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         {
             var assessments = _assessmentService.GetAllByAssessmentSurveyId(surveyId);
             var allChildAssessments = _assessmentTypeService.GetAllByParentId(assessmentTypeId);
-            bool unAnswered = assessments.Where(x => allChildAssessments.Any(y => y.Id == x.AssessmentTypeId
+            return assessments.Where(x => allChildAssessments.Any(y => y.Id == x.AssessmentTypeId
                                               && y.QuestionType != QuestionType.GeneralAssessmentInformation) && x.LocationGuid == locationGuid).All(x => x.AssessmentResultCode
                                                                                                                                               == AssessmentResultCode.NotAnswered);
-            if (unAnswered)
-                return true;
-            return false;
         }
 
 
