@@ -61,6 +61,7 @@ namespace SurveyMobile.Tests
                     Assert.Equal(120 * 60000, SyncTests.SyncTimer.Interval);
 
                     // Kept: the next start shows them and the login starts sync at that frequency.
+                    Assert.True(app.Host.WaitFor(() => CheckInLock.ServiceIsRunning == SyncType.NoSync), "The sync did not end");
                     app.Restart();
                     app.LogIn();
                     Assert.Equal(120 * 60000, SyncTests.SyncTimer.Interval);
@@ -72,6 +73,7 @@ namespace SurveyMobile.Tests
                     preferences = PreferenceManager.GetDefaultSharedPreferences(settings);
                     Assert.False(preferences.GetBoolean("use_auto_sync_preference", true));
                     Assert.False(SyncTests.SyncTimer.Enabled);
+                    Assert.True(app.Host.WaitFor(() => CheckInLock.ServiceIsRunning == SyncType.NoSync), "The sync did not end");
                 }
                 finally
                 {

@@ -81,6 +81,7 @@ namespace SurveyMobile.Tests
                     Tick();
                     Assert.True(app.Host.WaitFor(() => LocalState() == RecordState.Clean), "The timer's sync did not complete");
                     Assert.Equal("T-2", AtService(app));
+                    Assert.True(app.Host.WaitFor(() => CheckInLock.ServiceIsRunning == SyncType.NoSync), "The timer's sync did not end");
                 }
                 finally
                 {
@@ -116,6 +117,8 @@ namespace SurveyMobile.Tests
                     frequency.PerformClick();
                     app.Alert().ChooseItem("2 hours");
                     Assert.Equal(120 * 60000, SyncTimer.Interval);
+                    // Switching sync on started a sync; it ends before the app does.
+                    Assert.True(app.Host.WaitFor(() => CheckInLock.ServiceIsRunning == SyncType.NoSync), "The sync started by the switch did not end");
                 }
                 finally
                 {
