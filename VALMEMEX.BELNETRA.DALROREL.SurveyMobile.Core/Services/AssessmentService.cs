@@ -636,56 +636,10 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
 
         private void DeleteVerticalTable(Assessment assessment, Models.Asset asset, int AssessmentTypeParentId)
         {
-            var childAssessmentTypes = _assessmentTypeRepo.GetAllByParentId(assessment.AssessmentTypeId).ToList();
-            int[] assessmentTypes1 = childAssessmentTypes.Select(id => id.Id).ToArray();
-
-            int[] assessmentTypes2 = { assessment.AssessmentTypeId };
-
-            int[] assessmentTypes = assessmentTypes1.Concat(assessmentTypes2).ToArray();
-
-            var assessments = GetAllByAssessmentTypedIdsAndSurveyId(new int[] { assessment.AssessmentTypeId }, assessment.SurveyId);
-            // The count covers parent assessments of this type across all instances. Two or more
-            // means this instance can be removed. With only one, the data is cleared instead, so
+            // The instance goes as a non-asset one does: removed, with the following instances
+            // renumbered, or cleared back to the site when it is the survey's only instance, so
             // that the table itself stays in place.
-            if(assessments.Count >= 2)
-            {
-                //multiple instances of vertical tables so delete all assessments for this instance and renumber following instances
-                DeleteMany(GetAllByAssessmentTypedIdsInstanceAndSurveyId(assessmentTypes, assessment.Instance, assessment.SurveyId));
-
-                //check if this instance has rows following to renumber
-                RenumberRemainingInstances(assessmentTypes, assessment.Instance, assessment.SurveyId);
-            }
-            else
-            {
-                //single vertical table so clear out data
-                assessment.LocationGuid = _surveyRepo.GetById(assessment.SurveyId).SiteGuid;
-                assessment.ResultCode = (int)AssessmentResultCode.NotAnswered;
-                assessment.Comments = string.Empty;
-                assessment.ResultText = string.Empty;
-                assessment.LastUpdatedByUserId = App.CurrentUser.Id;
-                assessment.LastUpdated = DateTime.Now;
-
-                if (assessment.RecordState != RecordState.New)
-                    assessment.RecordState = RecordState.Dirty;
-
-                _repo.UpdateOne(assessment);
-
-                var assessmentsSearch = GetAllByAssessmentTypedIdsAndSurveyId(assessmentTypes1, assessment.SurveyId);
-
-                foreach (var assessmentSearch in assessmentsSearch)
-                {
-                    assessmentSearch.ResultCode = (int)AssessmentResultCode.NotAnswered;
-                    assessmentSearch.Comments = string.Empty;
-                    assessmentSearch.ResultText = string.Empty;
-                    assessmentSearch.LastUpdatedByUserId = App.CurrentUser.Id;
-                    assessmentSearch.LastUpdated = DateTime.Now;
-
-                    if (assessmentSearch.RecordState != RecordState.New)
-                        assessmentSearch.RecordState = RecordState.Dirty;
-                }
-
-                UpdateMany(assessmentsSearch);
-            }
+            DeleteVerticalTableNonAsset(assessment);
 
             // remove ALL asset/assessment links
             _assetAssessmentAssignRepo.DeleteMany(_assetAssessmentAssignRepo.GetAllByAssetGuidAndAssessmentGuid(asset.Guid, assessment.Guid));
