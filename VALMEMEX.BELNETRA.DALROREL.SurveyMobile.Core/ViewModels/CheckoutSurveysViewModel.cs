@@ -267,8 +267,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                         // Completed is the only successful stage that clears the in-progress flag
                         // and drops both subscriptions before closing the screen.
                         case CheckoutStage.Completed:
-                            Messenger.Unsubscribe<SurveysDataDownloadedMessage>(_downloadSurveyDataToken);
-                            Messenger.Unsubscribe<SurveyCheckoutMessage>(_surveyCheckoutMessageToken);
+                            StopCheckoutSubscriptions();
                             _checkOutInProgress = false;
                             this.Close(this);
                             break;
@@ -277,12 +276,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                 else
                 {
                     //clean up the surveys that didn't complete downloading
-                    _checkOutInProgress = false;
-                    StopCheckoutSubscriptions();
-                    foreach (var surveyId in selectedSurveyIds)
-                    {
-                        _surveysService.DeleteSurveyData(surveyId);
-                    }
+                    AbandonCheckout(selectedSurveyIds);
                     // A failure while saving is not reported through OnWebServiceError, because it
                     // does not come from the web service. It still triggers the cleanup above.
                     if (OnWebServiceError != null && message.Stage != CheckoutStage.SavingSurveyDataStarted)
@@ -447,16 +441,25 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             }
             catch (Exception ex)
             {
-                _checkOutInProgress = false;
-                StopCheckoutSubscriptions();
-                foreach (var survey in _checkoutSurveys)
-                {
-                    _surveysService.DeleteSurveyData(survey.Id);
-                }
+                AbandonCheckout(_checkoutSurveys.Select(s => s.Id));
                 if (OnWebServiceError != null)
                 {
                     OnWebServiceError.Invoke(this, new WebServiceErrorEventArgs(ex.Message));
                 }
+            }
+        }
+
+        /// <summary>
+        /// Ends a failed check-out: the in-progress flag is cleared, both subscriptions are dropped
+        /// and what was saved of the given surveys is deleted.
+        /// </summary>
+        private void AbandonCheckout(IEnumerable<int> surveyIds)
+        {
+            _checkOutInProgress = false;
+            StopCheckoutSubscriptions();
+            foreach (var surveyId in surveyIds)
+            {
+                _surveysService.DeleteSurveyData(surveyId);
             }
         }
 
