@@ -41,11 +41,6 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views
                 ProgressDialog = ProgressDialog.Show(this, Resources.GetString(Resource.String.PleaseWait), Resources.GetString(Resource.String.GetLocationsProgress), false, true);
             }
         }
-        protected override void OnStart()
-        {
-            base.OnStart();
-        }
-
         protected override void OnResume()
         {
             base.OnResume();
