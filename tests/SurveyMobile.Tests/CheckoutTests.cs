@@ -148,7 +148,8 @@ namespace SurveyMobile.Tests
                 ActivityHost.SelectContextMenuItem(Resource.Id.ctxMenuSelectBuildings);
                 var select = app.Screen<SelectBuildingView>();
                 Assert.Contains("Connection refused", app.Alert().Message);
-                Assert.False(((SelectBuildingViewModel)select.ViewModel).GetLocationsInProgress);
+                // The error is shown just before the view model stops waiting.
+                Assert.True(app.Host.WaitFor(() => !((SelectBuildingViewModel)select.ViewModel).GetLocationsInProgress));
             }
         }
 
