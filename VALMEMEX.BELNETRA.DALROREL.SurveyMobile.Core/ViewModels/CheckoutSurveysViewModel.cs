@@ -514,7 +514,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
         /// <summary>
         /// The survey and its row are cached so the building screen can use them. A separate
         /// checkout subscription marks BuildingCheckOutComplete when that screen's checkout reaches
-        /// Completed.
+        /// Completed. It runs on the publishing thread, so the flag is set as the message is
+        /// published rather than racing the building screen's own handler, which closes it.
         /// </summary>
         public void GetBuildingsForSiteId(SurveyAndSiteViewModel surveyAndSite)
         {
@@ -524,7 +525,7 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             _buildingCheckOutComplete = false;
             // This overwrites _surveyCheckoutMessageToken. Any earlier survey-checkout
             // subscription can then no longer be unsubscribed through UnsubscribeAllMessages.
-            _surveyCheckoutMessageToken = Messenger.SubscribeOnThreadPoolThread<SurveyCheckoutMessage>((SurveyCheckoutMessage message) =>
+            _surveyCheckoutMessageToken = Messenger.Subscribe<SurveyCheckoutMessage>((SurveyCheckoutMessage message) =>
             {
                 if (message.Stage == CheckoutStage.Completed)
                 {
