@@ -167,9 +167,9 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories
                             }
                         }
                     }
-                    // Runs for new and existing locations alike and reads LocationId.Value, so a
-                    // location with a null LocationId throws here and rolls back the whole save.
-                    _locSurveyRepo.Add(location.LocationId.Value, location.SurveyId, location.Guid);
+                    // Runs for new and existing locations alike; a location without an offline
+                    // LocationId is linked under 0, as LocationService.Add links a new one.
+                    _locSurveyRepo.Add(location.LocationId ?? 0, location.SurveyId, location.Guid);
                 }
 
                 try

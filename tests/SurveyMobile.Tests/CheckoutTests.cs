@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Android.App;
 using Android.Widget;
@@ -150,6 +152,22 @@ namespace SurveyMobile.Tests
                 Assert.Contains("Connection refused", app.Alert().Message);
                 // The error is shown just before the view model stops waiting.
                 Assert.True(app.Host.WaitFor(() => !((SelectBuildingViewModel)select.ViewModel).GetLocationsInProgress));
+            }
+        }
+
+        [Fact]
+        public void ALocationWithoutAnOfflineIdIsCheckedOutWithTheSurvey()
+        {
+            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+            seed["Locations"].AsArray().Add(JsonNode.Parse("{\"Guid\":\"10000000-0000-4000-8000-000000000011\",\"ParentGuid\":\"10000000-0000-4000-8000-000000000003\",\"Name\":\"Kitchen\",\"LocationTypeId\":10,\"Order\":3}"));
+            var path = Path.Combine(Path.GetTempPath(), $"surveymobile-seed-kitchen-{Environment.ProcessId}.json");
+            File.WriteAllText(path, seed.ToJsonString());
+
+            using (var app = AppSession.Start(true, "--seed", path))
+            {
+                app.LogIn();
+                app.CheckOut(1);
+                Assert.Null(Mvx.Resolve<ILocationRepository>().GetAll().Single(l => l.Name == "Kitchen").LocationId);
             }
         }
 
