@@ -1315,9 +1315,10 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Services
             }
 
             // The completion handler is subscribed before the request is sent. This ensures the
-            // DeletingLocalData message from a fast response cannot arrive with no listener.
+            // DeletingLocalData message from a fast response cannot arrive with no listener. Only
+            // the documents sent are cleaned; a skipped one keeps its state for a later sync.
             SetUpSyncComplete(new SurveyAllData(surveys, locations, assessments, tableData, assAssigns,
-                                                assets, galleryAssigns, documents, failures, correctives, surveyData,
+                                                assets, galleryAssigns, documents.Where(d => documentsToCheckIn.Any(c => c.Guid == d.Guid)).ToList(), failures, correctives, surveyData,
                                                 assessmenthDocAssigns, locationData));
 
             // CheckIn is false for this request, so CheckIn does not register its own

@@ -605,9 +605,10 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             }
 
             // Only a sync registers the sent records with SetUpSyncComplete. A check-in does not.
+            // A document left out of the request keeps its state for a later sync.
             if (!_checkingIn)
             {
-                _service.SetUpSyncComplete(new SurveyAllData(Surveys, locations, assessments, assTableData, assAss, assets, gallAss, documents, failures, corTasks, surveyData, assDocAss, locData));
+                _service.SetUpSyncComplete(new SurveyAllData(Surveys, locations, assessments, assTableData, assAss, assets, gallAss, documents.Where(d => docsDTO.Any(x => x.Guid == d.Guid)).ToList(), failures, corTasks, surveyData, assDocAss, locData));
             }
 
             // The subscription is made before CheckIn, so a completion message published during or
@@ -789,8 +790,8 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
             }
             
             // Image uploads always count as a sync, so the sent records are registered with
-            // SetUpSyncComplete.
-            _service.SetUpSyncComplete(new SurveyAllData(Surveys, locations, assessments, assTableData, assAss, assets, gallAss, documents, failures, corTasks, surveyData, assDocAss, locData));
+            // SetUpSyncComplete; a document left out of the request keeps its state.
+            _service.SetUpSyncComplete(new SurveyAllData(Surveys, locations, assessments, assTableData, assAss, assets, gallAss, documents.Where(d => docsDTO.Any(x => x.Guid == d.Guid)).ToList(), failures, corTasks, surveyData, assDocAss, locData));
 
             _checkInToken = _messenger.SubscribeOnThreadPoolThread<SurveyCheckInMessage>(SurveyCheckInMessageReceived);
             _service.CheckIn(completePlusNoUITablesImageUpload);

@@ -124,6 +124,36 @@ namespace SurveyMobile.Tests
         }
 
         [Fact]
+        public void ASyncKeepsAPhotoWhoseFileIsGoneForALaterSync()
+        {
+            using (var app = AppSession.Start())
+            {
+                PhotoTests.OpenSurveyGallery(app);
+                var lost = TakeGalleryPhoto(app);
+                File.Delete(lost.FilePath);
+                var documents = Mvx.Resolve<IDocumentService>();
+
+                // Each kind of sync sends a photo taken since, and leaves the lost one new.
+                foreach (var sync in new[] { Resource.Id.action_sync_images, Resource.Id.action_sync })
+                {
+                    app.Tap("ViewGalleryCommand");
+                    app.Screen<SurveyGalleryView>();
+                    ActivityHost.SelectMenuItem(Resource.Id.surveygalleryview_menu_take_photo);
+                    PhotoTests.TakePicture(app, 800, 600);
+                    app.Screen<SurveyGalleryView>();
+                    ActivityHost.PressBack();
+                    OpenCheckIn(app);
+                    ActivityHost.SelectMenuItem(sync);
+                    Assert.True(app.Host.WaitFor(() => documents.GetAll().Count(d => d.RecordState == RecordState.New) == 1), "The new photo was not sent");
+                    Assert.Equal(RecordState.New, documents.GetOneByGuid(lost.Guid).RecordState);
+                    Assert.True(app.Host.WaitFor(() => CheckInLock.ServiceIsRunning == SyncType.NoSync), "The sync did not end");
+                    app.Alert().PressPositive();
+                    ActivityHost.PressBack();
+                }
+            }
+        }
+
+        [Fact]
         public void AFailedCheckInIsShownAndLosesNothing()
         {
             using (var app = AppSession.Start())

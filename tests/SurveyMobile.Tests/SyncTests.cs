@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Timers;
@@ -81,6 +82,16 @@ namespace SurveyMobile.Tests
                     Tick();
                     Assert.True(app.Host.WaitFor(() => LocalState() == RecordState.Clean), "The timer's sync did not complete");
                     Assert.Equal("T-2", AtService(app));
+                    Assert.True(app.Host.WaitFor(() => CheckInLock.ServiceIsRunning == SyncType.NoSync), "The timer's sync did not end");
+
+                    // A new photo whose file is gone is not sent, so it stays new for a later sync.
+                    var documents = Mvx.Resolve<IDocumentService>();
+                    var photo = documents.CreateNewDocument(Path.Combine(app.DeviceRoot, "gone.jpg"), "Gone", "Gone", 1);
+                    documents.SaveNewOrExisting(photo);
+                    Change("T-3");
+                    Tick();
+                    Assert.True(app.Host.WaitFor(() => LocalState() == RecordState.Clean), "The timer's sync did not complete");
+                    Assert.Equal(RecordState.New, documents.GetOneByGuid(photo.Guid).RecordState);
                     Assert.True(app.Host.WaitFor(() => CheckInLock.ServiceIsRunning == SyncType.NoSync), "The timer's sync did not end");
                 }
                 finally
