@@ -124,9 +124,10 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
 			var list = new List<UserListItemViewModel>(1);
 			list.Add(new UserListItemViewModel { Id = user.Id, Name = AppResources.PleaseWait });
 			Assessors = list;
-			// Setting Assessor this way also marks the survey modified; PopulateViewModelFromModel
-			// clears the flag once the real list arrives.
-			Assessor = Assessors.First();
+			// The placeholder is set on the field, so the survey's AssessorId and modified flag
+			// stay as they are.
+			_assessor = Assessors.First();
+			RaisePropertyChanged(() => Assessor);
 
 			// subscribe to "loginCompleted" message to know when we can get list
 			_LoginToken = _messenger.SubscribeOnMainThread<LoginMessage>(OnGetUsersComplete);

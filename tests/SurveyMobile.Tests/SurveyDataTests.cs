@@ -5,6 +5,7 @@ using Android.Widget;
 using Cirrious.CrossCore;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.Repositories;
+using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels;
 using VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Views;
 using Xunit;
 using Resource = VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Droid.Resource;
@@ -87,6 +88,26 @@ namespace SurveyMobile.Tests
                 var textBox = Mvx.Resolve<ISurveyDataRepository>().GetAllBySurveyId(1).Single(d => d.PromptType == SurveyDataPromptType.TextBox);
                 Assert.Equal("Facilities Manager", textBox.Text);
                 Assert.Equal(RecordState.Clean, textBox.RecordState);
+            }
+        }
+
+        [Fact]
+        public void TheSurveysAssessorIsKeptWhileTheAssessorsAreFetched()
+        {
+            using (var app = AppSession.Start())
+            {
+                // Only Paul Jones is stored on the tablet, so the screen fetches the assessors first.
+                SurveyMenuTests.OpenSurveyMenu(app);
+                var users = Mvx.Resolve<IUserRepository>();
+                users.DeleteUser(users.GetOneById(1));
+                app.Tap("EditSurveyCommand");
+                var view = app.Screen<SurveyEditView>();
+                Assert.True(app.Host.WaitFor(() => ((SurveyEditViewModel)view.ViewModel).Assessors.Count == 2), "The assessors were not fetched");
+
+                Assert.Equal("Jane Smith", Chosen(app, "Assessors"));
+                ActivityHost.SelectMenuItem(Resource.Id.surveyview_menu_save);
+                app.Screen<SurveyMenuView>();
+                Assert.Equal(1, Mvx.Resolve<ISurveyRepository>().GetById(1).AssessorId);
             }
         }
 
