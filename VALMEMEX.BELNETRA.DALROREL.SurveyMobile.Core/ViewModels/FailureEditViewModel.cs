@@ -532,7 +532,10 @@ namespace VALMEMEX.BELNETRA.DALROREL.SurveyMobile.Core.ViewModels
                     }
                 }
             }
+            // The picker and the validation follow the preset's priority.
+            _selectedPriority = _priorityOffSets.FirstOrDefault(p => p.Severity == _failure.Priority) ?? _selectedPriority;
             RaisePropertyChanged(() => Failure);
+            RaisePropertyChanged(() => SelectedPriority);
             RaisePropertyChanged(() => TaskTitle);
         }
         void RowClicked()

@@ -77,6 +77,7 @@ namespace SurveyMobile.Tests
                 Assert.Equal("Remove the wedge; fit a hold-open device", app.Shown("Failure.Recommendation"));
                 Assert.Equal("FD-2", app.Shown("Failure.Reference"));
                 Assert.Equal("Fit hold-open device", app.Shown("TaskTitle"));
+                Assert.Equal("Medium", SurveyDataTests.Chosen(app, "Priorities"));
 
                 app.Type("Failure.Description", "Kitchen door wedged open");
                 app.Pick("Priorities", "Medium");
